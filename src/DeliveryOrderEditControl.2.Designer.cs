@@ -1,0 +1,534 @@
+namespace Brarovo.Plugin.Delivery
+{
+	internal partial class DeliveryOrderEditControl : DevExpress.XtraEditors.XtraUserControl, Brarovo.Framework.Common.ICheckForClose, Brarovo.UI.IAddRemoveEventHandlers
+	{
+		private void InitializeComponentPart2()
+		{
+			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DeliveryOrderEditControl));
+			DevExpress.Utils.SerializableAppearanceObject brarovoCompletionRegion_Properties_Buttons_serializableAppearance = new DevExpress.Utils.SerializableAppearanceObject();
+			((DevExpress.XtraEditors.Repository.RepositoryItemButtonEdit)(this.lookUpEditCustomerPhone.Properties)).TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.Standard;
+			((DevExpress.XtraEditors.BaseControl)(this.lookUpEditCustomerPhone)).StyleController = this.layoutControlDeliveryData;
+			this.customerPhonesBindingSource.DataMember = "CustomerPhones";
+			this.customerPhonesBindingSource.DataSource = this.bindingSource;
+			this.memoEditCustomerComment.DataBindings.Add(new System.Windows.Forms.Binding("EditValue", this.bindingSource, "CustomerComment", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
+			resources.ApplyResources(this.memoEditCustomerComment, "memoEditCustomerComment");
+			this.memoEditCustomerComment.Name = "memoEditCustomerComment";
+			((DevExpress.XtraEditors.BaseControl)(this.memoEditCustomerComment)).StyleController = this.layoutControlDeliveryData;
+			this.textEditCustomerCardNumber.DataBindings.Add(new System.Windows.Forms.Binding("EditValue", this.bindingSource, "CustomerCardNumber", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
+			resources.ApplyResources(this.textEditCustomerCardNumber, "textEditCustomerCardNumber");
+			this.textEditCustomerCardNumber.Name = "textEditCustomerCardNumber";
+			this.textEditCustomerCardNumber.Properties.Mask.MaskType = ((DevExpress.XtraEditors.Mask.MaskType)(resources.GetObject("textEditCustomerCardNumber.Properties.Mask.MaskType")));
+			((DevExpress.XtraEditors.BaseControl)(this.textEditCustomerCardNumber)).StyleController = this.layoutControlDeliveryData;
+			this.memoEditDeliveryComment.DataBindings.Add(new System.Windows.Forms.Binding("EditValue", this.bindingSource, "DeliveryComment", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
+			resources.ApplyResources(this.memoEditDeliveryComment, "memoEditDeliveryComment");
+			this.memoEditDeliveryComment.Name = "memoEditDeliveryComment";
+			((DevExpress.XtraEditors.BaseControl)(this.memoEditDeliveryComment)).StyleController = this.layoutControlDeliveryData;
+			this.textEditName.DataBindings.Add(new System.Windows.Forms.Binding("EditValue", this.bindingSource, "CustomerName", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
+			resources.ApplyResources(this.textEditName, "textEditName");
+			this.textEditName.Name = "textEditName";
+			((DevExpress.XtraEditors.BaseControl)(this.textEditName)).StyleController = this.layoutControlDeliveryData;
+			this.textEditCustomerSurname.DataBindings.Add(new System.Windows.Forms.Binding("EditValue", this.bindingSource, "CustomerSurname", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
+			resources.ApplyResources(this.textEditCustomerSurname, "textEditCustomerSurname");
+			this.textEditCustomerSurname.Name = "textEditCustomerSurname";
+			((DevExpress.XtraEditors.BaseControl)(this.textEditCustomerSurname)).StyleController = this.layoutControlDeliveryData;
+			resources.ApplyResources(this.layoutControlGroup1, "layoutControlGroup1");
+			this.layoutControlGroup1.Items.AddRange(new DevExpress.XtraLayout.BaseLayoutItem[] {
+            this.layoutControlItemName,
+            this.layoutControlItemCard,
+            this.layoutControlItemAdditionalInfo,
+            this.layoutControlItemCustomerPhone,
+            this.layoutControlRecommendedDiscount,
+            this.layoutControlItemCallToCustomer,
+            this.layoutControlItem33,
+            this.layoutControlItemSurname,
+            this.layoutControlItem34,
+            this.layoutControlItem6,
+            this.layoutControlItem7});
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlGroup1)).Location = new System.Drawing.Point(0, 0);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlGroup1)).Name = "Root";
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlGroup1)).Size = new System.Drawing.Size(510, 161);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlGroup1)).TextVisible = false;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemName)).AppearanceItemCaption.Options.UseTextOptions = true;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemName)).AppearanceItemCaption.TextOptions.HAlignment = DevExpress.Utils.HorzAlignment.Far;
+			this.layoutControlItemName.Control = this.textEditName;
+			resources.ApplyResources(this.layoutControlItemName, "layoutControlItemName");
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemName)).Location = new System.Drawing.Point(0, 0);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemName)).Name = "layoutControlItemName";
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemName)).Size = new System.Drawing.Size(166, 24);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemName)).TextSize = new System.Drawing.Size(79, 13);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemCard)).AppearanceItemCaption.Options.UseTextOptions = true;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemCard)).AppearanceItemCaption.TextOptions.HAlignment = DevExpress.Utils.HorzAlignment.Far;
+			this.layoutControlItemCard.Control = this.textEditCustomerCardNumber;
+			resources.ApplyResources(this.layoutControlItemCard, "layoutControlItemCard");
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemCard)).Location = new System.Drawing.Point(0, 50);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemCard)).Name = "layoutControlItemCard";
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemCard)).Size = new System.Drawing.Size(169, 26);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemCard)).TextSize = new System.Drawing.Size(79, 13);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemAdditionalInfo)).AppearanceItemCaption.Options.UseTextOptions = true;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemAdditionalInfo)).AppearanceItemCaption.TextOptions.HAlignment = DevExpress.Utils.HorzAlignment.Far;
+			this.layoutControlItemAdditionalInfo.Control = this.memoEditCustomerComment;
+			resources.ApplyResources(this.layoutControlItemAdditionalInfo, "layoutControlItemAdditionalInfo");
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemAdditionalInfo)).Location = new System.Drawing.Point(0, 76);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemAdditionalInfo)).Name = "layoutControlItemAdditionalInfo";
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemAdditionalInfo)).Size = new System.Drawing.Size(490, 35);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemAdditionalInfo)).TextSize = new System.Drawing.Size(79, 26);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemCustomerPhone)).AppearanceItemCaption.Options.UseTextOptions = true;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemCustomerPhone)).AppearanceItemCaption.TextOptions.HAlignment = DevExpress.Utils.HorzAlignment.Far;
+			this.layoutControlItemCustomerPhone.Control = this.lookUpEditCustomerPhone;
+			resources.ApplyResources(this.layoutControlItemCustomerPhone, "layoutControlItemCustomerPhone");
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemCustomerPhone)).Location = new System.Drawing.Point(0, 24);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemCustomerPhone)).Name = "layoutControlItemCustomerPhone";
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemCustomerPhone)).Size = new System.Drawing.Size(244, 26);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemCustomerPhone)).TextSize = new System.Drawing.Size(79, 13);
+			this.layoutControlRecommendedDiscount.Control = this.textRecommendedDiscount;
+			resources.ApplyResources(this.layoutControlRecommendedDiscount, "layoutControlRecommendedDiscount");
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlRecommendedDiscount)).Location = new System.Drawing.Point(169, 50);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlRecommendedDiscount)).Name = "layoutControlRecommendedDiscount";
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlRecommendedDiscount)).Size = new System.Drawing.Size(155, 26);
+			this.layoutControlRecommendedDiscount.TextAlignMode = DevExpress.XtraLayout.TextAlignModeItem.AutoSize;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlRecommendedDiscount)).TextSize = new System.Drawing.Size(62, 13);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlRecommendedDiscount)).TextToControlDistance = 5;
+			this.layoutControlItemCallToCustomer.Control = this.buttonCallToCustomer;
+			resources.ApplyResources(this.layoutControlItemCallToCustomer, "layoutControlItemCallToCustomer");
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemCallToCustomer)).Location = new System.Drawing.Point(244, 24);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemCallToCustomer)).Name = "layoutControlItemCallToCustomer";
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemCallToCustomer)).Size = new System.Drawing.Size(85, 26);
+			this.layoutControlItemCallToCustomer.TextAlignMode = DevExpress.XtraLayout.TextAlignModeItem.AutoSize;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemCallToCustomer)).TextSize = new System.Drawing.Size(0, 0);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemCallToCustomer)).TextToControlDistance = 0;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemCallToCustomer)).TextVisible = false;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem33)).AppearanceItemCaption.Options.UseTextOptions = true;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem33)).AppearanceItemCaption.TextOptions.HAlignment = DevExpress.Utils.HorzAlignment.Far;
+			this.layoutControlItem33.Control = this.memoEditDeliveryComment;
+			resources.ApplyResources(this.layoutControlItem33, "layoutControlItem33");
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem33)).Location = new System.Drawing.Point(0, 111);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem33)).Name = "layoutControlItem33";
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem33)).Size = new System.Drawing.Size(490, 30);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem33)).TextSize = new System.Drawing.Size(79, 26);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemSurname)).AppearanceItemCaption.Options.UseTextOptions = true;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemSurname)).AppearanceItemCaption.TextOptions.HAlignment = DevExpress.Utils.HorzAlignment.Far;
+			this.layoutControlItemSurname.Control = this.textEditCustomerSurname;
+			resources.ApplyResources(this.layoutControlItemSurname, "layoutControlItemSurname");
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemSurname)).Location = new System.Drawing.Point(166, 0);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemSurname)).Name = "layoutControlItemSurname";
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemSurname)).Size = new System.Drawing.Size(149, 24);
+			this.layoutControlItemSurname.TextAlignMode = DevExpress.XtraLayout.TextAlignModeItem.AutoSize;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemSurname)).TextSize = new System.Drawing.Size(60, 13);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemSurname)).TextToControlDistance = 5;
+			this.layoutControlItem34.Control = this.buttonBlackList;
+			resources.ApplyResources(this.layoutControlItem34, "layoutControlItem34");
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem34)).Location = new System.Drawing.Point(329, 24);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem34)).Name = "layoutControlItem34";
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem34)).Size = new System.Drawing.Size(161, 26);
+			this.layoutControlItem34.TextAlignMode = DevExpress.XtraLayout.TextAlignModeItem.AutoSize;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem34)).TextSize = new System.Drawing.Size(0, 0);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem34)).TextToControlDistance = 0;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem34)).TextVisible = false;
+			this.layoutControlItem6.Control = this.completionMarketingSource;
+			resources.ApplyResources(this.layoutControlItem6, "layoutControlItem6");
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem6)).Location = new System.Drawing.Point(315, 0);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem6)).Name = "layoutControlItem6";
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem6)).Size = new System.Drawing.Size(175, 24);
+			this.layoutControlItem6.TextAlignMode = DevExpress.XtraLayout.TextAlignModeItem.AutoSize;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem6)).TextSize = new System.Drawing.Size(46, 13);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem6)).TextToControlDistance = 5;
+			this.layoutControlItem7.Control = this.buttonAdditionalInfo;
+			resources.ApplyResources(this.layoutControlItem7, "layoutControlItem7");
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem7)).Location = new System.Drawing.Point(324, 50);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem7)).Name = "layoutControlItem7";
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem7)).Size = new System.Drawing.Size(166, 26);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem7)).TextSize = new System.Drawing.Size(0, 0);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem7)).TextVisible = false;
+			this.toolTipController.SetAllowHtmlText(this.tableLayoutPanel1, ((DevExpress.Utils.DefaultBoolean)(resources.GetObject("tableLayoutPanel1.AllowHtmlText"))));
+			resources.ApplyResources(this.tableLayoutPanel1, "tableLayoutPanel1");
+			this.tableLayoutPanel1.Controls.Add(this.labelSubtotal, 0, 0);
+			this.tableLayoutPanel1.Controls.Add(this.labelSumWithoutDiscount, 1, 0);
+			this.tableLayoutPanel1.Controls.Add(this.labelDiscountType, 0, 1);
+			this.tableLayoutPanel1.Controls.Add(this.labelDiscountSum, 1, 1);
+			this.tableLayoutPanel1.Controls.Add(this.labelOrderSumText, 0, 2);
+			this.tableLayoutPanel1.Controls.Add(this.labelOrderChangeSum, 1, 3);
+			this.tableLayoutPanel1.Controls.Add(this.labelOrderChangeSumText, 0, 3);
+			this.tableLayoutPanel1.Controls.Add(this.labelOrderSum, 1, 2);
+			this.tableLayoutPanel1.Name = "tableLayoutPanel1";
+			this.labelSubtotal.Appearance.Font = ((System.Drawing.Font)(resources.GetObject("labelSubtotal.Appearance.Font")));
+			this.labelSubtotal.Appearance.Options.UseFont = true;
+			this.labelSubtotal.IndentBetweenImageAndText = 0;
+			resources.ApplyResources(this.labelSubtotal, "labelSubtotal");
+			this.labelSubtotal.Name = "labelSubtotal";
+			this.labelSumWithoutDiscount.Appearance.Font = ((System.Drawing.Font)(resources.GetObject("labelSumWithoutDiscount.Appearance.Font")));
+			this.labelSumWithoutDiscount.Appearance.Options.UseFont = true;
+			this.labelSumWithoutDiscount.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.bindingSource, "SumWithoutDiscountText", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
+			resources.ApplyResources(this.labelSumWithoutDiscount, "labelSumWithoutDiscount");
+			this.labelSumWithoutDiscount.Name = "labelSumWithoutDiscount";
+			this.labelDiscountType.Appearance.Font = ((System.Drawing.Font)(resources.GetObject("labelDiscountType.Appearance.Font")));
+			this.labelDiscountType.Appearance.Options.UseFont = true;
+			resources.ApplyResources(this.labelDiscountType, "labelDiscountType");
+			this.labelDiscountType.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.bindingSource, "DiscountTypeText", true));
+			this.labelDiscountType.Name = "labelDiscountType";
+			this.labelDiscountSum.Appearance.Font = ((System.Drawing.Font)(resources.GetObject("labelDiscountSum.Appearance.Font")));
+			this.labelDiscountSum.Appearance.Options.UseFont = true;
+			this.labelDiscountSum.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.bindingSource, "DiscountOrIncreaseSumText", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
+			resources.ApplyResources(this.labelDiscountSum, "labelDiscountSum");
+			this.labelDiscountSum.Name = "labelDiscountSum";
+			this.labelOrderSumText.Appearance.Font = ((System.Drawing.Font)(resources.GetObject("labelOrderSumText.Appearance.Font")));
+			this.labelOrderSumText.Appearance.Options.UseFont = true;
+			resources.ApplyResources(this.labelOrderSumText, "labelOrderSumText");
+			this.labelOrderSumText.Name = "labelOrderSumText";
+			this.labelOrderChangeSum.Appearance.Font = ((System.Drawing.Font)(resources.GetObject("labelOrderChangeSum.Appearance.Font")));
+			this.labelOrderChangeSum.Appearance.Options.UseFont = true;
+			this.labelOrderChangeSum.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.bindingSource, "OrderChangeSumText", true));
+			resources.ApplyResources(this.labelOrderChangeSum, "labelOrderChangeSum");
+			this.labelOrderChangeSum.Name = "labelOrderChangeSum";
+			this.labelOrderChangeSumText.Appearance.Font = ((System.Drawing.Font)(resources.GetObject("labelOrderChangeSumText.Appearance.Font")));
+			this.labelOrderChangeSumText.Appearance.Options.UseFont = true;
+			this.labelOrderChangeSumText.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.bindingSource, "OrderChangeSumLabelText", true));
+			resources.ApplyResources(this.labelOrderChangeSumText, "labelOrderChangeSumText");
+			this.labelOrderChangeSumText.Name = "labelOrderChangeSumText";
+			this.labelOrderSum.Appearance.Font = ((System.Drawing.Font)(resources.GetObject("labelOrderSum.Appearance.Font")));
+			this.labelOrderSum.Appearance.Options.UseFont = true;
+			this.labelOrderSum.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.bindingSource, "OrderSumText", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
+			resources.ApplyResources(this.labelOrderSum, "labelOrderSum");
+			this.labelOrderSum.Name = "labelOrderSum";
+			this.toolTipController.SetAllowHtmlText(this.panelOrder, ((DevExpress.Utils.DefaultBoolean)(resources.GetObject("panelOrder.AllowHtmlText"))));
+			this.panelOrder.BorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
+			this.panelOrder.Controls.Add(this.splitContainerDeliveryDataItemsPaymentHistoryPreferred);
+			resources.ApplyResources(this.panelOrder, "panelOrder");
+			this.panelOrder.Name = "panelOrder";
+			resources.ApplyResources(this.splitContainerDeliveryDataItemsPaymentHistoryPreferred, "splitContainerDeliveryDataItemsPaymentHistoryPreferred");
+			this.splitContainerDeliveryDataItemsPaymentHistoryPreferred.Name = "splitContainerDeliveryDataItemsPaymentHistoryPreferred";
+			this.splitContainerDeliveryDataItemsPaymentHistoryPreferred.Panel1.Controls.Add(this.layoutControl2);
+			this.splitContainerDeliveryDataItemsPaymentHistoryPreferred.Panel2.Controls.Add(this.lcCustomerOpinion);
+			this.splitContainerDeliveryDataItemsPaymentHistoryPreferred.Panel2.Controls.Add(this.lcHistoryPreferred);
+			this.splitContainerDeliveryDataItemsPaymentHistoryPreferred.Panel2.MinSize = 173;
+			this.splitContainerDeliveryDataItemsPaymentHistoryPreferred.SplitterPosition = 940;
+			((DevExpress.XtraEditors.GroupControl)(this.splitContainerDeliveryDataItemsPaymentHistoryPreferred)).ToolTipController = this.toolTipController.DefaultController;
+			this.layoutControl2.AllowCustomization = false;
+			this.layoutControl2.Controls.Add(this.loyaltySuggestionsGroupBox);
+			this.layoutControl2.Controls.Add(this.groupDelivery);
+			this.layoutControl2.Controls.Add(this.groupPaymentDiscount);
+			this.layoutControl2.Controls.Add(this.groupControlItems);
+			this.layoutControl2.Controls.Add(this.groupControlClient);
+			resources.ApplyResources(this.layoutControl2, "layoutControl2");
+			this.layoutControl2.Name = "layoutControl2";
+			this.layoutControl2.OptionsCustomizationForm.DesignTimeCustomizationFormPositionAndSize = new System.Drawing.Rectangle(736, 444, 250, 350);
+			this.layoutControl2.Root = this.layoutControlGroup3;
+			this.loyaltySuggestionsGroupBox.Controls.Add(this.dynamicBraratroCard5Panel);
+			this.loyaltySuggestionsGroupBox.Controls.Add(this.comboListButton);
+			resources.ApplyResources(this.loyaltySuggestionsGroupBox, "loyaltySuggestionsGroupBox");
+			this.loyaltySuggestionsGroupBox.Name = "loyaltySuggestionsGroupBox";
+			this.loyaltySuggestionsGroupBox.ToolTipController = this.toolTipController.DefaultController;
+			this.toolTipController.SetAllowHtmlText(this.dynamicBraratroCard5Panel, ((DevExpress.Utils.DefaultBoolean)(resources.GetObject("dynamicBraratroCard5Panel.AllowHtmlText"))));
+			resources.ApplyResources(this.dynamicBraratroCard5Panel, "dynamicBraratroCard5Panel");
+			this.dynamicBraratroCard5Panel.Name = "dynamicBraratroCard5Panel";
+			this.dynamicBraratroCard5Panel.ShowCombos = false;
+			this.dynamicBraratroCard5Panel.Supported = false;
+			((DevExpress.XtraEditors.BaseStyleControl)(this.comboListButton)).Appearance.Font = ((System.Drawing.Font)(resources.GetObject("comboListButton.Appearance.Font")));
+			((DevExpress.XtraEditors.BaseStyleControl)(this.comboListButton)).Appearance.Options.UseFont = true;
+			((DevExpress.XtraEditors.BaseStyleControl)(this.comboListButton)).Appearance.Options.UseTextOptions = true;
+			((DevExpress.XtraEditors.BaseStyleControl)(this.comboListButton)).Appearance.TextOptions.WordWrap = DevExpress.Utils.WordWrap.Wrap;
+			resources.ApplyResources(this.comboListButton, "comboListButton");
+			this.comboListButton.Name = "comboListButton";
+			this.comboListButton.CheckedChanged += new System.EventHandler(this.comboListButton_CheckedChanged);
+			this.groupDelivery.Controls.Add(this.layoutControlDelivery);
+			resources.ApplyResources(this.groupDelivery, "groupDelivery");
+			this.groupDelivery.Name = "groupDelivery";
+			this.groupDelivery.ToolTipController = this.toolTipController.DefaultController;
+			this.layoutControlDelivery.AllowCustomization = false;
+			this.layoutControlDelivery.Controls.Add(this.buttonAssignDeliveryTerminal);
+			this.layoutControlDelivery.Controls.Add(this.buttonDeliveryRegionsMap);
+			this.layoutControlDelivery.Controls.Add(this.gridLookUpEditStreetAddress);
+			this.layoutControlDelivery.Controls.Add(this.brarovoCompletionRegion);
+			this.layoutControlDelivery.Controls.Add(this.textEditDeliveryLine1);
+			this.layoutControlDelivery.Controls.Add(this.textEditDeliveryBuilding);
+			this.layoutControlDelivery.Controls.Add(this.memoEditDeliveryAddressComment);
+			this.layoutControlDelivery.Controls.Add(this.textEditDeliveryFlat);
+			this.layoutControlDelivery.Controls.Add(this.textEditDeliveryEntrance);
+			this.layoutControlDelivery.Controls.Add(this.textEditDeliveryDoorphone);
+			this.layoutControlDelivery.Controls.Add(this.textEditDeliveryHouse);
+			this.layoutControlDelivery.Controls.Add(this.dateEditDeliveryDate);
+			this.layoutControlDelivery.Controls.Add(this.timeEditDeliveryTime);
+			this.layoutControlDelivery.Controls.Add(this.textEditDeliveryFloor);
+			this.layoutControlDelivery.Controls.Add(this.textEditDeliveryDuration);
+			this.layoutControlDelivery.Controls.Add(this.memoEditAddressDetails);
+			resources.ApplyResources(this.layoutControlDelivery, "layoutControlDelivery");
+			this.layoutControlDelivery.Name = "layoutControlDelivery";
+			this.layoutControlDelivery.OptionsCustomizationForm.DesignTimeCustomizationFormPositionAndSize = new System.Drawing.Rectangle(1090, 267, 377, 506);
+			this.layoutControlDelivery.OptionsFocus.EnableAutoTabOrder = false;
+			this.layoutControlDelivery.OptionsItemText.TextAlignMode = DevExpress.XtraLayout.TextAlignMode.AlignInGroups;
+			this.layoutControlDelivery.OptionsView.AutoSizeInLayoutControl = DevExpress.XtraLayout.AutoSizeModes.UseMinAndMaxSize;
+			this.layoutControlDelivery.OptionsView.ControlDefaultMaxSizeCalcMode = DevExpress.XtraLayout.ControlMaxSizeCalcMode.UseControlMaximumSizeIfNotZero;
+			this.layoutControlDelivery.Root = this.layoutControlGroupDelivery;
+			resources.ApplyResources(this.buttonAssignDeliveryTerminal, "buttonAssignDeliveryTerminal");
+			this.buttonAssignDeliveryTerminal.Name = "buttonAssignDeliveryTerminal";
+			((DevExpress.XtraEditors.BaseControl)(this.buttonAssignDeliveryTerminal)).StyleController = this.layoutControlDelivery;
+			resources.ApplyResources(this.buttonDeliveryRegionsMap, "buttonDeliveryRegionsMap");
+			this.buttonDeliveryRegionsMap.Name = "buttonDeliveryRegionsMap";
+			((DevExpress.XtraEditors.BaseControl)(this.buttonDeliveryRegionsMap)).StyleController = this.layoutControlDelivery;
+			this.gridLookUpEditStreetAddress.DataBindings.Add(new System.Windows.Forms.Binding("EditValue", this.bindingSource, "DeliveryStreetAddress", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
+			resources.ApplyResources(this.gridLookUpEditStreetAddress, "gridLookUpEditStreetAddress");
+			this.gridLookUpEditStreetAddress.Name = "gridLookUpEditStreetAddress";
+			this.gridLookUpEditStreetAddress.Properties.AllowNullInput = DevExpress.Utils.DefaultBoolean.True;
+			this.gridLookUpEditStreetAddress.Properties.BestFitMode = DevExpress.XtraEditors.Controls.BestFitMode.BestFitResizePopup;
+			this.gridLookUpEditStreetAddress.Properties.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[] {
+            new DevExpress.XtraEditors.Controls.EditorButton(((DevExpress.XtraEditors.Controls.ButtonPredefines)(resources.GetObject("gridLookUpEditStreetAddress.Properties.Buttons"))))});
+			this.gridLookUpEditStreetAddress.Properties.DataSource = this.deliveryStreetAddressesBindingSource;
+			this.gridLookUpEditStreetAddress.Properties.DisplayMember = "Text";
+			this.gridLookUpEditStreetAddress.Properties.ImmediatePopup = true;
+			this.gridLookUpEditStreetAddress.Properties.NullText = resources.GetString("gridLookUpEditStreetAddress.Properties.NullText");
+			this.gridLookUpEditStreetAddress.Properties.PopupFilterMode = DevExpress.XtraEditors.PopupFilterMode.StartsWith;
+			this.gridLookUpEditStreetAddress.Properties.ShowFooter = false;
+			this.gridLookUpEditStreetAddress.Properties.TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.Standard;
+			this.gridLookUpEditStreetAddress.Properties.View = this.gridViewStreetAddress;
+			((DevExpress.XtraEditors.BaseControl)(this.gridLookUpEditStreetAddress)).StyleController = this.layoutControlDelivery;
+			this.deliveryStreetAddressesBindingSource.DataMember = "DeliveryStreetAddresses";
+			this.deliveryStreetAddressesBindingSource.DataSource = this.bindingSource;
+			this.gridViewStreetAddress.Columns.AddRange(new DevExpress.XtraGrid.Columns.GridColumn[] {
+            this.colStreetAddressIndex,
+            this.colStreetAddressName,
+            this.colStreetAddressCity,
+            this.colStreetAddressBuildings});
+			this.gridViewStreetAddress.FocusRectStyle = DevExpress.XtraGrid.Views.Grid.DrawFocusRectStyle.RowFullFocus;
+			this.gridViewStreetAddress.Name = "gridViewStreetAddress";
+			this.gridViewStreetAddress.OptionsBehavior.Editable = false;
+			this.gridViewStreetAddress.OptionsSelection.EnableAppearanceFocusedCell = false;
+			this.gridViewStreetAddress.OptionsView.ShowAutoFilterRow = true;
+			this.gridViewStreetAddress.OptionsView.ShowGroupPanel = false;
+			this.gridViewStreetAddress.OptionsView.ShowIndicator = false;
+			resources.ApplyResources(this.colStreetAddressIndex, "colStreetAddressIndex");
+			this.colStreetAddressIndex.FieldName = "Index";
+			this.colStreetAddressIndex.Name = "colStreetAddressIndex";
+			resources.ApplyResources(this.colStreetAddressName, "colStreetAddressName");
+			this.colStreetAddressName.FieldName = "DropdownText";
+			this.colStreetAddressName.Name = "colStreetAddressName";
+			resources.ApplyResources(this.colStreetAddressCity, "colStreetAddressCity");
+			this.colStreetAddressCity.FieldName = "City";
+			this.colStreetAddressCity.Name = "colStreetAddressCity";
+			resources.ApplyResources(this.colStreetAddressBuildings, "colStreetAddressBuildings");
+			this.colStreetAddressBuildings.FieldName = "HousesRange";
+			this.colStreetAddressBuildings.Name = "colStreetAddressBuildings";
+			this.brarovoCompletionRegion.DataBindings.Add(new System.Windows.Forms.Binding("EditValue", this.bindingSource, "DeliveryRegion", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
+			this.brarovoCompletionRegion.EnterMoveNextControl = true;
+			resources.ApplyResources(this.brarovoCompletionRegion, "brarovoCompletionRegion");
+			this.brarovoCompletionRegion.Name = "brarovoCompletionRegion";
+			this.brarovoCompletionRegion.Properties.AddIfNotExists = false;
+			this.brarovoCompletionRegion.Properties.AllowNullInput = DevExpress.Utils.DefaultBoolean.True;
+			this.brarovoCompletionRegion.Properties.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[] {
+            new DevExpress.XtraEditors.Controls.EditorButton(((DevExpress.XtraEditors.Controls.ButtonPredefines)(resources.GetObject("brarovoCompletionRegion.Properties.Buttons")))),
+            new DevExpress.XtraEditors.Controls.EditorButton(((DevExpress.XtraEditors.Controls.ButtonPredefines)(resources.GetObject("brarovoCompletionRegion.Properties.Buttons1"))), resources.GetString("brarovoCompletionRegion.Properties.Buttons2"), ((int)(resources.GetObject("brarovoCompletionRegion.Properties.Buttons3"))), ((bool)(resources.GetObject("brarovoCompletionRegion.Properties.Buttons4"))), ((bool)(resources.GetObject("brarovoCompletionRegion.Properties.Buttons5"))), ((bool)(resources.GetObject("brarovoCompletionRegion.Properties.Buttons6"))), ((DevExpress.XtraEditors.ImageLocation)(resources.GetObject("brarovoCompletionRegion.Properties.Buttons7"))), ((System.Drawing.Image)(resources.GetObject("brarovoCompletionRegion.Properties.Buttons8"))), new DevExpress.Utils.KeyShortcut(System.Windows.Forms.Keys.None), brarovoCompletionRegion_Properties_Buttons_serializableAppearance, resources.GetString("brarovoCompletionRegion.Properties.Buttons9"), resources.GetObject("brarovoCompletionRegion.Properties.Buttons10"), ((DevExpress.Utils.SuperToolTip)(resources.GetObject("brarovoCompletionRegion.Properties.Buttons11"))), ((bool)(resources.GetObject("brarovoCompletionRegion.Properties.Buttons12"))))});
+			this.brarovoCompletionRegion.Properties.CurrentObject = null;
+			this.brarovoCompletionRegion.Properties.DataModel = null;
+			this.brarovoCompletionRegion.Properties.DropDownRows = 13;
+			this.brarovoCompletionRegion.Properties.ExactNameDeletedITemsShow = true;
+			this.brarovoCompletionRegion.Properties.FirstColumnWidth = 20;
+			this.brarovoCompletionRegion.Properties.HotTrackItems = false;
+			this.brarovoCompletionRegion.Properties.ImmediatePopup = true;
+			this.brarovoCompletionRegion.Properties.NullText = resources.GetString("brarovoCompletionRegion.Properties.NullText");
+			this.brarovoCompletionRegion.Properties.ShowAddButton = true;
+			this.brarovoCompletionRegion.Properties.ShowEditButton = true;
+			this.brarovoCompletionRegion.Properties.ShowFooter = false;
+			this.brarovoCompletionRegion.Properties.ShowHeader = false;
+			this.brarovoCompletionRegion.Properties.ShowPopupShadow = false;
+			this.brarovoCompletionRegion.Properties.SortData = true;
+			this.brarovoCompletionRegion.Properties.TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.Standard;
+			this.brarovoCompletionRegion.Properties.ValidateOnEnterKey = true;
+			((DevExpress.XtraEditors.BaseControl)(this.brarovoCompletionRegion)).StyleController = this.layoutControlDelivery;
+			this.textEditDeliveryLine1.DataBindings.Add(new System.Windows.Forms.Binding("EditValue", this.bindingSource, "DeliveryStreetAddress", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
+			resources.ApplyResources(this.textEditDeliveryLine1, "textEditDeliveryLine1");
+			this.textEditDeliveryLine1.Name = "textEditDeliveryLine1";
+			this.textEditDeliveryLine1.Properties.AllowFocused = false;
+			this.textEditDeliveryLine1.Properties.Appearance.BackColor = ((System.Drawing.Color)(resources.GetObject("textEditDeliveryLine1.Properties.Appearance.BackColor")));
+			this.textEditDeliveryLine1.Properties.Appearance.Options.UseBackColor = true;
+			this.textEditDeliveryLine1.Properties.ReadOnly = true;
+			((DevExpress.XtraEditors.BaseControl)(this.textEditDeliveryLine1)).StyleController = this.layoutControlDelivery;
+			this.textEditDeliveryBuilding.DataBindings.Add(new System.Windows.Forms.Binding("EditValue", this.bindingSource, "DeliveryBuilding", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
+			resources.ApplyResources(this.textEditDeliveryBuilding, "textEditDeliveryBuilding");
+			this.textEditDeliveryBuilding.Name = "textEditDeliveryBuilding";
+			((DevExpress.XtraEditors.BaseControl)(this.textEditDeliveryBuilding)).StyleController = this.layoutControlDelivery;
+			this.memoEditDeliveryAddressComment.DataBindings.Add(new System.Windows.Forms.Binding("EditValue", this.bindingSource, "DeliveryAddressComment", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
+			resources.ApplyResources(this.memoEditDeliveryAddressComment, "memoEditDeliveryAddressComment");
+			this.memoEditDeliveryAddressComment.Name = "memoEditDeliveryAddressComment";
+			((DevExpress.XtraEditors.BaseControl)(this.memoEditDeliveryAddressComment)).StyleController = this.layoutControlDelivery;
+			this.textEditDeliveryFlat.DataBindings.Add(new System.Windows.Forms.Binding("EditValue", this.bindingSource, "DeliveryFlat", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
+			resources.ApplyResources(this.textEditDeliveryFlat, "textEditDeliveryFlat");
+			this.textEditDeliveryFlat.Name = "textEditDeliveryFlat";
+			((DevExpress.XtraEditors.BaseControl)(this.textEditDeliveryFlat)).StyleController = this.layoutControlDelivery;
+			this.textEditDeliveryEntrance.DataBindings.Add(new System.Windows.Forms.Binding("EditValue", this.bindingSource, "DeliveryEntrance", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
+			resources.ApplyResources(this.textEditDeliveryEntrance, "textEditDeliveryEntrance");
+			this.textEditDeliveryEntrance.Name = "textEditDeliveryEntrance";
+			((DevExpress.XtraEditors.BaseControl)(this.textEditDeliveryEntrance)).StyleController = this.layoutControlDelivery;
+			this.textEditDeliveryDoorphone.DataBindings.Add(new System.Windows.Forms.Binding("EditValue", this.bindingSource, "DeliveryDoorphone", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
+			resources.ApplyResources(this.textEditDeliveryDoorphone, "textEditDeliveryDoorphone");
+			this.textEditDeliveryDoorphone.Name = "textEditDeliveryDoorphone";
+			((DevExpress.XtraEditors.BaseControl)(this.textEditDeliveryDoorphone)).StyleController = this.layoutControlDelivery;
+			this.textEditDeliveryHouse.DataBindings.Add(new System.Windows.Forms.Binding("EditValue", this.bindingSource, "DeliveryHouse", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
+			resources.ApplyResources(this.textEditDeliveryHouse, "textEditDeliveryHouse");
+			this.textEditDeliveryHouse.Name = "textEditDeliveryHouse";
+			((DevExpress.XtraEditors.BaseControl)(this.textEditDeliveryHouse)).StyleController = this.layoutControlDelivery;
+			this.dateEditDeliveryDate.DataBindings.Add(new System.Windows.Forms.Binding("EditValue", this.bindingSource, "DeliveryDate", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
+			resources.ApplyResources(this.dateEditDeliveryDate, "dateEditDeliveryDate");
+			this.dateEditDeliveryDate.Name = "dateEditDeliveryDate";
+			this.dateEditDeliveryDate.Properties.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[] {
+            new DevExpress.XtraEditors.Controls.EditorButton(((DevExpress.XtraEditors.Controls.ButtonPredefines)(resources.GetObject("dateEditDeliveryDate.Properties.Buttons"))))});
+			this.dateEditDeliveryDate.Properties.CalendarTimeProperties.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[] {
+            new DevExpress.XtraEditors.Controls.EditorButton()});
+			((DevExpress.XtraEditors.BaseControl)(this.dateEditDeliveryDate)).StyleController = this.layoutControlDelivery;
+			this.timeEditDeliveryTime.DataBindings.Add(new System.Windows.Forms.Binding("EditValue", this.bindingSource, "DeliveryTime", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
+			resources.ApplyResources(this.timeEditDeliveryTime, "timeEditDeliveryTime");
+			this.timeEditDeliveryTime.Name = "timeEditDeliveryTime";
+			this.timeEditDeliveryTime.Properties.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[] {
+            new DevExpress.XtraEditors.Controls.EditorButton()});
+			this.timeEditDeliveryTime.Properties.DisplayFormat.FormatString = "HH:mm";
+			this.timeEditDeliveryTime.Properties.DisplayFormat.FormatType = DevExpress.Utils.FormatType.DateTime;
+			this.timeEditDeliveryTime.Properties.EditFormat.FormatString = "HH:mm";
+			this.timeEditDeliveryTime.Properties.EditFormat.FormatType = DevExpress.Utils.FormatType.DateTime;
+			this.timeEditDeliveryTime.Properties.Mask.EditMask = resources.GetString("timeEditDeliveryTime.Properties.Mask.EditMask");
+			((DevExpress.XtraEditors.BaseControl)(this.timeEditDeliveryTime)).StyleController = this.layoutControlDelivery;
+			this.textEditDeliveryFloor.DataBindings.Add(new System.Windows.Forms.Binding("EditValue", this.bindingSource, "DeliveryFloor", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
+			resources.ApplyResources(this.textEditDeliveryFloor, "textEditDeliveryFloor");
+			this.textEditDeliveryFloor.Name = "textEditDeliveryFloor";
+			((DevExpress.XtraEditors.BaseControl)(this.textEditDeliveryFloor)).StyleController = this.layoutControlDelivery;
+			this.textEditDeliveryDuration.DataBindings.Add(new System.Windows.Forms.Binding("EditValue", this.bindingSource, "TimeLeftTillDeliveryInMinutes", true));
+			resources.ApplyResources(this.textEditDeliveryDuration, "textEditDeliveryDuration");
+			this.textEditDeliveryDuration.Name = "textEditDeliveryDuration";
+			this.textEditDeliveryDuration.Properties.ReadOnly = true;
+			((DevExpress.XtraEditors.BaseControl)(this.textEditDeliveryDuration)).StyleController = this.layoutControlDelivery;
+			this.memoEditAddressDetails.DataBindings.Add(new System.Windows.Forms.Binding("EditValue", this.bindingSource, "DeliveryHouse", true));
+			resources.ApplyResources(this.memoEditAddressDetails, "memoEditAddressDetails");
+			((DevExpress.XtraEditors.BaseEdit)(this.memoEditAddressDetails)).MenuManager = this.barManager;
+			this.memoEditAddressDetails.Name = "memoEditAddressDetails";
+			((DevExpress.XtraEditors.BaseControl)(this.memoEditAddressDetails)).StyleController = this.layoutControlDelivery;
+			resources.ApplyResources(this.layoutControlGroupDelivery, "layoutControlGroupDelivery");
+			this.layoutControlGroupDelivery.Items.AddRange(new DevExpress.XtraLayout.BaseLayoutItem[] {
+            this.layoutControlItemDeliveryTime,
+            this.layoutControlItemDeliveryDate,
+            this.layoutControlItemStreetAddressName,
+            this.layoutControlItemRegion,
+            this.layoutControlItemAddressAdditionalInfo,
+            this.layoutControlItemDoorphone,
+            this.layoutControlItem26,
+            this.layoutControlItemDeliveryDuration,
+            this.emptySpaceItem16,
+            this.emptySpaceItem17,
+            this.emptySpaceItem18,
+            this.layoutControlItem30,
+            this.layoutControlItemAddressDetails,
+            this.layoutControlItemFlat,
+            this.layoutControlItemHouse,
+            this.layoutControlItemBuilding,
+            this.layoutControlItemEntrance,
+            this.emptySpaceItem19,
+            this.layoutControlItemFloor,
+            this.emptySpaceItem20,
+            this.layoutControlItemLine1,
+            this.emptySpaceItem15});
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlGroupDelivery)).Location = new System.Drawing.Point(0, 0);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlGroupDelivery)).Name = "Root";
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlGroupDelivery)).Size = new System.Drawing.Size(551, 206);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlGroupDelivery)).TextVisible = false;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemDeliveryTime)).AppearanceItemCaption.Options.UseTextOptions = true;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemDeliveryTime)).AppearanceItemCaption.TextOptions.HAlignment = DevExpress.Utils.HorzAlignment.Far;
+			this.layoutControlItemDeliveryTime.Control = this.timeEditDeliveryTime;
+			resources.ApplyResources(this.layoutControlItemDeliveryTime, "layoutControlItemDeliveryTime");
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemDeliveryTime)).Location = new System.Drawing.Point(0, 0);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemDeliveryTime)).Name = "layoutControlItemDeliveryTime";
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemDeliveryTime)).Size = new System.Drawing.Size(129, 24);
+			this.layoutControlItemDeliveryTime.TextAlignMode = DevExpress.XtraLayout.TextAlignModeItem.CustomSize;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemDeliveryTime)).TextSize = new System.Drawing.Size(65, 13);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemDeliveryTime)).TextToControlDistance = 5;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemDeliveryDate)).AppearanceItemCaption.Options.UseTextOptions = true;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemDeliveryDate)).AppearanceItemCaption.TextOptions.HAlignment = DevExpress.Utils.HorzAlignment.Far;
+			this.layoutControlItemDeliveryDate.Control = this.dateEditDeliveryDate;
+			resources.ApplyResources(this.layoutControlItemDeliveryDate, "layoutControlItemDeliveryDate");
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemDeliveryDate)).Location = new System.Drawing.Point(286, 0);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemDeliveryDate)).Name = "layoutControlItemDeliveryDate";
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemDeliveryDate)).Size = new System.Drawing.Size(245, 24);
+			this.layoutControlItemDeliveryDate.TextAlignMode = DevExpress.XtraLayout.TextAlignModeItem.AutoSize;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemDeliveryDate)).TextSize = new System.Drawing.Size(30, 13);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemDeliveryDate)).TextToControlDistance = 5;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemStreetAddressName)).AppearanceItemCaption.Options.UseTextOptions = true;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemStreetAddressName)).AppearanceItemCaption.TextOptions.HAlignment = DevExpress.Utils.HorzAlignment.Far;
+			this.layoutControlItemStreetAddressName.Control = this.gridLookUpEditStreetAddress;
+			resources.ApplyResources(this.layoutControlItemStreetAddressName, "layoutControlItemStreetAddressName");
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemStreetAddressName)).Location = new System.Drawing.Point(0, 48);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemStreetAddressName)).Name = "layoutControlItemStreetAddressName";
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemStreetAddressName)).Size = new System.Drawing.Size(274, 24);
+			this.layoutControlItemStreetAddressName.TextAlignMode = DevExpress.XtraLayout.TextAlignModeItem.CustomSize;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemStreetAddressName)).TextSize = new System.Drawing.Size(65, 13);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemStreetAddressName)).TextToControlDistance = 5;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemRegion)).AppearanceItemCaption.Options.UseTextOptions = true;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemRegion)).AppearanceItemCaption.TextOptions.HAlignment = DevExpress.Utils.HorzAlignment.Far;
+			this.layoutControlItemRegion.Control = this.brarovoCompletionRegion;
+			resources.ApplyResources(this.layoutControlItemRegion, "layoutControlItemRegion");
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemRegion)).Location = new System.Drawing.Point(0, 130);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemRegion)).Name = "layoutControlItemRegion";
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemRegion)).Size = new System.Drawing.Size(204, 26);
+			this.layoutControlItemRegion.TextAlignMode = DevExpress.XtraLayout.TextAlignModeItem.CustomSize;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemRegion)).TextSize = new System.Drawing.Size(65, 13);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemRegion)).TextToControlDistance = 5;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemAddressAdditionalInfo)).AppearanceItemCaption.Options.UseTextOptions = true;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemAddressAdditionalInfo)).AppearanceItemCaption.TextOptions.HAlignment = DevExpress.Utils.HorzAlignment.Far;
+			this.layoutControlItemAddressAdditionalInfo.Control = this.memoEditDeliveryAddressComment;
+			resources.ApplyResources(this.layoutControlItemAddressAdditionalInfo, "layoutControlItemAddressAdditionalInfo");
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemAddressAdditionalInfo)).Location = new System.Drawing.Point(0, 156);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemAddressAdditionalInfo)).Name = "layoutControlItemAddressAdditionalInfo";
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemAddressAdditionalInfo)).Size = new System.Drawing.Size(531, 30);
+			this.layoutControlItemAddressAdditionalInfo.TextAlignMode = DevExpress.XtraLayout.TextAlignModeItem.CustomSize;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemAddressAdditionalInfo)).TextSize = new System.Drawing.Size(65, 26);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemAddressAdditionalInfo)).TextToControlDistance = 5;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemDoorphone)).AppearanceItemCaption.Options.UseTextOptions = true;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemDoorphone)).AppearanceItemCaption.TextOptions.HAlignment = DevExpress.Utils.HorzAlignment.Far;
+			this.layoutControlItemDoorphone.Control = this.textEditDeliveryDoorphone;
+			resources.ApplyResources(this.layoutControlItemDoorphone, "layoutControlItemDoorphone");
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemDoorphone)).Location = new System.Drawing.Point(422, 106);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemDoorphone)).Name = "layoutControlItemDoorphone";
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemDoorphone)).Size = new System.Drawing.Size(109, 24);
+			this.layoutControlItemDoorphone.TextAlignMode = DevExpress.XtraLayout.TextAlignModeItem.AutoSize;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemDoorphone)).TextSize = new System.Drawing.Size(50, 13);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemDoorphone)).TextToControlDistance = 5;
+			this.layoutControlItem26.Control = this.buttonAssignDeliveryTerminal;
+			resources.ApplyResources(this.layoutControlItem26, "layoutControlItem26");
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem26)).Location = new System.Drawing.Point(298, 130);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem26)).Name = "layoutControlItem26";
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem26)).Size = new System.Drawing.Size(233, 26);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem26)).TextSize = new System.Drawing.Size(0, 0);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem26)).TextVisible = false;
+			this.layoutControlItemDeliveryDuration.Control = this.textEditDeliveryDuration;
+			resources.ApplyResources(this.layoutControlItemDeliveryDuration, "layoutControlItemDeliveryDuration");
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemDeliveryDuration)).Location = new System.Drawing.Point(139, 0);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemDeliveryDuration)).Name = "layoutControlItemDeliveryDuration";
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemDeliveryDuration)).Padding = new DevExpress.XtraLayout.Utils.Padding(3, 2, 2, 2);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemDeliveryDuration)).Size = new System.Drawing.Size(137, 24);
+			this.layoutControlItemDeliveryDuration.TextAlignMode = DevExpress.XtraLayout.TextAlignModeItem.AutoSize;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemDeliveryDuration)).TextSize = new System.Drawing.Size(77, 13);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemDeliveryDuration)).TextToControlDistance = 5;
+			this.emptySpaceItem16.AllowHotTrack = false;
+			resources.ApplyResources(this.emptySpaceItem16, "emptySpaceItem16");
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.emptySpaceItem16)).Location = new System.Drawing.Point(407, 106);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.emptySpaceItem16)).Name = "emptySpaceItem16";
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.emptySpaceItem16)).Size = new System.Drawing.Size(15, 24);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.emptySpaceItem16)).TextSize = new System.Drawing.Size(0, 0);
+			this.emptySpaceItem17.AllowHotTrack = false;
+			resources.ApplyResources(this.emptySpaceItem17, "emptySpaceItem17");
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.emptySpaceItem17)).Location = new System.Drawing.Point(276, 0);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.emptySpaceItem17)).Name = "emptySpaceItem17";
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.emptySpaceItem17)).Size = new System.Drawing.Size(10, 24);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.emptySpaceItem17)).TextSize = new System.Drawing.Size(0, 0);
+			this.emptySpaceItem18.AllowHotTrack = false;
+			resources.ApplyResources(this.emptySpaceItem18, "emptySpaceItem18");
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.emptySpaceItem18)).Location = new System.Drawing.Point(129, 0);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.emptySpaceItem18)).Name = "emptySpaceItem18";
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.emptySpaceItem18)).Size = new System.Drawing.Size(10, 24);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.emptySpaceItem18)).TextSize = new System.Drawing.Size(0, 0);
+			this.layoutControlItem30.Control = this.buttonDeliveryRegionsMap;
+			resources.ApplyResources(this.layoutControlItem30, "layoutControlItem30");
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem30)).Location = new System.Drawing.Point(204, 130);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem30)).Name = "layoutControlItem30";
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem30)).Size = new System.Drawing.Size(94, 26);
+			this.layoutControlItem30.TextAlignMode = DevExpress.XtraLayout.TextAlignModeItem.AutoSize;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem30)).TextSize = new System.Drawing.Size(0, 0);
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem30)).TextToControlDistance = 0;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItem30)).TextVisible = false;
+			((DevExpress.XtraLayout.BaseLayoutItem)(this.layoutControlItemAddressDetails)).AppearanceItemCaption.Options.UseTextOptions = true;
+		}
+	}
+}
