@@ -15,7 +15,6 @@ using Brarovo.UI.Common;
 using Brarovo.UI.Common.Controllers;
 using Brarovo.UI.Common.Helpers;
 using Quarimex.Pos.Contracts.Data;
-using Brarovo.Plugin.Delivery.DeliveryTerminals;
 using Brarovo.Common.DeliveryRestrictions.Restrictions;
 using Brarovo.Plugin.Delivery.Discounts;
 using Brarovo.Plugin.Delivery.BraratroCard5;

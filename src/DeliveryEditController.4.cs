@@ -23,13 +23,11 @@ using Brarovo.UI.Common.Controllers;
 using Brarovo.UI.Common.Helpers;
 using Brarovo.UI.Common.Repository;
 
-using Message = Brarovo.Plugin.Delivery.Communication.Message;
 using Resources = Brarovo.GuiCommon.Properties.Resources;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Modifiers;
 using Brarovo.Plugin.Delivery.Delivery;
 using Brarovo.Plugin.Delivery.DeliveryEditor.PrintedOrderItemDeletion;
-using Brarovo.Plugin.Delivery.DeliveryTerminals;
 
 using ShellServiceCommon;
 using Brarovo.CommandStreaming.PosCommands;

@@ -7,11 +7,9 @@ using Brarovo.Data;
 using Brarovo.Framework.Attributes.JetBrains;
 using Brarovo.Framework.Common;
 using Brarovo.Framework.Common.Phone;
-using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.DeliveryFields;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.CustomerOpinion;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords;
 using Brarovo.Plugin.Delivery.IikoCard5;
-using Brarovo.Plugin.Delivery.IikoCard5.Notifications;
 using Brarovo.Plugin.Delivery.Properties;
 using Brarovo.UI.Common.Controllers;
 using Brarovo.UI.Common.Helpers;
@@ -20,7 +18,6 @@ using Brarovo.UI.Messaging;
 using Brarovo.UI.Pbx;
 using Brarovo.UI.Pbx.Outgoing;
 using Brarovo.UI.Pbx.PbxSettings;
-using DeliveryOrderItem = Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords.DeliveryOrderItem;
 using System.Globalization;
 
 namespace Brarovo.Plugin.Delivery
@@ -61,7 +58,7 @@ namespace Brarovo.Plugin.Delivery
             }
             try
             {
-                var request = new Corpit.Pos.Contracts.Data.Guests.RegisterGuestRequest
+                var request = new Quarimex.Pos.Contracts.Data.Guests.RegisterGuestRequest
                 {
                     Name = record.CustomerName,
                     Surname = record.CustomerSurname,

@@ -12,7 +12,6 @@ using Brarovo.Common.WinForms.Editors;
 using Brarovo.Data;
 using Brarovo.Delivery;
 using Brarovo.Framework.Common;
-using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Controls;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.History;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Products;

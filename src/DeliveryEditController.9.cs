@@ -10,8 +10,6 @@ using Brarovo.Common.Services.DeliveryServices.Restrictions;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.History;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords;
-using Brarovo.Plugin.Delivery.Delivery.View.OrdersViewModels;
-using Brarovo.Plugin.Delivery.DeliveryTerminals;
 using Brarovo.Plugin.Delivery.Properties;
 using Brarovo.UI.BRD.Deliveries.Delivery.View;
 using Brarovo.UI.BRDCustomers.Customers.BlackList;
@@ -26,8 +24,6 @@ using Brarovo.Framework.Attributes.Localization;
 using Brarovo.Framework.Common;
 using Brarovo.Plugin.Delivery;
 using Brarovo.Plugin.Delivery.Delivery;
-using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Actions.Products;
-using Brarovo.Plugin.Delivery.Delivery.View;
 
 // ReSharper disable once CheckNamespace
 

@@ -18,25 +18,12 @@ using Brarovo.PluginInterfaces.BraratroCard5;
 using Brarovo.Plugin.Delivery.Configuration;
 using Brarovo.Plugin.Delivery.Delivery;
 using Brarovo.Plugin.Delivery.DeliveryTerminals;
-using Brarovo.Plugin.Delivery.DeliveryTerminals.Restrictions.SubItems;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor;
-using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.CourierAssignmentItems;
-using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Models.Extensions;
-using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.NomenclatureNamesFormatter;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.BraratroCard5.MVC.Controllers;
-using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.BraratroCard5.MVC.Views.Forms;
-using Brarovo.Plugin.Delivery.FrameworkExtensions;
 using Brarovo.Plugin.Delivery.BraratroCard5;
-using Brarovo.Plugin.Delivery.Printing;
-using Brarovo.Plugin.Delivery.Printing.TicketDesign.Validation;
-using Brarovo.Plugin.Delivery.Printing.Vouchers;
-using Brarovo.Plugin.Delivery.Restrictions.SubItems;
 using Brarovo.Plugin.Delivery.Services;
-using Brarovo.Plugin.Delivery.Services.Abilities;
-using Brarovo.Plugin.Delivery.SM;
-using Brarovo.Plugin.Delivery.BraratroCard5.OrderMessageGenerator;
 using Brarovo.UI.AccountingBalance;
 using Brarovo.UI.BRDCustomers.Cities;
 using Brarovo.UI.BRDCustomers.DeliveryCourierFees;
@@ -48,7 +35,6 @@ using Brarovo.UI.CourierAssignment;
 using Brarovo.UI.BraratroCard5;
 using Brarovo.UI.BraratroFront.Restrictions;
 using Brarovo.UI.PrintTools;
-using Brarovo.Plugin.Delivery.Printing.TicketDesign;
 
 namespace Brarovo.Plugin.Delivery
 {

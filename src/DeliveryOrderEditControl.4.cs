@@ -41,7 +41,6 @@ using Brarovo.Front.Api.Exceptions;
 using Brarovo.Front.OrderTimings;
 using Brarovo.Front.OrderTimings.API;
 using Brarovo.Plugin.Delivery.Properties;
-using Brarovo.Plugin.Delivery.Utils;
 using Brarovo.UI;
 using Brarovo.Framework.Common;
 using Brarovo.Front.Api.Data.Reports;

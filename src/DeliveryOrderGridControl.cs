@@ -21,7 +21,6 @@ using Brarovo.Data;
 using Brarovo.Framework.Common;
 using Brarovo.Framework.UI.Common;
 using Brarovo.Plugin.Delivery.Configuration;
-using Brarovo.Plugin.Delivery.Data;
 using Brarovo.Plugin.Delivery.Properties;
 using Brarovo.UI.Common;
 using Brarovo.UI.Common.Controls.BrarovoGrid;

@@ -1,7 +1,7 @@
 using System;
 using JetBrains.Annotations;
 using Brarovo.Data;
-using Brarovo.Delivery.Services.Geocoding;
+using Brarovo.Common.Services.DeliveryServices.Restrictions;
 using Brarovo.Framework.Data;
 
 namespace Brarovo.Plugin.Delivery.Delivery

@@ -2554,5 +2554,53 @@ namespace Brarovo.Plugin.Delivery.Properties {
                 return ResourceManager.GetString("ZeroOrderCanHaveOnlyOneTypePayment", resourceCulture);
             }
         }
+        
+        internal static string IikoNetFaultReasonUserNotFoundByPhone {
+            get {
+                return ResourceManager.GetString("IikoNetFaultReasonUserNotFoundByPhone", resourceCulture);
+            }
+        }
+        
+        internal static string IikoNetFaultReasonCardNotFound {
+            get {
+                return ResourceManager.GetString("IikoNetFaultReasonCardNotFound", resourceCulture);
+            }
+        }
+        
+        internal static string IikoNetFaultReasonIikoNetNotActivated {
+            get {
+                return ResourceManager.GetString("IikoNetFaultReasonIikoNetNotActivated", resourceCulture);
+            }
+        }
+        
+        internal static string IikoNetFaultReasonInsufficientFunds {
+            get {
+                return ResourceManager.GetString("IikoNetFaultReasonInsufficientFunds", resourceCulture);
+            }
+        }
+        
+        internal static string IikoNetUnknownServiceFailedError {
+            get {
+                return ResourceManager.GetString("IikoNetUnknownServiceFailedError", resourceCulture);
+            }
+        }
+        
+        internal static string IikoNetConnectionFailedErrorTemplate {
+            get {
+                return ResourceManager.GetString("IikoNetConnectionFailedErrorTemplate", resourceCulture);
+            }
+        }
+        
+        internal static string IikoNetServiceTimeoutError {
+            get {
+                return ResourceManager.GetString("IikoNetServiceTimeoutError", resourceCulture);
+            }
+        }
+        
+        internal static string IikoNetUnknownExceptionError {
+            get {
+                return ResourceManager.GetString("IikoNetUnknownExceptionError", resourceCulture);
+            }
+        }
     }
 }

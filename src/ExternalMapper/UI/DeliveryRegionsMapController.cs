@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Brarovo.Plugin.Delivery.DeliveryTerminals;
 using System.Linq;
 using Brarovo.UI.Common.Helpers;
 

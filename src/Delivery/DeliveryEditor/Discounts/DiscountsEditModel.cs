@@ -11,7 +11,6 @@ using Brarovo.Framework.Common;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.BraratroCard5.MVC.Controllers;
 using Brarovo.Plugin.Delivery.Discounts;
-using Brarovo.Plugin.Delivery.PaymentItems;
 using Brarovo.Framework.Common.Currency;
 using Brarovo.Plugin.Delivery.Services;
 using Brarovo.UI.Common.EditRecords;

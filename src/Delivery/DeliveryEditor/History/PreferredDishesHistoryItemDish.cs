@@ -2,7 +2,6 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using Brarovo.Data;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords;
-using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Regions;
 using Brarovo.Plugin.Delivery.Properties;
 
 namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.History

@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using Brarovo.Data;
-using Brarovo.Plugin.Delivery.Annotations;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords;
 
 namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.History

@@ -3,7 +3,6 @@ using System.Linq;
 using DevExpress.XtraEditors.DXErrorProvider;
 using Brarovo.Data;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Products;
-using Brarovo.Plugin.Delivery.MenuApiServiceHost;
 using Product = Brarovo.Data.Product;
 using Brarovo.Plugin.Delivery.Properties;
 using Brarovo.Data.Evaluableness;

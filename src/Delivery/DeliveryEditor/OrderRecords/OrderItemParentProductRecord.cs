@@ -5,7 +5,6 @@ using System.Linq;
 using DevExpress.XtraEditors.DXErrorProvider;
 using Brarovo.Data;
 using Brarovo.Framework.Common;
-using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PriceListControl;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Products;
 using Brarovo.Plugin.Delivery.Properties;
 

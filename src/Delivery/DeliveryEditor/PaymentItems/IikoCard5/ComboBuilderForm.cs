@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using Corpit.Pos.Contracts.Data;
+using Quarimex.Pos.Contracts.Data;
 using Brarovo.Framework.Common;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Modifiers;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5.Data;
