@@ -8,7 +8,6 @@ using Brarovo.Framework.Attributes.JetBrains;
 using Brarovo.Framework.Common;
 using Brarovo.Plugin.Delivery.Properties;
 using Brarovo.UI.Common;
-using Brarovo.UI.Common.Controls.Completion;
 using Brarovo.UI.Common.EditRecords;
 using Brarovo.UI.Common.Helpers;
 using Brarovo.UI.Validation;

@@ -78,11 +78,11 @@ namespace Brarovo.Plugin.Delivery
 			{
 				case DialogResult.Yes:
 					UpdateAdditionalRepositories();
-					DeliveryOrderTabManager.Instance.AddNewDeliveryOrder(withAnonymousCustomer: false);
+					DeliveryOrderTabManager.Instance.AddNewDeliveryOrder(isAnonymousGuest: false);
 					break;
 				case DialogResult.Ignore:
 					UpdateAdditionalRepositories();
-					DeliveryOrderTabManager.Instance.AddNewDeliveryOrder(withAnonymousCustomer: true);
+					DeliveryOrderTabManager.Instance.AddNewDeliveryOrder(isAnonymousGuest: true);
 					break;
 				case DialogResult.No:
 					TabManager.INSTANCE.AddOrSelectPage(BrdCustomersTabPage.CreateDeliveryUsersTabPage());

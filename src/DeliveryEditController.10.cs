@@ -2,36 +2,23 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using log4net;
-using Brarovo.BackApi.Core.CommonDelegates;
 using Brarovo.Common;
-using Brarovo.Common.BRDCustomers.StreetAddressType;
-using Brarovo.Common.DeliveryRestrictions.ExceptionList;
 using Brarovo.Common.DeliveryRestrictions.Restrictions;
 using Brarovo.Common.Services.DeliveryServices.Restrictions;
 using Brarovo.Data;
-using Brarovo.Delivery.Restrictions.Backoffice.Enums;
 using Brarovo.Framework.Common;
-using Brarovo.Framework.Security;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords;
-using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems;
-using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.BraratroCard5.MVC.Controllers;
+using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5.MVC.Controllers;
 using Brarovo.Plugin.Delivery.BraratroCard5;
 using Brarovo.Plugin.Delivery.Properties;
 using Brarovo.UI.BRDCustomers.Cities;
-using Brarovo.UI.Common.BackApiHelpers;
-using Brarovo.UI.Common.BaseForms;
-using Brarovo.UI.Common.Components.SmartSearch;
 using Brarovo.UI.Common.Controllers;
 using Brarovo.UI.Common.Helpers;
 using Brarovo.UI.Common.Repository;
 using System.Linq;
 using System.Windows.Forms;
-using Delivery.SaleSchema.Contract;
 using Brarovo.UI;
-using Brarovo.UI.Common.Popups;
-using Brarovo.Data.BraratroCard5;
 using Brarovo.Plugin.Delivery.Delivery;
-using Brarovo.UI.Common.Wizards;
 using DialogResult = System.Windows.Forms.DialogResult;
 
 namespace Brarovo.Plugin.Delivery
@@ -206,7 +193,7 @@ namespace Brarovo.Plugin.Delivery
             // items.
             if (editRecord.IsAnonymousGuest && paymentType is BraratroCard51PaymentType)
             {
-                GuiUtil.ShowWarningMessage(MainFormInstance.MainForm, String.Format(Resources.UnableToAddBraratroCardPaymentTypeForAnonymousGuest,
+                GuiUtil.ShowWarningMessage(MainFormInstance.MainForm, String.Format(Resources.UnableToAddIikoCardPaymentTypeForAnonymousGuest,
                     "braratroCard"), true);
                 return false;
             }
@@ -427,7 +414,7 @@ namespace Brarovo.Plugin.Delivery
                 // The controller is created on first use and then reused.
                 if (braratroCard5Controller == null)
                 {
-                    braratroCard5Controller = new DynamicBraratroCard5Controller(
+                    braratroCard5Controller = new DynamicIikoCard5Controller(
                         braratroCard5ServiceFacade,
                         priceListsRepository);
                 }

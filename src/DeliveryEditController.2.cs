@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Brarovo.Common;
 using Brarovo.Common.Interfaces;
-using Brarovo.Common.RmsCollections;
 using Brarovo.Framework.Common;
 using Brarovo.Framework.Data;
 using Brarovo.Data;
@@ -22,7 +21,6 @@ using Brarovo.Plugin.Delivery.BraratroCard5.Helpers;
 using Brarovo.Plugin.Delivery.Services;
 using Brarovo.UI.BraratroCard5;
 using Brarovo.Common.Services.DeliveryServices.DeliveryDelayPrediction;
-using Brarovo.Common.Helpers.DeliveryHelpers;
 using CommonResources = Brarovo.Common.Properties.Resources;
 
 namespace Brarovo.Plugin.Delivery
@@ -52,7 +50,7 @@ namespace Brarovo.Plugin.Delivery
                 catch (BraratroCard5Exception ike)
                 {
                     Log.Error(ike.Message, ike);
-                    GuiUtil.ShowErrorMessage(MainFormInstance.MainForm, String.Format(Resources.QuarimexServiceGetPaymentsError, ike.Message));
+                    GuiUtil.ShowErrorMessage(MainFormInstance.MainForm, String.Format(Resources.CorpitServiceGetPaymentsError, ike.Message));
                 }
 
                 // If the service call failed, the limit stays 0, so any payment with a positive
@@ -60,7 +58,7 @@ namespace Brarovo.Plugin.Delivery
                 if (paymentItemSumLimit < paymentItem.Sum)
                 {
                     GuiUtil.ShowErrorMessage(MainFormInstance.MainForm,
-                        String.Format(Resources.BraratroCard5PaymentLimitError,
+                        String.Format(Resources.IikoCard5PaymentLimitError,
                                         paymentType.Name, paymentItem.Sum, paymentItemSumLimit));
 
 

@@ -1,10 +1,7 @@
 using System;
 using System.Linq;
 using Brarovo.Common.Interfaces;
-using Brarovo.Common.Services;
-using Brarovo.Common.Services.DeliveryServices;
 using Brarovo.Data;
-using Brarovo.Data.CustomerFiltering;
 using Brarovo.Framework.Data;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords;
 using Brarovo.UI.Common.Controllers;
@@ -16,21 +13,12 @@ using log4net;
 using Brarovo.Common;
 using Brarovo.Common.DeliveryRestrictions;
 using Brarovo.Common.Services.DeliveryServices.Restrictions;
-using Brarovo.Delivery;
 using Brarovo.Framework.Common;
 using Brarovo.Framework.Common.Search;
 using Brarovo.Plugin.Delivery.Properties;
 using Brarovo.UI.BrdCustomers;
 using Brarovo.UI.Common;
-using Brarovo.UI.Common.Classifier.AddNew;
-using Brarovo.UI.Common.Controls.BrarovoLookUpEdit.Model;
-using Brarovo.UI.Common.Dialogs;
 using Brarovo.UI.Common.Helpers;
-using Brarovo.UI.Common.Interfaces;
-using Brarovo.UI.Data;
-using Brarovo.UI.Data.LazyData;
-using PluginContext = Brarovo.UI.Common.PluginContext;
-using EditMode = DevExpress.Utils.EditMode;
 
 namespace Brarovo.Plugin.Delivery
 {
@@ -184,8 +172,8 @@ namespace Brarovo.Plugin.Delivery
 					// This matches top-level records of the product and guest without the
 					// IsDeleted filter, so unprinted deleted records of the same product are
 					// removed too.
-					var autoAdditionOrderItems = record.ItemRecords
-						.Where(item => !item.IsPrinted && item.ProductId == remove.ProductId && remove.Person.Equals(item.Person)).ToList();
+					var autoAdditionOrderItems = record.ItemRecords.OfType<OrderItemRecordBase>()
+						.Where(item => !item.IsPrinted && item.Product?.Id == remove.ProductId && remove.Person.Equals(item.Person)).ToList();
 
 					foreach (var item in autoAdditionOrderItems)
 					{

@@ -5,9 +5,6 @@ using System.Windows.Forms;
 
 using log4net;
 
-using NomenclatureManagement;
-using NomenclatureManagement.Common;
-using NomenclatureManagement.Repository;
 
 using Brarovo.Common;
 using Brarovo.Common.DeliveryRestrictions;
@@ -16,7 +13,6 @@ using Brarovo.Data;
 using Brarovo.Framework.Common;
 using Brarovo.Framework.Data;
 using Brarovo.Framework.UI.Common;
-using Brarovo.GuiControls;
 using Brarovo.UI.BrdCustomers;
 using Brarovo.UI.Common;
 using Brarovo.UI.Common.Controllers;
@@ -29,10 +25,6 @@ using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Modifiers;
 using Brarovo.Plugin.Delivery.Delivery;
 using Brarovo.Plugin.Delivery.DeliveryEditor.PrintedOrderItemDeletion;
 
-using ShellServiceCommon;
-using Brarovo.CommandStreaming.PosCommands;
-using Brarovo.Data.CompoundProducts;
-using Brarovo.UI.BrdCurps;
 
 namespace Brarovo.Plugin.Delivery
 {

@@ -3,11 +3,8 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraEditors.DXErrorProvider;
-using DevExpress.XtraEditors.TextEditController;
 using Brarovo.Common.DeliveryRestrictions;
-using Brarovo.Common.ObjectModel;
 using Brarovo.Common.Plastek;
-using Brarovo.Common.Sbrf;
 using Brarovo.Data;
 using Brarovo.Framework.Attributes.JetBrains;
 using Brarovo.Framework.Common;
@@ -18,8 +15,6 @@ using Brarovo.Plugin.Delivery.BraratroCard5.Data;
 using Brarovo.Plugin.Delivery.BraratroCard5.MVC.Controllers;
 using Brarovo.Plugin.Delivery.BraratroCard5.MVC.Models;
 using Brarovo.Plugin.Delivery.BraratroCard5.MVC.Views;
-using Brarovo.Properties;
-using Brarovo.SageExchange;
 using Brarovo.UI.Common.Controllers;
 using Brarovo.UI.Common.Helpers;
 using Brarovo.UI.Validation;
@@ -52,7 +47,7 @@ namespace Brarovo.Plugin.Delivery
                         return false;
                     }
                     if (paymentSystem.IsBraratroCard5) {
-                        GuiUtil.ShowInfoMessage(MainFormInstance.MainForm, string.Format(Resources.BraratroCard5PaymentsCanNotBeCreated, "braratroCard (old)"));
+                        GuiUtil.ShowInfoMessage(MainFormInstance.MainForm, string.Format(Resources.IikoCard5PaymentsCanNotBeCreated, "braratroCard (old)"));
                         return false;
                     }
                     if (paymentSystem.IsBraratroCard51) {
@@ -66,14 +61,14 @@ namespace Brarovo.Plugin.Delivery
                         if (!BraratroCard5Status.ShouldApplyBraratroCard5()) {
                             string message = BraratroCard5Status.Initialized
                                 ? string.Format(Licensing.Core.Properties.Resources.RestrictionCannotGetConnection, Licensing.Core.ModuleId.GetName(21011219))
-                                : string.Format(Resources.BraratroCard51PaymentNotAvailableBeforeReplication, "braratroCard");
+                                : string.Format(Resources.IikoCard51PaymentNotAvailableBeforeReplication, "braratroCard");
                             GuiUtil.ShowInfoMessage(MainFormInstance.MainForm, message);
                             return false;
                         }
                         // A missing delivery terminal does not block the payment. Only a terminal
                         // known to lack the protocol does.
                         if (editRecord.DeliveryTerminal != null && !editRecord.DeliveryTerminal.IsProtocolSupported(DeliveryPluginProtocol.BRARATRO_CARD_51)) {
-                            GuiUtil.ShowErrorMessage(MainFormInstance.MainForm, string.Format(Resources.DeliveryTerminalOldForBraratroCard5Payments, "braratroCard"));
+                            GuiUtil.ShowErrorMessage(MainFormInstance.MainForm, string.Format(Resources.DeliveryTerminalOldForIikoCard5Payments, "braratroCard"));
                             return false;
                         }
 

@@ -4,20 +4,17 @@ using System.Linq;
 using System.Windows.Forms;
 using log4net;
 using Brarovo.Data;
-using Brarovo.Framework.Attributes.JetBrains;
+using JetBrains.Annotations;
 using Brarovo.Framework.Common;
 using Brarovo.Framework.Common.Phone;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.CustomerOpinion;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords;
-using Brarovo.Plugin.Delivery.IikoCard5;
+using Brarovo.Plugin.Delivery.BraratroCard5;
 using Brarovo.Plugin.Delivery.Properties;
 using Brarovo.UI.Common.Controllers;
 using Brarovo.UI.Common.Helpers;
 using Brarovo.UI.Common.Repository;
-using Brarovo.UI.Messaging;
 using Brarovo.UI.Pbx;
-using Brarovo.UI.Pbx.Outgoing;
-using Brarovo.UI.Pbx.PbxSettings;
 using System.Globalization;
 
 namespace Brarovo.Plugin.Delivery
@@ -33,13 +30,13 @@ namespace Brarovo.Plugin.Delivery
         /// message to the user.
         /// </summary>
         [MustUseReturnValue]
-        private bool RegisterGuestInIikoCard5(DeliveryOrderEditRecord record, IikoCard51PaymentType paymentType)
+        private bool RegisterGuestInBraratroCard5(DeliveryOrderEditRecord record, BraratroCard51PaymentType paymentType)
         {
             // Settings must be loaded before this is called; calling it without them is a
             // programming error, not a user error.
-            if (iikoCard51Settings == null)
+            if (braratroCard51Settings == null)
             {
-                throw new InvalidOperationException("iikoCard51Settings is null while trying to register guest in iikoCard5");
+                throw new InvalidOperationException("braratroCard51Settings is null while trying to register guest in iikoCard5");
             }
             if (record.IsAnonymousGuest)
             {
@@ -65,10 +62,10 @@ namespace Brarovo.Plugin.Delivery
                     PhoneNumber = record.CustomerPhone.Value,
                     ReferrerId = record.ReferrerId,
                 };
-                iikoCard5ServiceFacade.RegisterGuest(request, iikoCard51Settings);
+                braratroCard5ServiceFacade.RegisterGuest(request, braratroCard51Settings);
                 return true;
             }
-            catch (IikoCard5Exception ex)
+            catch (BraratroCard5Exception ex)
             {
                 Log.Error(ex.Message, ex);
                 GuiUtil.ShowErrorMessage(
@@ -190,7 +187,8 @@ namespace Brarovo.Plugin.Delivery
                 deliveryNumber = deliveryNumberBase.ToString(CultureInfo.InvariantCulture);
             }
 
-            var resultDeliveryOrder = record.SourceDeliveryOrder;
+            // Drafts are never saved or cancelled, so a saved order's source is a delivery order.
+            var resultDeliveryOrder = (Data.DeliveryOrder)record.SourceDeliveryOrder;
 
             if (resultDeliveryOrder == null)
             {
@@ -313,7 +311,7 @@ namespace Brarovo.Plugin.Delivery
                 resultDeliveryOrder.Latitude = resultDeliveryOrder.Longitude = null;
             }
 
-            resultDeliveryOrder.IsCustomerAuthorizedInIikoBiz = record.IsCustomerAuthorizedInIikoBiz;
+            resultDeliveryOrder.IsCustomerAuthorizedInBraratroBiz = record.IsCustomerAuthorizedInBraratroBiz;
             resultDeliveryOrder.OpinionComment = record.OpinionComment;
             // Marks the customer left unanswered (Like has no value) are dropped before the
             // averages are worked out.
@@ -328,7 +326,7 @@ namespace Brarovo.Plugin.Delivery
             resultDeliveryOrder.Zone = record.Zone;
             resultDeliveryOrder.LastVerifiedDeliveryRestrictionsHash = record.LastVerifiedDeliveryRestrictionsHash;
             resultDeliveryOrder.LastDefaultTerminalDeliveryDurationInMinutes = record.DefaultTerminalDeliveryDurationInMinutes;
-            resultDeliveryOrder.IikoCard5Coupon = record.IikoCard5Coupon;
+            resultDeliveryOrder.BraratroCard5Coupon = record.BraratroCard5Coupon;
 
             return resultDeliveryOrder;
         }
@@ -336,7 +334,7 @@ namespace Brarovo.Plugin.Delivery
         protected override SaveDataResult SaveData(DeliveryOrderEditRecord record)
         {
             Data.DeliveryOrder deliveryOrder = CreateOrUpdateEntity(record);
-            return deliveryOrderRepository.Save(deliveryOrder);
+            return deliveryOrderRepository.Save(deliveryOrder, null);
         }
 
         /// <summary>

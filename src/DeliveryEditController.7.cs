@@ -80,7 +80,7 @@ namespace Brarovo.Plugin.Delivery
                     // first piece only, and with gram calculation on.
                     firstPiece.Modifiers.AddRange(compoundOrderItem.Children.Where(c => c.Amount > decimal.Zero)
                                                                              .OfType<OrderItemModifierRecord>()
-                                                                             .Select(mr => mr.ToModel(gramCalculation: true)));
+                                                                             .Select(mr => mr.ToModel(true)));
                     yield return firstPiece;
                 }
                 else if (item is ComboOrderItemRecord)
@@ -128,7 +128,7 @@ namespace Brarovo.Plugin.Delivery
             // held before.
             deliveryItem.Modifiers.Set(itemRecord.Children.OfType<OrderItemModifierRecord>()
                                                           .Where(modifier => modifier.Amount > decimal.Zero)
-                                                          .Select(mr => mr.ToModel(gramCalculation: false)));
+                                                          .Select(mr => mr.ToModel(false)));
 
             return deliveryItem;
         }

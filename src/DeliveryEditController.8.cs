@@ -7,17 +7,12 @@ using log4net;
 using Brarovo.Common;
 using Brarovo.Common.DeliveryRestrictions;
 using Brarovo.Common.Extensions;
-using Brarovo.Common.Ui;
-using Brarovo.Common.WinForms.Editors;
 using Brarovo.Data;
-using Brarovo.Delivery;
 using Brarovo.Framework.Common;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.History;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Products;
 using Brarovo.UI.Common.Controllers;
-using Brarovo.UI.Common.Extensions;
-using UserManager;
 
 namespace Brarovo.Plugin.Delivery;
 
@@ -263,9 +258,10 @@ internal sealed partial class DeliveryEditController : CachedEntityEditControlle
 		{
 			return;
 		}
-		// Single throws unless exactly one existing record is the same product. That record's
-		// Person decides where the new line goes.
-		OrderItemRecordBase orderItemRecordBase = deliveryOrderEditRecord.ItemRecords.GetAllItemsWithChildren().Single((OrderItemRecordBase el) => el.IsTheSameProduct(historyOrderItem.Product)).Person;
+		// The copy goes to the guest whose empty line takes new products, or to the last guest
+		// when no empty line is left.
+		PersonRecord orderItemRecordBase = deliveryOrderEditRecord.ItemRecords.GetCurrentEmptyRecord()?.Person
+			?? deliveryOrderEditRecord.ItemRecords.GetAllGuests().Last(person => !person.IsRoot);
 		OrderItemParentProductRecord addingItemRecord = historyOrderItem.CreateDish(orderItemRecordBase);
 		if (!deliveryOrderEditRecord.SplitBetweenPersons)
 		{
@@ -288,30 +284,30 @@ internal sealed partial class DeliveryEditController : CachedEntityEditControlle
 		List<OrderItemModifierRecord> list2 = (from el in historyOrdersModel.Items.OfType<IHistoryItemModifier>()
 			where el.ParentId == historyOrderItem.Id
 			select el).Select((IHistoryItemModifier el) => (OrderItemModifierRecord)el.CreateModifier(addingItemRecord)).ToList();
-		// Set when the product offers a simple or group modifier binding that the copied modifiers
-		// do not cover. The user is then asked to edit the modifiers.
+		// Set when the product offers a simple modifier (no group) or a modifier group that the
+		// copied modifiers do not cover. The user is then asked to edit the modifiers.
 		bool needEditModifiers = false;
 		if (addingItemRecord.Product != null)
 		{
 			ProductExtentions.GetMergedSimpleModifiersFromSchemaAndAdditions(addingItemRecord.Product).ForEach(delegate(ISimpleChoiceBinding k)
 			{
-				if (list2.All((OrderItemModifierRecord el) => el.ItemModifierGroupId != k.ParentalGroup.Id || el.Product.Id != k.Product.Id))
+				if (list2.All((OrderItemModifierRecord el) => el.ProductGroup != null || el.Product.Id != k.Product.Id))
 				{
 					needEditModifiers = true;
 				}
 			});
 			ProductExtentions.GetMergedGroupModifiersFromSchemaAndAdditions(addingItemRecord.Product).ForEach(delegate(IGroupChoiceBinding k)
 			{
-				if (list2.All((OrderItemModifierRecord el) => el.ItemModifierId != k.Id))
+				if (list2.All((OrderItemModifierRecord el) => !Equals(el.ProductGroup, k.ProductGroup)))
 				{
 					needEditModifiers = true;
 				}
 			});
 		}
 		// Merging needs the same number of modifiers, and each copied one must match group,
-		// product and countability. Example: a copy with two modifiers never merges into a line
-		// that has three.
-		OrderItemParentProductRecord orderItemParentProductRecord = list.FirstOrDefault((OrderItemParentProductRecord applicant) => list2.Count == applicant.Children.OfType<OrderItemModifierRecord>().Count() && list2.All((OrderItemModifierRecord el) => applicant.Children.OfType<OrderItemModifierRecord>().Any((OrderItemModifierRecord c) => c.ItemModifierGroupId == el.ItemModifierGroupId && c.Product.Id == el.Product.Id && c.IsCountable == el.IsCountable)));
+		// product and amount. Example: a copy with two modifiers never merges into a line that
+		// has three.
+		OrderItemParentProductRecord orderItemParentProductRecord = list.FirstOrDefault((OrderItemParentProductRecord applicant) => list2.Count == applicant.Children.OfType<OrderItemModifierRecord>().Count() && list2.All((OrderItemModifierRecord el) => applicant.Children.OfType<OrderItemModifierRecord>().Any((OrderItemModifierRecord c) => Equals(c.ProductGroup, el.ProductGroup) && c.Product.Id == el.Product.Id && c.Amount == el.Amount)));
 		if (orderItemParentProductRecord == null)
 		{
 			addingItemRecord.Children.AddRange(list2);
@@ -331,7 +327,7 @@ internal sealed partial class DeliveryEditController : CachedEntityEditControlle
 			}
 			// If the modifier editor returns false, the new line and its copied modifiers are
 			// removed again.
-			if (needEditModifiers && !SetItemModifers(deliveryOrderEditRecord, addingItemRecord, checkModifiers: true))
+			if (needEditModifiers && !SetItemModifers(deliveryOrderEditRecord, addingItemRecord, mustShowDialog: true))
 			{
 				deliveryOrderEditRecord.ItemRecords.Remove(addingItemRecord);
 				foreach (OrderItemModifierRecord item2 in list2)

@@ -3,15 +3,15 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
+using JetBrains.Annotations;
 using log4net;
-using Brarovo.Common.AdditionalParts;
 using Brarovo.Common.DeliveryRestrictions;
+using Brarovo.Common.DeliveryRestrictions.Restrictions;
 using Brarovo.Common.Services.DeliveryServices.Restrictions;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.History;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords;
 using Brarovo.Plugin.Delivery.Properties;
-using Brarovo.UI.BRD.Deliveries.Delivery.View;
 using Brarovo.UI.BRDCustomers.Customers.BlackList;
 using Brarovo.UI.Common.Helpers;
 using Brarovo.UI.Common.Repository;
@@ -19,11 +19,10 @@ using Brarovo.UI.Common.Controllers;
 using Brarovo.UI.Common;
 using Brarovo.Data;
 using Brarovo.Common;
-using Brarovo.Performance;
-using Brarovo.Framework.Attributes.Localization;
 using Brarovo.Framework.Common;
 using Brarovo.Plugin.Delivery;
 using Brarovo.Plugin.Delivery.Delivery;
+using Brarovo.Plugin.Delivery.ExternalMapper.UI;
 
 // ReSharper disable once CheckNamespace
 
@@ -290,13 +289,13 @@ namespace Brarovo.Plugin.Delivery
                     case MapProvider.Google:
                         model = new GoogleDeliveryRegionsMapModel(
                             editRecord.CanChangeDeliveryTerminal.Item1,
-                            deliveryZones: DeliveryRestrictions.Instance.DeliveryZones,
-                            googleAllowedDeliveryTerminals: GetGoogleAllowedPoligons(editRecord),
-                            deliveryAddress: editRecord.GetAddressForGeocoding(),
-                            availableDeliveryTerminals: editRecord.AvailableDeliveryTerminals,
-                            allDeliveryTerminals: editRecord.DeliveryTerminals,
-                            initialSelectedTerminal: editRecord.DeliveryTerminal,
-                            geocodedPoint: geocodeResponse.ToPoint());
+                            deliveryRegions: DeliveryRestrictions.Instance.DeliveryZones,
+                            allowedTerminals: GetGoogleAllowedPoligons(editRecord),
+                            address: editRecord.GetAddressForGeocoding(),
+                            filteredByCurrentConceptionTerminals: editRecord.AvailableDeliveryTerminals,
+                            allActiveRegisteredTerminals: editRecord.DeliveryTerminals,
+                            selectedTerminal: editRecord.DeliveryTerminal,
+                            coordinates: geocodeResponse.ToPoint());
                         break;
                     case MapProvider.Yandex:
                         model = new YandexDeliveryRegionsMapModel(

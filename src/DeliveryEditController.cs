@@ -4,37 +4,26 @@ using System.IO;
 using System.Linq;
 using System.Reactive.Disposables;
 using System.Windows.Forms;
-using Brarovo.Common.Services.DeliveryServices.NomenclatureNamesFormatter;
 using Brarovo.Common.Services.DeliveryServices.Restrictions;
 using Brarovo.Data;
-using Brarovo.Framework.Autorefreshers;
 using Brarovo.Framework.Common;
-using Brarovo.Framework.Contracts.MoneyText;
 using Brarovo.Framework.Data;
-using Brarovo.Framework.Printing.PrintableModels.Text;
 using Brarovo.Framework.UI.Common;
-using Brarovo.Framework.UI.Common.Document;
-using Brarovo.PluginInterfaces.BraratroCard5;
 using Brarovo.Plugin.Delivery.Configuration;
 using Brarovo.Plugin.Delivery.Delivery;
 using Brarovo.Plugin.Delivery.DeliveryTerminals;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor;
+using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.History;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords;
-using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems;
-using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.BraratroCard5.MVC.Controllers;
+using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5.MVC.Controllers;
 using Brarovo.Plugin.Delivery.BraratroCard5;
 using Brarovo.Plugin.Delivery.Services;
-using Brarovo.UI.AccountingBalance;
 using Brarovo.UI.BRDCustomers.Cities;
-using Brarovo.UI.BRDCustomers.DeliveryCourierFees;
 using Brarovo.UI.Common;
 using Brarovo.UI.Common.Controllers;
-using Brarovo.UI.Common.Entities;
 using Brarovo.UI.Common.Helpers;
-using Brarovo.UI.CourierAssignment;
 using Brarovo.UI.BraratroCard5;
-using Brarovo.UI.BraratroFront.Restrictions;
-using Brarovo.UI.PrintTools;
+using Brarovo.UI.Validation;
 
 namespace Brarovo.Plugin.Delivery
 {
@@ -51,7 +40,7 @@ namespace Brarovo.Plugin.Delivery
 		private readonly BraratroCard5.BraratroCard5ServiceFacade braratroCard5ServiceFacade;
 		private readonly IDeliveryStreetAddressRepository deliveryStreetAddressRepository;
 		private readonly BraratroCard51Settings braratroCard51Settings;
-		private DynamicBraratroCard5Controller braratroCard5Controller;
+		private DynamicIikoCard5Controller braratroCard5Controller;
 
 		public DeliveryEditController(
 			DeliveryOrderRepository deliveryOrderRepository,
@@ -79,11 +68,11 @@ namespace Brarovo.Plugin.Delivery
 
 			if (BraratroCard5Status.ShouldApplyBraratroCard5())
 			{
-				braratroCard5Controller = new DynamicBraratroCard5Controller(braratroCard5ServiceFacade, priceListsRepository);
+				braratroCard5Controller = new DynamicIikoCard5Controller(braratroCard5ServiceFacade, priceListsRepository);
 			}
 		}
 
-		public DynamicBraratroCard5Controller BraratroCard5Controller => braratroCard5Controller;
+		public DynamicIikoCard5Controller BraratroCard5Controller => braratroCard5Controller;
 		public BraratroCard5Status BraratroCard5Status { get; private set; }
 
 		public void SetDeliveryProblem(DeliveryOrderEditRecord orderEditRecord)
@@ -111,12 +100,12 @@ namespace Brarovo.Plugin.Delivery
 			if (orderEditRecord.DeliveryStatus == DeliveryStatus.CLOSED
 			    || orderEditRecord.PaymentItemRecords.Any(i => i.IsPrepay))
 			{
-				GuiUtil.ShowInfoMessage(control, Properties.Resources.OrderContainsProcessedPaymentToCancelDeliveryGoToBraratroFront);
+				GuiUtil.ShowInfoMessage(control, Properties.Resources.OrderContainsProcessedPaymentToCancelDeliveryGoToIikoFront);
 				return;
 			}
 			if (orderEditRecord.DeliveryStatus.NotIn(DeliveryStatus.UNCONFIRMED, DeliveryStatus.NEW))
 			{
-				GuiUtil.ShowInfoMessage(control, Properties.Resources.DeliveryWaitingOrOnWayToCancelDeliveryGoToBraratroFront);
+				GuiUtil.ShowInfoMessage(control, Properties.Resources.DeliveryWaitingOrOnWayToCancelDeliveryGoToIikoFront);
 				return;
 			}
 			// Printed items must be deleted first; declining the question or failing the deletion
@@ -153,7 +142,7 @@ namespace Brarovo.Plugin.Delivery
 			// Only other parts of a split order that are still not cancelled add the extra
 			// warning; the order itself is excluded so it never counts against itself.
 			var splitDeliveryCancelMessage = deliveryOrderRepository
-				.LoadSplitDeliveryOrders(orderEditRecord.SourceDeliveryOrder)
+				.LoadSplitDeliveryOrders((DeliveryOrder)orderEditRecord.SourceDeliveryOrder)
 				.Except(orderEditRecord.SourceDeliveryOrder.AsSequence())
 				.Any(order => order.DeliveryStatus != DeliveryStatus.CANCELLED)
 					? Properties.Resources.DeliverySplitByCashRegistersCancelAdditionalMessage
@@ -200,7 +189,7 @@ namespace Brarovo.Plugin.Delivery
 						emptyGuests.RemoveAt(0);
 					}
 
-					orderEditRecord.ItemRecords.RemoveAll(emptyGuests);
+					orderEditRecord.ItemRecords.RemoveAll(item => item is PersonRecord guest && emptyGuests.Contains(guest));
 
 					// создаем или обновляем заказ
 					var order = CreateOrUpdateEntity(orderEditRecord);
@@ -208,7 +197,7 @@ namespace Brarovo.Plugin.Delivery
 					// terminal's clock rather than the workstation's.
 					order.CancelTime = orderEditRecord.DateTimeProvider.Now.DateTime;
 
-					var saveResult = deliveryOrderRepository.CancelDelivery(order);
+					var saveResult = deliveryOrderRepository.CancelDelivery(order, null);
 
 					ProcessDeliveryOrdersSaveResult(orderEditRecord, saveResult, control);
 				}
@@ -436,11 +425,11 @@ namespace Brarovo.Plugin.Delivery
 			// PreValidation lasts only through the checks in the block below and is reset to
 			// Editing when the block ends, even on an early return.
 			record.EditingStep = DeliveryEditingStep.PreValidation;
-			int? defaultTerminalDeliveryDurationInMinutes = null;
+			long? defaultTerminalDeliveryDurationInMinutes = null;
 			string deliveryConfirmationMessage;
 			using (Disposable.Create(() => { record.EditingStep = DeliveryEditingStep.Editing; }))
 			{
-				if (!ValidateRecord(record))
+				if (!ValidateRecord(record) || !CustomValidation(record))
 				{
 					return; // мы не можем отправить доставку, если она не валидна
 				}
@@ -624,6 +613,196 @@ namespace Brarovo.Plugin.Delivery
 
 				ProcessDeliveryOrdersSaveResult(record, saveResult, control);
 			}
+		}
+			/// <summary>
+		/// Sets the price of an item and of every line under it (modifiers, compound components,
+		/// combo dishes) from the price list of the order's terminal and date. Lines whose price
+		/// is fixed (<see cref="OrderItemRecordBase.PricePredefined"/>) and printed lines keep
+		/// theirs.
+		/// </summary>
+		public void UpdateRecordPriceWithChildren(DeliveryOrderEditRecord record, OrderItemRecordBase item)
+		{
+			if (record == null)
+				throw new ArgumentNullException(nameof(record));
+			if (item == null)
+				throw new ArgumentNullException(nameof(item));
+
+			// Compound and combo lines carry no price of their own: only their parts are priced.
+			foreach (var line in item.GetItemWithAllChildren()
+				.Where(i => (i is OrderItemRecord || i is OrderItemModifierRecord)
+				            && i.Product != null && !i.PricePredefined && !i.IsPrinted && !i.IsDeleted)
+				.ToList())
+			{
+				line.Price = GetPrice(line, record, line is OrderItemModifierRecord);
+			}
+			(item as OrderItemParentProductRecord)?.UpdateModifiersSum();
+		}
+
+		/// <summary>
+		/// Price-list price of a line for the order's terminal and delivery date; 0 for a line
+		/// without a product.
+		/// </summary>
+		public decimal GetPrice(OrderItemRecordBase item, DeliveryOrderEditRecord record, bool isModifier)
+		{
+			if (item == null)
+				throw new ArgumentNullException(nameof(item));
+			return item.Product == null ? 0m : priceListsRepository.GetPrice(item.Product, record, item.Size, isModifier);
+		}
+
+		/// <summary>
+		/// Prices every line of a freshly opened order that has no fixed price, then recalculates
+		/// the sums.
+		/// </summary>
+		public void InitializePrices(DeliveryOrderEditRecord record)
+		{
+			if (record == null)
+				throw new ArgumentNullException(nameof(record));
+
+			foreach (var item in record.ItemRecords.OfType<OrderItemParentProductRecord>().Where(i => !i.IsEmpty).ToList())
+			{
+				UpdateRecordPriceWithChildren(record, item);
+			}
+			record.RecalculateSums(true);
+		}
+
+		/// <summary>
+		/// After the terminal (and so its price list) changed: the unprinted lines take the prices
+		/// of the new price list, the stop-list marks follow the new terminal and the sums are
+		/// recalculated.
+		/// </summary>
+		public void UpdatePrices(DeliveryOrderEditRecord record)
+		{
+			if (record == null)
+				throw new ArgumentNullException(nameof(record));
+
+			foreach (var item in record.ItemRecords.OfType<OrderItemParentProductRecord>()
+				.Where(i => !i.IsEmpty && !i.IsPrinted && !i.IsDeleted).ToList())
+			{
+				item.UpdatePredefinedPrice(record);
+				UpdateRecordPriceWithChildren(record, item);
+			}
+			UpdateItemRecordsStopListStatus(record.ItemRecords, record.DeliveryTerminal);
+			record.RecalculateSums(true);
+		}
+
+		/// <summary>
+		/// Takes the delivery duration and, when the time must move, moves the delivery time to
+		/// now plus that duration on the terminal's clock: always when <paramref name="force"/>,
+		/// otherwise when the operator did not choose the time or chose one earlier than that.
+		/// Returns true when the delivery time moved.
+		/// </summary>
+		public bool UpdateDeliveryDateTime(DeliveryOrderEditRecord record, long deliveryDurationInMinutes, bool force, bool showMessage = true)
+		{
+			if (record == null)
+				throw new ArgumentNullException(nameof(record));
+
+			record.DeliveryDurationInMinutes = deliveryDurationInMinutes;
+			// Without a terminal there is no clock to count from.
+			if (record.DateTimeProvider == null)
+				return false;
+
+			var earliest = record.DateTimeProvider.Now.AddMinutes(deliveryDurationInMinutes);
+			// Whole minutes, so a save a few seconds later does not move the time again.
+			earliest = earliest.AddTicks(-(earliest.Ticks % TimeSpan.TicksPerMinute));
+			var current = record.DeliveryDateTime;
+			var mustMove = force || !record.IsDeliveryDateSetByUser ? current != earliest : current < earliest;
+			if (!mustMove)
+				return false;
+
+			record.DeliveryDateTime = earliest;
+			if (showMessage)
+			{
+				GuiUtil.ShowInfoMessage(MainFormInstance.MainForm, Properties.Resources.DeliveryTimeWasChangedAccordingToSettings);
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Checks the history or preferred dishes of the customer against the order's terminal,
+		/// menu and delivery date, and reads their stop-list balances.
+		/// </summary>
+		public void ValidateProductList(DeliveryOrderEditRecord editRecord, IHistoryItemsModel model)
+		{
+			if (editRecord == null)
+				throw new ArgumentNullException(nameof(editRecord));
+			if (model == null)
+				return;
+
+			DeliveryPreferredHistoryService.ValidateDishes(model, editRecord.DeliveryTerminal, editRecord.GetDeliveryDateTime());
+			UpdateStopListOfItemsModel(model, editRecord.DeliveryTerminal);
+		}
+
+		/// <summary>
+		/// Adds a copy of a compound dish (two halves and their modifiers) from the history to the
+		/// guest whose empty line takes new products. Excluded dishes are skipped.
+		/// </summary>
+		private void CopyCompoundOrderItemToDelivery(IHistoryItemCompound historyItem, DeliveryOrderEditRecord editRecord)
+		{
+			if (historyItem.Excluded)
+				return;
+
+			var person = editRecord.ItemRecords.GetCurrentEmptyRecord()?.Person
+			             ?? editRecord.ItemRecords.GetAllGuests().Last(p => !p.IsRoot);
+			var lines = historyItem.CreateCompound(person).ToList();
+			var compound = lines.OfType<CompoundOrderItemRecord>().Single();
+			if (!editRecord.SplitBetweenPersons)
+			{
+				compound.ParentId = editRecord.ItemRecords.RootRecord.Id;
+			}
+
+			var position = editRecord.ItemRecords.PositionToInsertOrderItem(person);
+			using (editRecord.ItemRecords.GetBulkWrapper())
+			{
+				// The compound goes where the guest's lines end; its parts follow it.
+				if (position == -1)
+					editRecord.ItemRecords.Add(compound);
+				else
+					editRecord.ItemRecords.Insert(position, compound);
+				foreach (var line in lines.Where(l => !ReferenceEquals(l, compound)))
+				{
+					editRecord.ItemRecords.Add(line);
+				}
+			}
+			compound.UpdatePredefinedPrice(editRecord);
+			UpdateRecordPriceWithChildren(editRecord, compound);
+		}
+
+		/// <summary>
+		/// Before the order is confirmed, runs the terminal restriction check (when the order has
+		/// what it needs: a terminal and, for a courier order, a street and house) and takes the
+		/// duration it returns. A refusal is reported and leaves the order as it is.
+		/// </summary>
+		private void CheckDeliveryTerminalRestrictionsAndApplyChanges(DeliveryOrderEditRecord editRecord, DeliveryOrderEditControl control, bool showInformation)
+		{
+			if (!CanCheckDeliveryTerminalRestrictions(editRecord))
+				return;
+
+			var checkingResult = CheckDeliveryTerminalRestrictionsInternal(editRecord, GetTerminalDeliveryDuration(editRecord));
+			if (!checkingResult.Allow)
+			{
+				if (showInformation)
+					GuiUtil.ShowInfoMessage((Control)control ?? MainFormInstance.MainForm, checkingResult.Error);
+				return;
+			}
+			if (checkingResult.DeliveryDurationInMinutes.HasValue)
+				editRecord.DeliveryDurationInMinutes = checkingResult.DeliveryDurationInMinutes.Value;
+		}
+
+		/// <summary>
+		/// The checks a save makes beyond the record's own: every line that is not deleted (its
+		/// amount, its product in the menu and the stop list) and every payment. Their first error
+		/// or warning is shown and stops the save, as the record's own do.
+		/// </summary>
+		private bool CustomValidation(DeliveryOrderEditRecord record)
+		{
+			var error = record.ItemRecords.GetAllNotDeletedItemsWithChildren().ValidateRecords();
+			if (!error.HasError())
+				error = record.PaymentItemRecords.GetNotEmpty().ValidateRecords();
+			if (!error.HasError())
+				return true;
+
+			GuiUtil.ShowErrorMessage(MainFormInstance.MainForm, error.ErrorText);
+			return false;
 		}
 	}
 }

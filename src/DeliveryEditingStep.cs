@@ -18,6 +18,8 @@ namespace Brarovo.Plugin.Delivery
         /// <summary>
         /// Финальная валидация.
         /// </summary>
-        Validation
+        Validation,
+
+        Creation
     }
 }

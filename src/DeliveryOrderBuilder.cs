@@ -10,8 +10,6 @@ using Brarovo.Data;
 using Brarovo.Framework.Common;
 using Brarovo.Framework.Common.Phone;
 using Brarovo.Framework.Data;
-using Brarovo.Framework.Functional;
-using Brarovo.Framework.Windows.UI.Components.Controls.braratroDateTimePicker.Core;
 using Brarovo.Plugin.Delivery.Delivery;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.CustomerOpinion;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords;
@@ -20,7 +18,6 @@ using Brarovo.Plugin.Delivery.DeliveryTerminals;
 using Brarovo.Plugin.Delivery.Discounts;
 using Brarovo.Plugin.Delivery.Properties;
 using Brarovo.Plugin.Delivery.TimeZones;
-using Brarovo.UI.Common.Controls.BrarovoLookUpEdit.Model;
 using Brarovo.UI.Validation;
 
 namespace Brarovo.Plugin.Delivery
@@ -582,7 +579,7 @@ namespace Brarovo.Plugin.Delivery
             if (serviceFeeType == null && discountType == null) return null;
             if (discountType != null)
             {
-                if (discountType.IsBraratroCard51Discount) return null;
+                if (discountType.IsIikoCard51Discount) return null;
                 var result = discount.DiscountCardId != null
                     ? new CardDiscountItem(
                           discountType,

@@ -21,7 +21,6 @@ using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Products;
 using Brarovo.Plugin.Delivery.Properties;
 using Brarovo.UI;
 using Brarovo.UI.Common.Controls.BrarovoGrid;
-using Brarovo.UI.Common.Controls.Tree;
 using Brarovo.UI.Pbx;
 
 namespace Brarovo.Plugin.Delivery
@@ -238,6 +237,7 @@ namespace Brarovo.Plugin.Delivery
                 }
                 // история: данные, компоненты
                 bindingSourceHistoryOrdes.DataSource = historyOrdersModel;
+                RestoreChainedDataMembers();
                 // история: компоненты
                 treeListOrdersHistory.CollapseExpandToLevel(true, 1);
                 treeListOrdersHistory.BestFitColumns(true);

@@ -8,11 +8,10 @@ using Brarovo.Data;
 using Brarovo.Framework.Common;
 using Brarovo.UI;
 using Brarovo.UI.Common;
-using Brarovo.UI.Common.Controls.Tree;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Discounts;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5;
-using Brarovo.Plugin.Delivery.IikoCard5.Data;
+using Brarovo.Plugin.Delivery.BraratroCard5.Data;
 using Brarovo.Plugin.Delivery.Properties;
 using Brarovo.UI.Common.Helpers;
 using Brarovo.Common;
@@ -100,26 +99,26 @@ namespace Brarovo.Plugin.Delivery
 
         private void comboListButton_CheckedChanged(object sender, EventArgs e)
         {
-            dynamicIikoCard5Panel.ShowCombos = !dynamicIikoCard5Panel.ShowCombos;
+            dynamicBraratroCard5Panel.ShowCombos = !dynamicBraratroCard5Panel.ShowCombos;
             UpdateDynamicAreaState();
         }
 
         private void simpleButtonDiscounts_Click(object sender, EventArgs e)
         {
-            var iikoCard5ConnectModel = new DiscountsEditModel(EditDelivery, controller.IikoCard5Controller);
-            using (var dialog = new DiscountsControl(iikoCard5ConnectModel))
+            var braratroCard5ConnectModel = new DiscountsEditModel(EditDelivery, controller.BraratroCard5Controller);
+            using (var dialog = new DiscountsControl(braratroCard5ConnectModel))
             {
                 dialog.StartPosition = FormStartPosition.CenterParent;
                 if (dialog.ShowDialog(this) == DialogResult.OK)
                 {
                     // Discounts and manual conditions are replaced only on OK, then sums are
                     // recalculated before dependent properties are refreshed.
-                    EditDelivery.DiscountItems.Set(iikoCard5ConnectModel.BaseSelectedDiscounts);
+                    EditDelivery.DiscountItems.Set(braratroCard5ConnectModel.BaseSelectedDiscounts);
                     EditDelivery.AppliedManualConditions.Set(
-                        iikoCard5ConnectModel.AvailableItems.OfType<ManualConditionModel>().Where(mc => mc.Selected)
+                        braratroCard5ConnectModel.AvailableItems.OfType<ManualConditionModel>().Where(mc => mc.Selected)
                             .Select(mc => mc.ConditionId));
                     EditDelivery.RecalculateSums(true);
-                    controller.OnIikoCard5DependentPropertyChanged(EditDelivery, false);
+                    controller.OnBraratroCard5DependentPropertyChanged(EditDelivery, false);
                 }
             }
         }
@@ -127,7 +126,7 @@ namespace Brarovo.Plugin.Delivery
         private void referrerButton_Click(object sender, EventArgs e)
         {
             CustomerReferrerInfo referrerInfo;
-            if (!controller.IikoCard5Controller.TryGetReferrerInfo(editDelivery, out referrerInfo))
+            if (!controller.BraratroCard5Controller.TryGetReferrerInfo(editDelivery, out referrerInfo))
                 return;
 
             // The dialog values are read inside the task after the dialog is disposed; they are
@@ -140,9 +139,9 @@ namespace Brarovo.Plugin.Delivery
                     // only after it finishes, whether it succeeded or failed.
                     Task.Factory
                         .StartNew(() =>
-                            controller.IikoCard5Controller.SetReferrer(editDelivery, dialog.ReferrerPhone, dialog.ReferrerEmail, dialog.Delete))
+                            controller.BraratroCard5Controller.SetReferrer(editDelivery, dialog.ReferrerPhone, dialog.ReferrerEmail, dialog.Delete))
                         .ContinueWith(t =>
-                            controller.OnIikoCard5DependentPropertyChanged(editDelivery, false));
+                            controller.OnBraratroCard5DependentPropertyChanged(editDelivery, false));
                 }
             }
         }

@@ -20,30 +20,10 @@ using log4net;
 
 using Microsoft.Win32;
 
-using Brarovo.Common.Transactions;
 using Brarovo.Data;
-using Brarovo.Delivery.Model;
-using Brarovo.Front.Api;
-using Brarovo.Front.Api.Attributes;
-using Brarovo.Front.Api.Attributes.JetBrains;
-using Brarovo.Front.Api.Common;
-using Brarovo.Front.Api.Data.Common;
-using Brarovo.Front.Api.Data.Delivery;
-using Brarovo.Front.Api.Data.Loyalty;
-using Brarovo.Front.Api.Data.Orders;
-using Brarovo.Front.Api.Data.Payments;
-using Brarovo.Front.Api.Data.Views;
-using Brarovo.Front.Api.Extensions;
-using Brarovo.Front.Api.Licensing;
-using Brarovo.Front.Api.Serialization;
-using Brarovo.Front.Api.UI;
-using Brarovo.Front.Api.Exceptions;
-using Brarovo.Front.OrderTimings;
-using Brarovo.Front.OrderTimings.API;
 using Brarovo.Plugin.Delivery.Properties;
 using Brarovo.UI;
 using Brarovo.Framework.Common;
-using Brarovo.Front.Api.Data.Reports;
 
 namespace Brarovo.Plugin.Delivery
 {

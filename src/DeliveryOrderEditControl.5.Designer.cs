@@ -9,8 +9,6 @@ using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraLayout;
 using DevExpress.XtraLayout.Utils;
-using Brarovo.UI.Common.Controls.Completion;
-using Brarovo.UI.Common.Controls.BrarovoLookUpEdit.Model;
 
 namespace Brarovo.Plugin.Delivery
 {
@@ -25,7 +23,7 @@ namespace Brarovo.Plugin.Delivery
 			DevExpress.Utils.SerializableAppearanceObject serializableAppearanceObject4 = new DevExpress.Utils.SerializableAppearanceObject();
 			DevExpress.Utils.SerializableAppearanceObject serializableAppearanceObject5 = new DevExpress.Utils.SerializableAppearanceObject();
 			this.pictureConflict.Properties.SizeMode = DevExpress.XtraEditors.Controls.PictureSizeMode.Zoom;
-			this.pictureConflict.Properties.ZoomAccelerationFactor = 1D;
+			this.pictureConflict.Properties.ZoomAccelerationFactor = 1F;
 			this.pictureConflict.StyleController = this.layoutConflictControl;
 			this.labelConflictError.Appearance.BackColor = ((System.Drawing.Color)(resources.GetObject("labelConflictError.Appearance.BackColor")));
 			this.labelConflictError.Appearance.Font = ((System.Drawing.Font)(resources.GetObject("labelConflictError.Appearance.Font")));

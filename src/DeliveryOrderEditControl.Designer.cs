@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 
 using DevExpress.Data;
-using DevExpress.Utils.Menu;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
@@ -12,7 +11,6 @@ using DevExpress.XtraTreeList.ViewInfo;
 using Brarovo.Common.DeliveryRestrictions;
 using Brarovo.Data;
 using Brarovo.Framework.Attributes.JetBrains;
-using Brarovo.Validation;
 using Brarovo.UI.Common.Controls.BrarovoLookUpEdit;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor;
 

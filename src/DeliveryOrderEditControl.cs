@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using DevExpress.Utils;
 using DevExpress.XtraBars;
@@ -19,13 +20,16 @@ using Brarovo.Common.src.FormatProviders;
 using Brarovo.Data;
 using Brarovo.Framework.Common;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor;
+using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.CustomerOpinion;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.History;
+using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.BraratroCard5;
 using Brarovo.UI;
 using Brarovo.UI.Common;
 using Brarovo.UI.Common.Controls.BrarovoGrid;
 using Brarovo.UI.Common.Controls.BrarovoLookUpEdit;
 using Brarovo.UI.Common.Helpers;
+using Brarovo.UI.Pbx;
 
 namespace Brarovo.Plugin.Delivery
 {
@@ -503,5 +507,553 @@ namespace Brarovo.Plugin.Delivery
             spinEditPersonsCount.Properties.MaxValue = 50;
             SetSpinEditPersonsCountMinValue();
         }
+            #region View: the record on the editors, their events and state
+
+        /// <summary>Runs UpdatePbxUI on the UI thread (see PbxManagerChanged).</summary>
+        private delegate void UpdatePbxUICallback();
+
+        /// <summary>The payment row focused in the payments grid.</summary>
+        private DeliveryPaymentItemRecord FocusedPaymentItem => gridViewPaymentItems.GetFocusedRow<DeliveryPaymentItemRecord>();
+
+        /// <summary>
+        /// Shows <paramref name="record"/> on the editors: binds it to the designer's binding
+        /// source, fills the look-ups (dishes, regions, conceptions, operators, couriers, order
+        /// types, marketing sources, payment types) from the host's data and the record, puts the
+        /// panels and buttons in the record's state and subscribes the events. A pooled control is
+        /// shown again through this call. A null <paramref name="activeTerminalsWorkload"/> (the
+        /// order reloaded after a conflict) keeps the workload already shown.
+        /// </summary>
+        public void InitializeView(DeliveryOrderEditRecord record, IDictionary<DeliveryTerminal, DeliveryTerminalWorkload> activeTerminalsWorkload)
+        {
+            if (record == null)
+                throw new ArgumentNullException(nameof(record));
+
+            UnsubscribeFromEvents();
+            editDelivery = record;
+            deliveryTerminalsWorkload = activeTerminalsWorkload ?? deliveryTerminalsWorkload ?? new Dictionary<DeliveryTerminal, DeliveryTerminalWorkload>();
+
+            if (!initialized)
+            {
+                SetEditorsLimitations();
+                layoutPath = Path.Combine(Path.GetTempPath(), "Brarovo.Plugin.Delivery.ProductSearchLayout.xml");
+                initialized = true;
+            }
+
+            InitializeLookUps();
+            bindingSource.DataSource = record;
+            RestoreChainedDataMembers();
+
+            // The history and opinion panels start hidden; the history is loaded on first display.
+            isHistoryLoaded = false;
+            historyOrdersModel = null;
+            preferredDishesModel = null;
+            bindingSourceHistoryOrdes.DataSource = typeof(HistoryOrdersModel);
+            bindingSourcePreferredDishes.DataSource = typeof(PreferredDishesModel);
+            historyOpinionState = HistoryOpinionState.None;
+            buttonHistoryVisibility.Checked = false;
+            buttonCustomerOpinion.Checked = false;
+            AdjustOrdersHistoryCustomerOpinionVisibility();
+            InitComponentsOpinionUI(record);
+            lblDateLatestSurvey.Text = record.DateLatestSurvey?.DateTime.ToString("g") ?? string.Empty;
+
+            if (controller.BraratroCard5Controller != null)
+            {
+                dynamicBraratroCard5Panel.Initialize(controller, record);
+            }
+
+            if (record.HasConflict)
+                ShowConflictPanel();
+            else
+                HideConflictPanel();
+
+            TreeListItemsAdjustRecordsVisibility();
+            UpdateButtonsEnabled();
+            UpdateAddressAndCourierFieldsEnabled(record.HasConflict);
+            UpdateButtonDeliveryConfirmation();
+            UpdateDynamicAreaState();
+            UpdatePbxUI();
+
+            SubscribeToEvents();
+        }
+
+        /// <summary>
+        /// The binding sources of the record's lists (items, payments, phones, e-mails, addresses,
+        /// terminals) and of the history's orders are chained to another binding source by the
+        /// designer. Mono's BindingSource forgets such a DataMember when the parent's data source is
+        /// set, so the members are set again after that.
+        /// </summary>
+        private void RestoreChainedDataMembers()
+        {
+            itemRecordsBindingSource.DataMember = "ItemRecords";
+            paymentItemRecordsBindingSource.DataMember = "PaymentItemRecords";
+            customerPhonesBindingSource.DataMember = "CustomerPhones";
+            customerEmailsBindingSource.DataMember = "CustomerEmails";
+            deliveryStreetAddressesBindingSource.DataMember = "DeliveryStreetAddresses";
+            availableDeliveryTerminalsBindingSource.DataMember = "AvailableDeliveryTerminals";
+            deliveryTerminalsBindingSource.DataMember = "DeliveryTerminals";
+            ordersBindingSource.DataMember = "Orders";
+        }
+
+        /// <summary>Gives each completion editor the model of what it offers for the current record.</summary>
+        private void InitializeLookUps()
+        {
+            deliveryProductCompletionModel = new DeliveryProductCompletionModel(editDelivery, controller, PriceListsRepository.Instance);
+            RefreshAvailableProducts();
+            deliveryProductCompletionModel.SetupLookUpEdit(itemProductCompletion);
+
+            brarovoCompletionRegion.Properties.DataModel = new EntityCompletionDataModel<Brarovo.Data.Region>(region => region.NameLocal, true);
+            brarovoCompletionConception.Properties.DataModel = new EntityCompletionDataModel<Conception>(conception => conception.NameLocal, true);
+            brarovoCompletionDeliveryOperator.Properties.DataModel = new EntityCompletionDataModel<User>(user => user.NameLocal, true);
+            brarovoCompletionCourier.Properties.DataModel = new DeliveryCourierCompletionModel(editDelivery, deliveryTerminalsWorkload);
+            brarovoCompletionOrderType.Properties.DataModel = new DeliveryOrderTypeCompletionModel();
+            completionMarketingSource.Properties.DataModel = new EntityCompletionDataModel<MarketingSource>(source => source.NameLocal, true);
+            brarovoCompletionItemPaymentType.DataModel = new EntityCompletionDataModel<PaymentType>(paymentType => paymentType.Name, true);
+        }
+
+        /// <summary>The dishes offered in the items tree, with their prices for the current terminal and date.</summary>
+        private void RefreshAvailableProducts()
+        {
+            editDelivery.UpdateAvailableProducts(deliveryProductCompletionModel.CreateDataSource());
+        }
+
+        /// <summary>Order types of a delivery: by courier or pickup.</summary>
+        private sealed class DeliveryOrderTypeCompletionModel : EntityCompletionDataModel<OrderType>
+        {
+            public DeliveryOrderTypeCompletionModel() : base(orderType => orderType.NameLocal, true)
+            {
+                AddHardFilter("Delivery order types", orderType =>
+                    orderType.OrderServiceType == OrderServiceType.DELIVERY_BY_COURIER
+                    || orderType.OrderServiceType == OrderServiceType.DELIVERY_PICKUP);
+            }
+        }
+
+        /// <summary>Hides the panel that tells the order is in conflict with its drafts.</summary>
+        public void HideConflictPanel()
+        {
+            panelConflict.Visible = false;
+        }
+
+        private void ShowConflictPanel()
+        {
+            panelConflict.Size = panelConflictSize;
+            layoutConflictControl.Size = panelLayoutConflictSize;
+            panelConflict.Visible = true;
+        }
+
+        /// <summary>
+        /// Shows the items tree as the records now stand: the data is read again and the guests
+        /// are expanded down to their modifiers. The lowest persons count follows the guests that
+        /// have dishes.
+        /// </summary>
+        public void TreeListItemsAdjustRecordsVisibility()
+        {
+            treeListItems.RefreshDataSource();
+            treeListItems.CollapseExpandToLevel(true, 2);
+            SetSpinEditPersonsCountMinValue();
+        }
+
+        /// <summary>The persons count cannot go below the number of guests that have dishes, nor below 1.</summary>
+        private void SetSpinEditPersonsCountMinValue()
+        {
+            var personsWithItems = editDelivery?.ItemRecords.CountPersonsWithOrderItems ?? 0;
+            spinEditPersonsCount.Properties.MinValue = Math.Max(1, personsWithItems);
+        }
+
+        /// <summary>Enables each command of the editor by what the record allows.</summary>
+        private void UpdateButtonsEnabled()
+        {
+            var canEdit = editDelivery.CanEdit;
+
+            buttonSaveAndClose.Enabled = canEdit || editDelivery.CanSave;
+            buttonCancelDelivery.Enabled = editDelivery.CanCancelDeliveryOrder;
+            buttonDeliveryProblem.Enabled = !editDelivery.IsDraft;
+            buttonSwitchBetweenDraftAndOrder.Enabled = editDelivery.IsDraft || editDelivery.HasConflict;
+            buttonSwitchBetweenDraftAndOrder.Text = editDelivery.IsDraft ? Properties.Resources.ReturnToDelivery : Properties.Resources.ReturnToDraft;
+            buttonDeleteDraft.Enabled = editDelivery.IsDraft || editDelivery.HasConflict;
+            if (editDelivery.IsDraft)
+                buttonClose.Text = Properties.Resources.CloseDraft;
+
+            buttonModifers.Enabled = buttonIncrease.Enabled = buttonDecrease.Enabled = buttonDeleteItem.Enabled = canEdit;
+            barItemModifers.Enabled = barItemIncreaseAmount.Enabled = barItemDescreaseAmount.Enabled = barItemDelete.Enabled = canEdit;
+            buttonNoChange.Enabled = buttonDeletePaymentItem.Enabled = simpleButtonDiscounts.Enabled = canEdit;
+            buttonCopyOrder.Enabled = buttonCopyPreferredDishes.Enabled = canEdit;
+
+            buttonHistoryVisibility.Enabled = editDelivery.Customer != null;
+            buttonOpenHistoryOrder.Enabled = editDelivery.Customer != null;
+            buttonCustomerOpinion.Enabled = editDelivery.CanAddCustomerOpinion;
+            buttonBlackList.Enabled = !editDelivery.IsDraft && !editDelivery.IsAnonymousGuest;
+            buttonAdditionalInfo.Enabled = !editDelivery.IsAnonymousGuest;
+            buttonDeliveryRegionsMap.Enabled = editDelivery.CanUseDeliveryRegionsMap;
+            buttonAssignDeliveryTerminal.Enabled = editDelivery.CanAssignDeliveryTerminalAutomatically;
+            lookUpEditDeliveryTerminal.Enabled = editDelivery.CanChangeDeliveryTerminal.Result;
+        }
+
+        /// <summary>
+        /// Address editors can be changed on an editable courier order, the courier by a user who
+        /// may assign couriers; neither while the order is in conflict with its drafts.
+        /// </summary>
+        private void UpdateAddressAndCourierFieldsEnabled(bool hasConflict)
+        {
+            var addressEnabled = !hasConflict && editDelivery.CanEdit && editDelivery.IsCourierDelivery;
+            gridLookUpEditStreetAddress.Enabled = addressEnabled;
+            textEditDeliveryHouse.Enabled = addressEnabled;
+            textEditDeliveryBuilding.Enabled = addressEnabled;
+            textEditDeliveryFlat.Enabled = addressEnabled;
+            textEditDeliveryEntrance.Enabled = addressEnabled;
+            textEditDeliveryFloor.Enabled = addressEnabled;
+            textEditDeliveryDoorphone.Enabled = addressEnabled;
+            memoEditDeliveryAddressComment.Enabled = addressEnabled;
+            brarovoCompletionRegion.Enabled = !hasConflict && editDelivery.CanEditRegion();
+            brarovoCompletionCourier.Enabled = !hasConflict && editDelivery.CanChangeCourier;
+        }
+
+        /// <summary>The confirmation button confirms an unconfirmed order and unconfirms a confirmed one.</summary>
+        private void UpdateButtonDeliveryConfirmation()
+        {
+            buttonDeliveryConfirmation.Enabled = editDelivery.CanChangeConfirmation;
+            buttonDeliveryConfirmation.Text = editDelivery.DeliveryDisplayStatus == DeliveryOrderDisplayStatus.Unconfirmed
+                ? Properties.Resources.DeliveryConfirm
+                : Properties.Resources.DeliveryUnconfirm;
+        }
+
+        /// <summary>
+        /// The loyalty area (suggestions or combos, coupon, referrer) works only while the
+        /// loyalty controller runs for this order.
+        /// </summary>
+        private void UpdateDynamicAreaState()
+        {
+            var loyaltyAvailable = controller.BraratroCard5Controller != null;
+            dynamicBraratroCard5Panel.Enabled = loyaltyAvailable;
+            comboListButton.Enabled = couponButton.Enabled = referrerButton.Enabled = loyaltyAvailable && editDelivery.CanEdit;
+            loyaltySuggestionsGroupBox.Text = dynamicBraratroCard5Panel.ShowCombos
+                ? Properties.Resources.DynamicAreaCombos
+                : Properties.Resources.DynamicAreaSuggestions;
+        }
+
+        /// <summary>Stores the like (true), dislike (false) or no answer (null) of a survey question.</summary>
+        private void UpdateSurveyItemResponseRecord(CheckEdit checkEdit, bool? like)
+        {
+            editDelivery.SetCustomerMark((SurveyItemResponseRecord)checkEdit.Tag, like);
+        }
+
+        /// <summary>Moves the focus to the next (or, with <paramref name="back"/>, previous) row of the items tree; false when there is none.</summary>
+        private bool treeListItems_ShiftFocus(bool back)
+        {
+            var focused = treeListItems.FocusedNode;
+            var target = focused == null ? null : back ? focused.PrevVisibleNode : focused.NextVisibleNode;
+            if (target == null)
+                return false;
+            treeListItems.SetFocusedNode(target);
+            return true;
+        }
+
+        /// <summary>Moves the focus from a guest row to the next (or previous) guest.</summary>
+        private void treeListItems_ShiftFocusPerson(bool back)
+        {
+            var person = treeListItems.GetFocusedRecord<PersonRecord>();
+            if (person == null)
+                return;
+            var position = back
+                ? editDelivery.ItemRecords.PositionPrevPerson(person)
+                : editDelivery.ItemRecords.PositionNextPerson(person);
+            if (position.HasValue)
+                treeListItems.SetFocusedNode(treeListItems.FindNodeByID(position.Value));
+        }
+
+        /// <summary>A dish was picked on an items row: the controller completes the row (modifiers, prices, the next empty row).</summary>
+        private void itemProductCompletion_EditValueChanged(object sender, EventArgs e)
+        {
+            treeListItems.PostEditor();
+            var record = treeListItems.GetFocusedRecord<OrderItemRecord>();
+            if (record == null || record.IsEmpty)
+                return;
+
+            controller.OnProductChanged(editDelivery, record);
+            editDelivery.RecalculateSums(true);
+            UpdateTreeListItems();
+        }
+
+        private void spinEditPersonsCount_EditValueChanged(object sender, EventArgs e)
+        {
+            controller.OnPersonsCountChanged(editDelivery);
+            UpdateTreeListItems();
+        }
+
+        private void checkEditSplitBetweenPersons_CheckedChanged(object sender, EventArgs e)
+        {
+            var focused = treeListItems.GetFocusedRecord<OrderItemPersonRecord>() ?? editDelivery.ItemRecords.RootRecord;
+            controller.OnSplitBetweenPersonsChanged(editDelivery, focused);
+            UpdateTreeListItems();
+        }
+
+        private void brarovoCompletionConception_EditValueChanged(object sender, EventArgs e)
+        {
+            controller.OnConceptionChanged(editDelivery);
+        }
+
+        /// <summary>Keeps the prices, the dish list and the commands in step with the record.</summary>
+        private void EditDelivery_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            switch (e.PropertyName)
+            {
+                case "DeliveryTerminal":
+                    controller.UpdatePrices(editDelivery);
+                    RefreshAvailableProducts();
+                    controller.OnBraratroCard5DependentPropertyChanged(editDelivery);
+                    controller.OnDeliveryDelayPredictionPropertyChanged(editDelivery);
+                    UpdateButtonsEnabled();
+                    break;
+                case "OrderType":
+                    controller.OnDeliveryDelayPredictionPropertyChanged(editDelivery);
+                    UpdateAddressAndCourierFieldsEnabled(editDelivery.HasConflict);
+                    UpdateButtonsEnabled();
+                    break;
+                case "DeliveryDate":
+                case "DeliveryTime":
+                case "DeliveryStreet":
+                case "DeliveryHouse":
+                    controller.OnDeliveryDelayPredictionPropertyChanged(editDelivery);
+                    UpdateButtonsEnabled();
+                    break;
+                case "CustomerPhone":
+                    controller.OnBraratroCard5DependentPropertyChanged(editDelivery, true);
+                    break;
+                case "HasConflict":
+                    if (editDelivery.HasConflict)
+                        ShowConflictPanel();
+                    else
+                        HideConflictPanel();
+                    UpdateAddressAndCourierFieldsEnabled(editDelivery.HasConflict);
+                    UpdateButtonsEnabled();
+                    break;
+                case "DeliveryStatus":
+                case "DeliveryDisplayStatus":
+                    UpdateButtonDeliveryConfirmation();
+                    UpdateButtonsEnabled();
+                    break;
+            }
+        }
+
+        private void buttonSaveAndClose_Click(object sender, EventArgs e)
+        {
+            // Values still in an open cell editor go to the record first.
+            treeListItems.PostEditor();
+            gridViewPaymentItems.PostEditor();
+            controller.Save(editDelivery, this);
+        }
+
+        private void buttonClose_Click(object sender, EventArgs e)
+        {
+            // The tab asks the controller about unsaved changes before it closes (CheckForClose).
+            controller.CloseDeliveryTab(editDelivery);
+        }
+
+        private void buttonBlackList_Click(object sender, EventArgs e)
+        {
+            controller.EditBlackListInfo(editDelivery);
+        }
+
+        private void buttonAssignDeliveryTerminal_Click(object sender, EventArgs e)
+        {
+            controller.AssignDeliveryTerminalByAddress(editDelivery);
+        }
+
+        private void couponButton_Click(object sender, EventArgs e)
+        {
+            var couponNumber = AskCouponNumber();
+            if (!couponNumber.IsNullOrWhiteSpace())
+                controller.BraratroCard5Controller?.BindCouponToOrder(editDelivery, couponNumber.Trim());
+        }
+
+        /// <summary>Asks the coupon number; null when the operator cancels.</summary>
+        private string AskCouponNumber()
+        {
+            using (var form = new XtraForm { Text = couponButton.Text, FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterParent, ClientSize = new Size(300, 70), MinimizeBox = false, MaximizeBox = false })
+            {
+                var number = new TextEdit { Left = 10, Top = 10, Width = 280, EditValue = editDelivery.BraratroCard5Coupon };
+                var ok = new SimpleButton { Text = "OK", DialogResult = DialogResult.OK, Left = 130, Top = 40 };
+                var cancel = new SimpleButton { Text = Properties.Resources.BtnCancelText, DialogResult = DialogResult.Cancel, Left = 210, Top = 40 };
+                form.Controls.AddRange(new Control[] { number, ok, cancel });
+                form.AcceptButton = ok;
+                form.CancelButton = cancel;
+                return form.ShowDialog(this) == DialogResult.OK ? number.Text : null;
+            }
+        }
+
+        private void buttonAdditionalInfo_Click(object sender, EventArgs e)
+        {
+            using (var form = new CustomerAdditionalInfoEditForm(editDelivery.CustomerAdditionalInfo))
+            {
+                form.ShowDialog(this);
+            }
+        }
+
+        private void buttonCopyPreferredDishes_Click(object sender, EventArgs e)
+        {
+            if (!editDelivery.CanEdit || preferredDishesModel == null)
+                return;
+
+            treeListPreferredDishes.Selection
+                .Select(node => treeListPreferredDishes.GetRecord<PreferredDishesItemBase>(node))
+                .Where(record => record != null)
+                .ToList()
+                .ForEach(record => controller.CopyPreferredDishesItems(editDelivery, record, preferredDishesModel));
+
+            TreeListItemsAdjustRecordsVisibility();
+        }
+
+        /// <summary>IAddRemoveEventHandlers: the host attaches the editor's handlers.</summary>
+        public void AddEventHandlers() => SubscribeToEvents();
+
+        /// <summary>IAddRemoveEventHandlers: the host detaches the editor's handlers.</summary>
+        public void RemoveEventHandlers() => UnsubscribeFromEvents();
+
+        /// <summary>
+        /// Attaches each handler of the editor to its control's event. The five that the designer
+        /// attaches (combo list, discounts, dish filter, amount changing, order type changing) stay
+        /// there.
+        /// </summary>
+        private void SubscribeToEvents()
+        {
+            if (eventsSubscribed)
+                return;
+
+            editDelivery.PropertyChanged += EditDelivery_PropertyChanged;
+            PbxManager.Instance.Changed += PbxManagerChanged;
+            toolTipController.DefaultController.GetActiveObjectInfo += toolTipController_DefaultController_GetActiveObjectInfo;
+
+            buttonSaveAndClose.Click += buttonSaveAndClose_Click;
+            buttonClose.Click += buttonClose_Click;
+            buttonCancelDelivery.Click += buttonCancelDelivery_Click;
+            buttonDeliveryProblem.Click += buttonDeliveryProblem_Click;
+            buttonDeliveryConfirmation.Click += buttonDeliveryConfirmation_Click;
+            buttonSwitchBetweenDraftAndOrder.Click += buttonSwitchBetweenDraftAndOrder_Click;
+            buttonDeleteDraft.Click += buttonDeleteDraft_Click;
+            buttonBlackList.Click += buttonBlackList_Click;
+            buttonAdditionalInfo.Click += buttonAdditionalInfo_Click;
+            buttonCallToCustomer.Click += buttonCallToCustomer_Click;
+            buttonCallToCourier.Click += buttonCallToCourier_Click;
+            buttonDeliveryRegionsMap.Click += buttonDeliveryRegionsMap_Click;
+            buttonAssignDeliveryTerminal.Click += buttonAssignDeliveryTerminal_Click;
+            couponButton.Click += couponButton_Click;
+            referrerButton.Click += referrerButton_Click;
+
+            lookUpEditDeliveryTerminal.EditValueChanged += LookUpEditDeliveryTerminalEditValueChanged;
+            dateEditDeliveryDate.EditValueChanged += dateEditDeliveryDate_EditValueChanged;
+            timeEditDeliveryTime.EditValueChanged += timeEditDeliveryTime_EditValueChanged;
+            gridLookUpEditStreetAddress.TextChanged += gridLookUpEditStreetAddress_TextChanged;
+            textEditDeliveryHouse.EditValueChanged += Address_Changed;
+            textEditDeliveryBuilding.EditValueChanged += Address_Changed;
+            textEditDeliveryFlat.EditValueChanged += Address_Changed;
+            brarovoCompletionConception.EditValueChanged += brarovoCompletionConception_EditValueChanged;
+            spinEditPersonsCount.EditValueChanged += spinEditPersonsCount_EditValueChanged;
+            checkEditSplitBetweenPersons.CheckedChanged += checkEditSplitBetweenPersons_CheckedChanged;
+
+            treeListItems.MouseDown += treeListItems_MouseDown;
+            buttonModifers.Click += buttonModifers_Click;
+            buttonIncrease.Click += buttonIncrease_Click;
+            buttonDecrease.Click += buttonDecrease_Click;
+            buttonDeleteItem.Click += buttonDelete_Click;
+            barItemModifers.ItemClick += barItemModifers_ItemClick;
+            barItemIncreaseAmount.ItemClick += barItemIncreaseAmount_ItemClick;
+            barItemDescreaseAmount.ItemClick += barItemDescreaseAmount_ItemClick;
+            barItemDelete.ItemClick += barItemDelete_ItemClick;
+            itemTextEdit.KeyDown += itemTextEdit_KeyDown;
+            itemSpinEdit.KeyDown += itemSpinEdit_KeyDown;
+            itemProductCompletion.EditValueChanged += itemProductCompletion_EditValueChanged;
+            itemProductCompletion.CloseUp += ItemProductCompletionOnCloseUp;
+            itemProductCompletion.Popup += ItemProductCompletionOnPopup;
+
+            buttonNoChange.Click += buttonNoChange_Click;
+            buttonDeletePaymentItem.Click += buttonDeletePaymentItem_Click;
+            brarovoCompletionItemPaymentType.EditValueChanging += brarovoCompletionItemPaymentType_EditValueChanging;
+            brarovoCompletionItemPaymentType.EditValueChanged += brarovoCompletionItemPaymentType_EditValueChanged;
+            spinEditPaymentItemSum.EditValueChanged += sumEditPaymentItemSum_EditValueChanged;
+
+            buttonHistoryVisibility.Click += buttonHistoryVisibility_Click;
+            buttonCustomerOpinion.Click += buttonCustomerOpinion_Click;
+            buttonOpenHistoryOrder.Click += buttonOpenHistoryOrder_Click;
+            buttonCopyOrder.Click += buttonCopyOrder_Click;
+            buttonCopyPreferredDishes.Click += buttonCopyPreferredDishes_Click;
+            treeListOrdersHistory.ShowingEditor += treeListOrdersHistory_ShowingEditor;
+            treeListOrdersHistory.GetNodeDisplayValue += treeListOrdersHistory_GetNodeDisplayValue;
+            treeListOrdersHistory.NodeCellStyle += treeListOrdersHistory_NodeCellStyle;
+            treeListOrdersHistory.CustomNodeCellEdit += treeListOrdersHistory_CustomNodeCellEdit;
+
+            eventsSubscribed = true;
+        }
+
+        /// <summary>Detaches every handler that <see cref="SubscribeToEvents"/> attached.</summary>
+        public void UnsubscribeFromEvents()
+        {
+            if (!eventsSubscribed)
+                return;
+
+            editDelivery.PropertyChanged -= EditDelivery_PropertyChanged;
+            PbxManager.Instance.Changed -= PbxManagerChanged;
+            toolTipController.DefaultController.GetActiveObjectInfo -= toolTipController_DefaultController_GetActiveObjectInfo;
+
+            buttonSaveAndClose.Click -= buttonSaveAndClose_Click;
+            buttonClose.Click -= buttonClose_Click;
+            buttonCancelDelivery.Click -= buttonCancelDelivery_Click;
+            buttonDeliveryProblem.Click -= buttonDeliveryProblem_Click;
+            buttonDeliveryConfirmation.Click -= buttonDeliveryConfirmation_Click;
+            buttonSwitchBetweenDraftAndOrder.Click -= buttonSwitchBetweenDraftAndOrder_Click;
+            buttonDeleteDraft.Click -= buttonDeleteDraft_Click;
+            buttonBlackList.Click -= buttonBlackList_Click;
+            buttonAdditionalInfo.Click -= buttonAdditionalInfo_Click;
+            buttonCallToCustomer.Click -= buttonCallToCustomer_Click;
+            buttonCallToCourier.Click -= buttonCallToCourier_Click;
+            buttonDeliveryRegionsMap.Click -= buttonDeliveryRegionsMap_Click;
+            buttonAssignDeliveryTerminal.Click -= buttonAssignDeliveryTerminal_Click;
+            couponButton.Click -= couponButton_Click;
+            referrerButton.Click -= referrerButton_Click;
+
+            lookUpEditDeliveryTerminal.EditValueChanged -= LookUpEditDeliveryTerminalEditValueChanged;
+            dateEditDeliveryDate.EditValueChanged -= dateEditDeliveryDate_EditValueChanged;
+            timeEditDeliveryTime.EditValueChanged -= timeEditDeliveryTime_EditValueChanged;
+            gridLookUpEditStreetAddress.TextChanged -= gridLookUpEditStreetAddress_TextChanged;
+            textEditDeliveryHouse.EditValueChanged -= Address_Changed;
+            textEditDeliveryBuilding.EditValueChanged -= Address_Changed;
+            textEditDeliveryFlat.EditValueChanged -= Address_Changed;
+            brarovoCompletionConception.EditValueChanged -= brarovoCompletionConception_EditValueChanged;
+            spinEditPersonsCount.EditValueChanged -= spinEditPersonsCount_EditValueChanged;
+            checkEditSplitBetweenPersons.CheckedChanged -= checkEditSplitBetweenPersons_CheckedChanged;
+
+            treeListItems.MouseDown -= treeListItems_MouseDown;
+            buttonModifers.Click -= buttonModifers_Click;
+            buttonIncrease.Click -= buttonIncrease_Click;
+            buttonDecrease.Click -= buttonDecrease_Click;
+            buttonDeleteItem.Click -= buttonDelete_Click;
+            barItemModifers.ItemClick -= barItemModifers_ItemClick;
+            barItemIncreaseAmount.ItemClick -= barItemIncreaseAmount_ItemClick;
+            barItemDescreaseAmount.ItemClick -= barItemDescreaseAmount_ItemClick;
+            barItemDelete.ItemClick -= barItemDelete_ItemClick;
+            itemTextEdit.KeyDown -= itemTextEdit_KeyDown;
+            itemSpinEdit.KeyDown -= itemSpinEdit_KeyDown;
+            itemProductCompletion.EditValueChanged -= itemProductCompletion_EditValueChanged;
+            itemProductCompletion.CloseUp -= ItemProductCompletionOnCloseUp;
+            itemProductCompletion.Popup -= ItemProductCompletionOnPopup;
+
+            buttonNoChange.Click -= buttonNoChange_Click;
+            buttonDeletePaymentItem.Click -= buttonDeletePaymentItem_Click;
+            brarovoCompletionItemPaymentType.EditValueChanging -= brarovoCompletionItemPaymentType_EditValueChanging;
+            brarovoCompletionItemPaymentType.EditValueChanged -= brarovoCompletionItemPaymentType_EditValueChanged;
+            spinEditPaymentItemSum.EditValueChanged -= sumEditPaymentItemSum_EditValueChanged;
+
+            buttonHistoryVisibility.Click -= buttonHistoryVisibility_Click;
+            buttonCustomerOpinion.Click -= buttonCustomerOpinion_Click;
+            buttonOpenHistoryOrder.Click -= buttonOpenHistoryOrder_Click;
+            buttonCopyOrder.Click -= buttonCopyOrder_Click;
+            buttonCopyPreferredDishes.Click -= buttonCopyPreferredDishes_Click;
+            treeListOrdersHistory.ShowingEditor -= treeListOrdersHistory_ShowingEditor;
+            treeListOrdersHistory.GetNodeDisplayValue -= treeListOrdersHistory_GetNodeDisplayValue;
+            treeListOrdersHistory.NodeCellStyle -= treeListOrdersHistory_NodeCellStyle;
+            treeListOrdersHistory.CustomNodeCellEdit -= treeListOrdersHistory_CustomNodeCellEdit;
+
+            eventsSubscribed = false;
+        }
+
+        #endregion
     }
 }

@@ -26,11 +26,11 @@ using Brarovo.Framework.Common.Currency;
 using Brarovo.Data;
 using Brarovo.Framework.Common;
 using Brarovo.Framework.Data;
+using Brarovo.Framework.Attributes.JetBrains;
 using Brarovo.Common;
 using Brarovo.Common.Extensions;
 using Brarovo.UI.BRDCustomers.Cities;
 using Brarovo.UI.BRDCustomers.Customers;
-using Brarovo.UI.Common.Controls.BrarovoLookUpEdit.Model;
 using Brarovo.UI.Common.EditRecords;
 using Brarovo.UI.Validation;
 using Brarovo.Common.Services.DeliveryServices.Restrictions;
@@ -597,7 +597,7 @@ namespace Brarovo.Plugin.Delivery
 
                 if (!IsNewOrUnconfirmed)
                 {
-                    return (false, Resources.DeliveryWaitingOrOnWayToCancelDeliveryGoToBraratroFront);
+                    return (false, Resources.DeliveryWaitingOrOnWayToCancelDeliveryGoToIikoFront);
                 }
 
                 if (PaymentItemRecords.Any(i => i.IsPrepay))
@@ -2342,7 +2342,7 @@ namespace Brarovo.Plugin.Delivery
                     if (!DeliveryTerminal.IsProtocolSupported(DeliveryPluginProtocol.BRARATRO_CARD_51) && IsBraratroCard5Applied)
                     {
                         info.ErrorType = ErrorType.Critical;
-                        info.ErrorText = string.Format(Resources.DeliveryTerminalOldForBraratroCard5Discount, "braratroCard");
+                        info.ErrorText = string.Format(Resources.DeliveryTerminalOldForIikoCard5Discount, "braratroCard");
                         return;
                     }
 

@@ -12,7 +12,6 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using DevExpress.XtraPrinting;
 using Brarovo.BackApi.Core.BackgroundTask;
 using Brarovo.Common;
 using Brarovo.Common.Licensing;

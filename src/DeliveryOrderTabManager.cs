@@ -3,27 +3,20 @@ using System.Collections.Generic;
 using System.Security;
 using System.Threading;
 using System.Windows.Forms;
-using Brarovo.UI.Common.Ui;
 using Brarovo.Framework.Common;
 using Brarovo.Framework.UI.Common;
 using Brarovo.Plugin.Delivery.DeliveryTerminals;
 using Brarovo.Plugin.Delivery.ExternalMapper.UI;
-using Brarovo.UI.Admin.Common;
 using Brarovo.UI.Common;
 using Brarovo.UI.Common.Helpers;
-using Brarovo.UI.Common.ViewColumns;
-using Brarovo.UI.Common.Ui.ColumnSettings;
 using Brarovo.Data;
 using Brarovo.Framework.Data;
 using Brarovo.UI.BrdCustomers;
 using Brarovo.UI.BRDCustomers.Cities;
-using Brarovo.UI.Common.Search.Strategies;
 using DevExpress.XtraBars;
-using Brarovo.UI.Common.ControlExtentions;
 using DevExpress.XtraEditors.Controls;
 using System.Linq;
 using Brarovo.Plugin.Delivery.Delivery;
-using Brarovo.Plugin.Delivery.ExternalMapper;
 using Brarovo.Plugin.Delivery.Configuration;
 using Brarovo.Plugin.Delivery.BraratroCard5;
 using Brarovo.UI.BraratroCard5;
@@ -351,14 +344,14 @@ namespace Brarovo.Plugin.Delivery
         /// </summary>
         private bool TabClosingHandler(UserControl control)
         {
-            if (control.CheckForClose())
+            var editControl = (DeliveryOrderEditControl)control;
+            if (editControl.CheckForClose())
             {
                 if (BraratroCard51SettingsRepository.Instance.IsEnabled)
                 {
                     braratroCard5LicenseManager.OnTabClosing();
                 }
 
-                var editControl = (DeliveryOrderEditControl)control;
                 if (!editControl.EditDelivery.IsDraft)
                 {
                     Instance.controlPool.PutObject(editControl);

@@ -11,12 +11,12 @@ namespace Brarovo.Plugin.Delivery
     {
         public override ToolStripMenuItem CreateEditItem()
         {
-            return new BrarovoGridToolStripMenuItem(Properties.Resources.ViewDelivery, ActionType.Focus);
+            return new BrarovoGridToolStripMenuItem(Properties.Resources.ViewDelivery, ActionType.Edit);
         }
 
         public override ToolStripMenuItem CreateDeleteItem()
         {
-            return new BrarovoGridToolStripMenuItem(Properties.Resources.ForceClose, ActionType.Delete);
+            return new BrarovoGridToolStripMenuItem(Properties.Resources.ForceClose, ActionType.ForceClose);
         }
     }
 }

@@ -400,12 +400,12 @@ namespace Brarovo.Plugin.Delivery {
                     // share one message.
                     if (!deliveryOrderEditRecord.DeliveryTerminal.IsProtocolSupported(DeliveryPluginProtocol.BRARATRO_CARD_5) && IsBraratroCard5PaymentItem()) {
                         info.ErrorType = ErrorType.Critical;
-                        info.ErrorText = string.Format(Resources.DeliveryTerminalOldForBraratroCard5Payments, "braratroCard"); 
+                        info.ErrorText = string.Format(Resources.DeliveryTerminalOldForIikoCard5Payments, "braratroCard"); 
                         return;
                     }
                     if (!deliveryOrderEditRecord.DeliveryTerminal.IsProtocolSupported(DeliveryPluginProtocol.BRARATRO_CARD_51) && IsBraratroCard51PaymentItem()) {
                         info.ErrorType = ErrorType.Critical;
-                        info.ErrorText = string.Format(Resources.DeliveryTerminalOldForBraratroCard5Payments, "braratroCard");
+                        info.ErrorText = string.Format(Resources.DeliveryTerminalOldForIikoCard5Payments, "braratroCard");
                         return;
                     }
                 }

@@ -3,7 +3,6 @@ using Brarovo.Data;
 
 using Brarovo.UI;
 
-using Brarovo.Framework.Common.Extensions;
 using Brarovo.Framework.Common;
 using Brarovo.Common.Licensing;
 using Brarovo.BackApi.Core;
@@ -11,7 +10,7 @@ using Brarovo.BackApi.Core.Plugin;
 using Brarovo.Plugin.Delivery.Configuration;
 using Brarovo.Plugin.Delivery.DeliveryStopList;
 using Brarovo.Plugin.Delivery.DeliveryTerminals;
-using Brarovo.Plugin.Delivery.IikoCard5;
+using Brarovo.Plugin.Delivery.BraratroCard5;
 using Brarovo.Plugin.Delivery.Pbx;
 using Brarovo.UI.BRDCustomers.Cities;
 using Brarovo.UI.BrdCustomers;
@@ -21,6 +20,7 @@ using Brarovo.Framework.Plugin;
 using Brarovo.UI.NomenclatureManagement;
 using Brarovo.UI.Pbx;
 using Brarovo.Configuration;
+using DeliverySettings = Brarovo.Plugin.Delivery.DeliveryTerminals.DeliverySettings;
 
 namespace Brarovo.Plugin.Delivery
 {
@@ -105,7 +105,7 @@ namespace Brarovo.Plugin.Delivery
 
       // The card service takes the two-letter language code of the current UI culture, so it must
       // run after localization is set.
-      IikoCard5ServiceFacade.Init(Brarovo.Framework.Localization.Localizer.Culture.TwoLetterISOLanguageName);
+      BraratroCard5ServiceFacade.Init(Brarovo.Framework.Localization.Localizer.Culture.TwoLetterISOLanguageName);
     }
 
     internal static void PrecompileCode()
@@ -126,8 +126,8 @@ namespace Brarovo.Plugin.Delivery
                    DeliveryTerminalRepository.Instance,
                    PriceListsRepository.Instance,
                    CitiesRepository.Instance,
-                   IikoCard5ServiceFacade.Instance,
-                   IikoCard5LicenseManager.Instance,
+                   BraratroCard5ServiceFacade.Instance,
+                   BraratroCard5LicenseManager.Instance,
                    DeliveryStreetAddressRepository.Instance,
                    true),
           DeliveryOrderTabManager.Instance))

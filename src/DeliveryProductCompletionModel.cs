@@ -15,7 +15,6 @@ using Brarovo.GuiCommon.Properties;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Products;
 using Brarovo.UI.Common;
-using Brarovo.UI.Common.Controls;
 using EntityManager = Brarovo.Framework.Data.EntityManager;
 
 namespace Brarovo.Plugin.Delivery
@@ -53,7 +52,7 @@ namespace Brarovo.Plugin.Delivery
 				.Where(p => productsFilter.IsMatch(p))
 				.Select(p => new DeliveryProductModel(p, p.Num, GetPrice(p)
 					, string.IsNullOrWhiteSpace(p.Description) ? string.Empty : p.Description.Replace('\n', ' ')
-					, p.Parent != null ? p.GroupsHierarchy.TakeLast(4).Reverse().Select(g => g.NameLocal).Join("\\") : string.Empty
+					, p.Parent != null ? p.GroupsHierarchy.Reverse().Take(4).Select(g => g.NameLocal).Join("\\") : string.Empty
 					, p.Category != null ? p.Category.NameLocal : string.Empty, GetStopListBalanceString(p)))
 				.ToList();
 			// Sorts case-insensitively by local name; a row without a product sorts as an empty

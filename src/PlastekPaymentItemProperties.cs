@@ -29,7 +29,7 @@ namespace Brarovo.Plugin.Delivery
         }
 
         public PlastekPaymentItemProperties(PlastekDeliveryPaymentItem item)
-            : base(item, plastekCash: true)
+            : base(item, zeroPaymentAllowed: true)
         {
             CardNumber = item.CardNumber;
         }

@@ -10,12 +10,9 @@ using Brarovo.Common;
 using Brarovo.Framework.Common;
 using Brarovo.UI.Common.EditRecords;
 using Brarovo.Data;
-using Brarovo.Localization;
 using Brarovo.Plugin.Delivery.Delivery;
 using Brarovo.GuiCommon;
-using Brarovo.Common.AdditionalParts;
 using Brarovo.Common.Properties;
-using Screen = Brarovo.Framework.UI.Common.Screen;
 using Resources = Brarovo.GuiCommon.Properties.Resources;
 
 namespace Brarovo.Plugin.Delivery

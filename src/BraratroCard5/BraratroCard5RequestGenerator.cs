@@ -220,7 +220,7 @@ namespace Brarovo.Plugin.Delivery.BraratroCard5 {
 				Sum = orderEntry.Sum,
 				SumAfterDiscount = orderEntry.Sum -
 				                   ServiceFactory.Instance.DiscountsService.CalculateTotalDiscountForItem(
-					                   appliedDiscounts.Where(d => !d.IsBraratroCard51Discount), orderEntry),
+					                   appliedDiscounts.Where(d => !d.IsIikoCard51Discount), orderEntry),
 				SumAfterAllDiscounts =
 					orderEntry.Sum - ServiceFactory.Instance.DiscountsService.CalculateTotalDiscountForItem(
 						appliedDiscounts, orderEntry),

@@ -12,8 +12,10 @@ using Brarovo.Data;
 using Brarovo.Framework.Common;
 using Brarovo.Framework.Data;
 using Brarovo.Framework.Src.WcfCommon;
+using Brarovo.Plugin.Delivery.IikoNet;
 using Brarovo.Plugin.Delivery.Properties;
 using BraratroNetExternalIdType = Brarovo.Data.BraratroNetExternalIdType;
+using DeliverySettings = braratroNet.Service.Contracts.Front.Data.DeliverySettings;
 
 namespace Brarovo.Plugin.Delivery.BraratroNet
 {
@@ -238,7 +240,7 @@ namespace Brarovo.Plugin.Delivery.BraratroNet
 				// and wrapping as a remote failure.
 				if (settings.BraratroNetServiceAddress.IsNullOrEmpty())
 				{
-					throw new BraratroNetConfigurationException("Plazius service address is not defined.");
+					throw new IikoNetConfigurationException("Plazius service address is not defined.");
 				}
 
 				// Authenticates with the fixed user name plus the department's own id and password
@@ -252,19 +254,19 @@ namespace Brarovo.Plugin.Delivery.BraratroNet
 			catch (Exception ex)
 			{
 				// Every failure is logged first; only when the wrapped description carries a
-				// message for the user is the exception replaced by an BraratroNetException,
+				// message for the user is the exception replaced by an IikoNetException,
 				// otherwise the original is rethrown with its stack intact.
-				ErrorDescription errorDescription = ex.WrapBraratroNetException();
+				ErrorDescription errorDescription = ex.WrapIikoNetException();
 				//ErrorForLog written to log in any case
 				Log.Error(string.Format(Resources.BraratroNetServiceFailedErrorTemplate, errorDescription.ErrorForLog), ex);
 
-				//If ErrorForUser exists, exception is wrapped into BraratroNetException and rethrown
+				//If ErrorForUser exists, exception is wrapped into IikoNetException and rethrown
 				if (errorDescription.ErrorForUser.IsNullOrEmpty())
 				{
 					throw;
 				}
 				Log.DebugFormat("Callback failed with message \"{0}\"", errorDescription.ErrorForUser);
-				throw new BraratroNetException(errorDescription.ErrorForUser);
+				throw new IikoNetException(errorDescription.ErrorForUser);
 			}
 		}
 

@@ -25,6 +25,11 @@ namespace Brarovo.Plugin.Delivery.BraratroNet
 
 		[PublicAPI]
 		[Description("BraratroNetWizardPaymentStep")]
-		Payment
+		Payment,
+
+		/// <summary>
+		/// The wizard's first page: finishing on it means no campaign step was active.
+		/// </summary>
+		InitialPage = Authorization
 	}
 }

@@ -22,7 +22,7 @@ namespace Brarovo.Plugin.Delivery.Delivery
         /// The JSON is escaped so it can be embedded in a JavaScript string literal, and it gets no
         /// surrounding quotes.
         /// </summary>
-        public static string ToJsonStringWithoutSpecialSymbols(object toJsonObject)
+        public static string ToJsonStringWithoutSpecialSymbols(this object toJsonObject)
         {
             return JavaScriptStringEncode(JsonConvert.SerializeObject(toJsonObject), false);
         }

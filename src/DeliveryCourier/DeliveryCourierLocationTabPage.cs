@@ -11,7 +11,6 @@ namespace Brarovo.Plugin.Delivery.DeliveryCourier
     using Brarovo.Framework.UI.Common;
     using Brarovo.GuiCommon.Properties;
     using Brarovo.UI.Common.Helpers;
-    using Brarovo.UI.Common.ThreadingControlExtensions;
 
     using ProgramResources = Properties.Resources;
     using Timer = System.Timers.Timer;

@@ -2602,5 +2602,89 @@ namespace Brarovo.Plugin.Delivery.Properties {
                 return ResourceManager.GetString("IikoNetUnknownExceptionError", resourceCulture);
             }
         }
+        
+        internal static string MovingFromProductionToSale {
+            get {
+                return ResourceManager.GetString("MovingFromProductionToSale", resourceCulture);
+            }
+        }
+        
+        internal static string BraratroNetServiceFailedErrorTemplate {
+            get {
+                return ResourceManager.GetString("BraratroNetServiceFailedErrorTemplate", resourceCulture);
+            }
+        }
+        
+        internal static string BraratroNetDiscountDescriptionFormat {
+            get {
+                return ResourceManager.GetString("BraratroNetDiscountDescriptionFormat", resourceCulture);
+            }
+        }
+        
+        internal static string BraratroNetPaymentDescriptionFormat {
+            get {
+                return ResourceManager.GetString("BraratroNetPaymentDescriptionFormat", resourceCulture);
+            }
+        }
+        
+        internal static string BraratroNetWizardClosedBecauseNoCampaignsAreActiveFormat {
+            get {
+                return ResourceManager.GetString("BraratroNetWizardClosedBecauseNoCampaignsAreActiveFormat", resourceCulture);
+            }
+        }
+        
+        internal static string BraratroNetWizardCancelConfirm {
+            get {
+                return ResourceManager.GetString("BraratroNetWizardCancelConfirm", resourceCulture);
+            }
+        }
+        
+        internal static string BraratroNetWizardCompleteText {
+            get {
+                return ResourceManager.GetString("BraratroNetWizardCompleteText", resourceCulture);
+            }
+        }
+        
+        internal static string BraratroNetWizardForwardText {
+            get {
+                return ResourceManager.GetString("BraratroNetWizardForwardText", resourceCulture);
+            }
+        }
+        
+        internal static string WizardPageFreeProductsTitleFormat {
+            get {
+                return ResourceManager.GetString("WizardPageFreeProductsTitleFormat", resourceCulture);
+            }
+        }
+        
+        internal static string WizardPageDiscountsTitleFormat {
+            get {
+                return ResourceManager.GetString("WizardPageDiscountsTitleFormat", resourceCulture);
+            }
+        }
+        
+        internal static string BraratroNetFreeProductsNotSelected {
+            get {
+                return ResourceManager.GetString("BraratroNetFreeProductsNotSelected", resourceCulture);
+            }
+        }
+        
+        internal static string DeliveryTerminals {
+            get {
+                return ResourceManager.GetString("DeliveryTerminals", resourceCulture);
+            }
+        }
+        
+        internal static string DeliveryTerminalColumnCaption {
+            get {
+                return ResourceManager.GetString("DeliveryTerminalColumnCaption", resourceCulture);
+            }
+        }
+        
+        internal static string DeliveryTerminalKnownRevisionColumnCaption {
+            get {
+                return ResourceManager.GetString("DeliveryTerminalKnownRevisionColumnCaption", resourceCulture);
+            }
+        }
     }
 }

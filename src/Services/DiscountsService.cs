@@ -13,7 +13,7 @@ using Brarovo.Plugin.Delivery.Delivery;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords;
 using Brarovo.Plugin.Delivery.Discounts;
 using Brarovo.UI;
-using Brarovo.UI.IikoCard5;
+using Brarovo.UI.BraratroCard5;
 using static Brarovo.Framework.Common.Tuples;
 
 using CompanySetupCorporation = Brarovo.Common.CompanySetup.Corporation;
@@ -493,7 +493,7 @@ namespace Brarovo.Plugin.Delivery.Services
 			// throws.
 			var defaultDiscountType = EntityManager.INSTANCE.GetAllNotDeleted<DiscountCardType>().Single(p => p.IsDefaultIikoCard51);
 
-			var iikoCard51Settings = IikoCard51SettingsRepository.Instance.Singleton;
+			var iikoCard51Settings = BraratroCard51SettingsRepository.Instance.Singleton;
 			// Programs whose campaign has no mapping fall back to the default type. Programs that
 			// map to the same type are grouped into one discount.
 			var typeByProgramResultGroups = loyaltyResult.ProgramResults.ToDictionary(program => program, program =>

@@ -24,6 +24,8 @@ namespace BackOffice
             Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
             Application.ThreadException += OnThreadException;
             AppDomain.CurrentDomain.UnhandledException += (sender, e) => Console.Error.WriteLine(e.ExceptionObject);
+            // The back office loads its server's data before its plug-ins.
+            Brarovo.Server.BackOfficeServer.Start();
             Application.Run(new MainWindow());
         }
 

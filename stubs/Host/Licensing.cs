@@ -74,3 +74,44 @@ namespace Brarovo.UI.Common.Helpers
         }
     }
 }
+
+namespace Brarovo.Common.Licensing
+{
+    /// <summary>Features the licence enables only in some regions.</summary>
+    public enum RegionalFeatureId
+    {
+        UAE_ADDRESSING_SYSTEM,
+    }
+
+    public static class RegionalFeatureIdExtensions
+    {
+        /// <summary>Always false: the licence server allows no regional feature.</summary>
+        public static bool IsFeatureAllowed(this RegionalFeatureId feature) => false;
+    }
+}
+
+namespace Brarovo.Licensing.Core
+{
+    using System.Collections.Generic;
+
+    /// <summary>Names of the licence modules whose connection slots the programs ask for.</summary>
+    public static class ModuleId
+    {
+        private static readonly Dictionary<int, string> Names = new Dictionary<int, string>
+        {
+            { 1400, "Delivery" },
+            { 21011219, "Loyalty card sale to go" },
+        };
+
+        public static string GetName(int moduleId) => Names.TryGetValue(moduleId, out var name) ? name : moduleId.ToString();
+    }
+}
+
+namespace Brarovo.Licensing.Core.Properties
+{
+    /// <summary>The licence client's texts.</summary>
+    public static class Resources
+    {
+        public static string RestrictionCannotGetConnection => "No licence connection is free for {0}";
+    }
+}

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
+using iikoNet.Service.Contracts.Front.Data.DiscountMarketingCampaign;
 
 namespace braratroNet.Service.Contracts.Front
 {
@@ -9,6 +10,9 @@ namespace braratroNet.Service.Contracts.Front
     [DataContract]
     public class CreateUserResult
     {
+        /// <summary>The guest's id on the marketing server.</summary>
+        [DataMember]
+        public string CustomerId { get; set; }
     }
 }
 
@@ -18,6 +22,11 @@ namespace braratroNet.Service.Contracts.Front.Data.Guests
     [DataContract]
     public class CreateUserRequest
     {
+        [DataMember]
+        public string Name { get; set; }
+
+        [DataMember]
+        public string Phone { get; set; }
     }
 }
 
@@ -27,12 +36,21 @@ namespace braratroNet.Service.Contracts.Front.Data.PromoActions
     [DataContract]
     public class BraratroNetMaxPaymentResult
     {
+        /// <summary>The most the guest may pay for the order through the server.</summary>
+        [DataMember]
+        public decimal MaxPaymentSum { get; set; }
     }
 
     /// <summary>Answer to activating campaigns by a keyword.</summary>
     [DataContract]
     public class KeywordActivationResult
     {
+        [DataMember]
+        public bool Activated { get; set; }
+
+        /// <summary>The campaign the keyword activated, if any.</summary>
+        [DataMember]
+        public string CampaignName { get; set; }
     }
 }
 
@@ -97,6 +115,14 @@ namespace braratroNet.Service.Contracts.Front.Data
 
         [DataMember]
         public decimal MaxPaymentPercent { get; set; }
+
+        /// <summary>The discounts the campaigns give on the order asked about.</summary>
+        [DataMember]
+        public List<DiscountMarketingCampaign> DiscountMarketingCampaigns { get; set; } = new List<DiscountMarketingCampaign>();
+
+        /// <summary>The codes of the products the campaigns give free with the order asked about.</summary>
+        [DataMember]
+        public List<string> FreeProductCodes { get; set; } = new List<string>();
     }
 
     [DataContract]

@@ -2,6 +2,7 @@
 // Brarovo.UI.Common.AsyncCallHelper). The servers here are in-process, so a call runs at once.
 using System;
 using System.Windows.Forms;
+using Brarovo.BackApi.Core.BackgroundTask;
 using log4net;
 
 namespace Brarovo.Data
@@ -9,6 +10,12 @@ namespace Brarovo.Data
     public interface IServiceMethodCall<T>
     {
         T CallSync();
+
+        /// <summary>The in-process servers answer at once, so the timeout is never reached.</summary>
+        T CallSync(TimeSpan timeout);
+
+        /// <summary>Runs the call as a background task; the answer, or no value where the server failed.</summary>
+        BackgroundCallResult<T> BackgroundCall(IBackgroundTaskContext context, bool showError);
 
         /// <summary>Runs the call; onResult gets the answer, onFinished (error, exception) is called last.</summary>
         void CallAsync(Action<T> onResult, Action<bool, Exception> onFinished);
@@ -21,6 +28,21 @@ namespace Brarovo.Data
         public ServiceMethodCall(Func<T> call) { this.call = call; }
 
         public T CallSync() => call();
+
+        public T CallSync(TimeSpan timeout) => call();
+
+        public BackgroundCallResult<T> BackgroundCall(IBackgroundTaskContext context, bool showError)
+        {
+            try
+            {
+                return new BackgroundCallResult<T>(true, call());
+            }
+            catch (Exception e)
+            {
+                LogManager.GetLogger(typeof(ServiceMethodCall<T>)).Warn("Server call failed", e);
+                return new BackgroundCallResult<T>(false, default(T));
+            }
+        }
 
         public void CallAsync(Action<T> onResult, Action<bool, Exception> onFinished)
         {
@@ -37,6 +59,20 @@ namespace Brarovo.Data
             onResult?.Invoke(result);
             onFinished?.Invoke(false, null);
         }
+    }
+
+    /// <summary>The answer of a background server call.</summary>
+    public sealed class BackgroundCallResult<T>
+    {
+        public BackgroundCallResult(bool hasValue, T value)
+        {
+            HasValue = hasValue;
+            Value = value;
+        }
+
+        public bool HasValue { get; }
+
+        public T Value { get; }
     }
 }
 

@@ -11,17 +11,21 @@ namespace Brarovo.Framework.Common.Currency
 
         public static int CurrentCurrencyFractionalPartLength => Math.Max(0, -(int)Math.Floor(Math.Log10((double)CurrentCurrencyMinimumDenomination)));
 
+        /// <summary>How many decimal places a sum has.</summary>
+        public static int GetMoneyPrecision() => CurrentCurrencyFractionalPartLength;
+
         public static string GuiCurrencyName { get; set; } = "USD";
 
         /// <summary>Rounds to the minimum denomination: to the nearest one, or up where roundUp is set.</summary>
-        public static decimal CurrencySpecificMoneyRound(this decimal value, bool roundUp)
+        public static decimal CurrencySpecificMoneyRound(this decimal value, bool roundUp = false)
         {
             var units = value / CurrentCurrencyMinimumDenomination;
             units = roundUp ? Math.Ceiling(units) : Math.Round(units, MidpointRounding.AwayFromZero);
             return units * CurrentCurrencyMinimumDenomination;
         }
 
-        public static string MoneyToString(this decimal value) =>
-            value.ToString("N" + CurrentCurrencyFractionalPartLength, CultureInfo.CurrentCulture);
+        /// <summary>The sum as text; withCurrency appends the currency's name.</summary>
+        public static string MoneyToString(this decimal value, bool withCurrency = false) =>
+            value.ToString("N" + CurrentCurrencyFractionalPartLength, CultureInfo.CurrentCulture) + (withCurrency ? " " + GuiCurrencyName : string.Empty);
     }
 }

@@ -1,4 +1,5 @@
 // Stand-in for the back-office host's loyalty-card settings repository (Brarovo.UI.BraratroCard5).
+using System;
 using Brarovo.Data;
 
 namespace Brarovo.UI.BraratroCard5
@@ -9,6 +10,10 @@ namespace Brarovo.UI.BraratroCard5
 
         /// <summary>The settings entity, or null where the back office has none.</summary>
         public BraratroCard51Settings TryGetSingleton { get; set; }
+
+        /// <summary>The settings entity; throws where the back office has none.</summary>
+        public BraratroCard51Settings Singleton =>
+            TryGetSingleton ?? throw new InvalidOperationException("The loyalty card settings are not set up");
 
         public bool IsEnabled => TryGetSingleton != null;
     }

@@ -7,7 +7,6 @@ using DevExpress.XtraEditors.Controls;
 using Brarovo.Common;
 using Brarovo.Framework.Attributes.JetBrains;
 using Brarovo.Framework.Common;
-using Brarovo.Plugin.Delivery.BraratroCard5.BusinessLayer.CheckinWizard;
 using Brarovo.Plugin.Delivery.Properties;
 using Brarovo.UI.Common.Helpers;
 using FormClosingEventArgs = System.Windows.Forms.FormClosingEventArgs;
@@ -82,7 +81,8 @@ namespace Brarovo.Plugin.Delivery.BraratroCard5.MVC.Views
 
         private void Complete()
         {
-            if (model.CurrentStep == CheckinStep.ChooseCampaign)
+            // No campaign step became current: the wizard is still at its first step.
+            if (model.CurrentStep == CheckinWizardStep.Authorization)
                 GuiUtil.ShowInfoMessage(MainFormInstance.MainForm, string.Format(Resources.CheckinWizardNoCampaignsAreActiveFormat, model.RealPaymentType.Name));
 
             DialogResult = DialogResult.OK;

@@ -163,6 +163,9 @@ namespace Brarovo.Plugin.Delivery.BraratroCard5.MVC.Views
             simpleLabelItem6 = new SimpleLabelItem();
             ((ISupportInitialize)layoutControl1).BeginInit();
             layoutControl1.SuspendLayout();
+            // Set before BeginInit: Mono's BindingSource ignores a data source set while it initializes,
+            // and the nested AuthorizationInfo bindings below would not find their member.
+            bsWizardModel.DataSource = typeof(CheckinWizardModel);
             ((ISupportInitialize)bsWizardModel).BeginInit();
             ((ISupportInitialize)spinPaymentSum.Properties).BeginInit();
             ((ISupportInitialize)layoutControlGroup1).BeginInit();
@@ -217,9 +220,6 @@ namespace Brarovo.Plugin.Delivery.BraratroCard5.MVC.Views
             lblMaxPaymentSum.DataBindings.Add(new Binding("Text", bsWizardModel, "MaxPaymentSumText", true));
             lblMaxPaymentSum.Name = "lblMaxPaymentSum";
             lblMaxPaymentSum.StyleController = layoutControl1;
-
-            // bsWizardModel
-            bsWizardModel.DataSource = typeof(CheckinWizardModel);
 
             // spinPaymentSum
             resources.ApplyResources(spinPaymentSum, "spinPaymentSum");

@@ -6,7 +6,6 @@ using Brarovo.Framework.Common;
 using Brarovo.Plugin.Delivery.Properties;
 using Brarovo.Plugin.Delivery.Services;
 using Brarovo.UI.Common.EditRecords;
-using Brarovo.UI.Common.EditRecords.RecordPropertyConverters;
 
 namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Discounts {
     /// <summary>

@@ -9,7 +9,7 @@ using DevExpress.XtraEditors.DXErrorProvider;
 using Brarovo.Data;
 using Brarovo.Framework.Common;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords;
-using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.BraratroCard5.MVC.Controllers;
+using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5.MVC.Controllers;
 using Brarovo.Plugin.Delivery.Discounts;
 using Brarovo.Framework.Common.Currency;
 using Brarovo.Plugin.Delivery.Services;
@@ -26,7 +26,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Discounts
     internal sealed class DiscountsEditModel : EditRecord
     {
         private readonly DeliveryOrderEditRecord order;
-        private readonly DynamicBraratroCard5Controller braratroCard5Controller;
+        private readonly DynamicIikoCard5Controller braratroCard5Controller;
 
         private readonly ObservableCollection<IAvailableDiscountItemModel> availableItems = new ObservableCollection<IAvailableDiscountItemModel>();
 
@@ -40,7 +40,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Discounts
 
         private string orderSumWithDiscounts;
 
-        public DiscountsEditModel(DeliveryOrderEditRecord order, DynamicBraratroCard5Controller braratroCard5Controller)
+        public DiscountsEditModel(DeliveryOrderEditRecord order, DynamicIikoCard5Controller braratroCard5Controller)
         {
             if (order == null)
             {
@@ -172,12 +172,12 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Discounts
             var paymentItemRecordsToConsider = order.PaymentItemRecords.GetNotEmpty().ToList();
 
             OrderSumWithDiscounts = ServiceFactory.Instance.DiscountsService.CalculateSumWithDiscount(
-                orderItemRecords: recordsToConsider,
+                items: recordsToConsider,
                 discountItems: baseSelectedDiscounts,
-                paymentItemRecords: paymentItemRecordsToConsider,
-                orderDeliveryTerminal: order.DeliveryTerminal,
+                paymentItems: paymentItemRecordsToConsider,
+                deliveryTerminal: order.DeliveryTerminal,
 #pragma warning disable 612,618
-                allowDcnWithoutDiscount: order.CanEdit).MoneyToString(true);
+                canEdit: order.CanEdit).MoneyToString(true);
 #pragma warning restore 612,618
         }
 

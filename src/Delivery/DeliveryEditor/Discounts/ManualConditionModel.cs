@@ -3,10 +3,8 @@ using Quarimex.Pos.Contracts.Data;
 using Brarovo.Framework.Common;
 using Brarovo.UI.Common.Controls.MVVM;
 using Brarovo.UI.Common.EditRecords;
-using Brarovo.UI.Common.EditRecords.RecordPropertyConverters;
 using Brarovo.Plugin.Delivery.Properties;
 using DevExpress.XtraEditors.DXErrorProvider;
-using DevExpress.Data.Filtering;
 
 namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Discounts {
 

@@ -13,7 +13,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.History
         {
         }
 
-        public override OrderItemParentProductRecord CreateDish(PersonRecord personRecord)
+        public OrderItemParentProductRecord CreateDish(PersonRecord personRecord)
         {
             return new OrderItemRecord(Product, Amount, Comment, personRecord, false, 0, ProductSize, false);
         }

@@ -1,5 +1,3 @@
-using Brarovo.UI.Common.Controls.Tree;
-
 namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Modifiers
 {
     /// <summary>

@@ -8,7 +8,6 @@ using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Nodes;
 using Brarovo.Framework.Common;
-using Brarovo.UI.Common.Controls.Tree;
 
 namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Modifiers
 {

@@ -41,7 +41,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Modifiers
 		///<summary>
 		/// Конструктор для создания нового значения
 		///</summary>
-		public DeliveryOrderModifierEditItemRecord(decimal parentAmount, bool isParentPrinted, Guid id, ProductTreeEntity productTreeEntity, DeliveryOrderModifierEditItemRecord parentGroup, int min, int max, int defaultAmount, bool hideIfDefaultAmount, bool required, bool childModifiersHaveMinMaxRestrictions, decimal price, bool isSplittable, int rank)
+		public DeliveryOrderModifierEditItemRecord(decimal parentAmount, bool isParentPrinted, Guid id, ProductTreeEntity productTreeEntity, DeliveryOrderModifierEditItemRecord parentGroup, int min, int max, int amount, bool hideIfDefaultAmount, bool itemIncluted, bool childModifiersHaveMinMaxRestrictions, decimal price, bool isSplittable, int rank)
 		{
 			this.parentAmount = parentAmount;
 			this.isParentPrinted = isParentPrinted;
@@ -50,9 +50,9 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Modifiers
 			this.parentGroup = parentGroup;
 			this.min = min;
 			this.max = max;
-			this.defaultAmount = defaultAmount;
+			this.defaultAmount = amount;
 			this.hideIfDefaultAmount = hideIfDefaultAmount;
-			Required = required;
+			Required = itemIncluted;
 			this.childModifiersHaveMinMaxRestrictions = childModifiersHaveMinMaxRestrictions;
 			this.price = price;
 			IsSplittable = isSplittable;

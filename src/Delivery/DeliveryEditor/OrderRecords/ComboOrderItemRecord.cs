@@ -5,7 +5,6 @@ using DevExpress.XtraEditors.DXErrorProvider;
 using Brarovo.Data;
 using Brarovo.Framework.Common;
 using Brarovo.Framework.Common.Currency;
-using Brarovo.Framework.Common.Utils;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Products;
 
 namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords

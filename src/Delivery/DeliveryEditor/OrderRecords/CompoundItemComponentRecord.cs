@@ -25,6 +25,14 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords
             InitByServerItem(sourceItem, personRecord);
         }
 
+        public CompoundItemComponentRecord(Product product, decimal amount, string comment, PersonRecord personRecord,
+            bool compoundItemSplitted, bool pricePredefined, decimal price, bool isPrinted, ProductSize size)
+            : base(pricePredefined)
+        {
+            CompoundItemSplitted = compoundItemSplitted;
+            InitByInputArguments(product, amount, comment, personRecord, price, size, isPrinted);
+        }
+
         /// <summary>
         /// Создает копию записи с заданным гостем. Позиции модификаторов не копируются в новый объект.
         /// </summary>

@@ -299,7 +299,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords
 		{
 			return primaryComponent.HaveDeletedRequiredModifers() || (secondaryComponent != null && secondaryComponent.HaveDeletedRequiredModifers());
 		}
-		public override bool ModifiersCanBeEdited(Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords.DeliveryOrderEditRecord deliveryRecord, Brarovo.UI.Common.EditRecords.PriceListsRepository priceListsRepository)
+		public override bool ModifiersCanBeEdited(Brarovo.Plugin.Delivery.DeliveryOrderEditRecord deliveryRecord, Brarovo.Plugin.Delivery.PriceListsRepository priceListsRepository)
 		{
 			return primaryComponent.ModifiersCanBeEdited(deliveryRecord, priceListsRepository)
 				|| (secondaryComponent != null && secondaryComponent.ModifiersCanBeEdited(deliveryRecord, priceListsRepository));
@@ -350,7 +350,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords
 				.OfType<OrderItemModifierRecord>()
 				.Select(m => new Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Products.ModifierWrapper(m, m.ProductGroup))
 				.ToList();
-			System.Collections.Generic.Dictionary<Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Products.ModifierWrapper, decimal> modifiersPrices = Brarovo.UI.Common.EditRecords.PriceListsRepository.Instance.CalculateCompoundItemModifiersSum(primaryComponent.Product, secondaryComponent?.Product, Amount, commonWrappers, primaryWrappers, secondaryWrappers);
+			System.Collections.Generic.Dictionary<Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Products.ModifierWrapper, decimal> modifiersPrices = Brarovo.Plugin.Delivery.PriceListsRepository.Instance.CalculateCompoundItemModifiersSum(primaryComponent.Product, secondaryComponent?.Product, Amount, commonWrappers, primaryWrappers, secondaryWrappers);
 			UpdateModifiersSumByWrappers(Children, commonWrappers, modifiersPrices);
 			UpdateModifiersSumByWrappers(primaryComponent.Children, primaryWrappers, modifiersPrices);
 			if (secondaryComponent != null)
@@ -390,7 +390,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords
 			primaryComponent.UpdateStopListProductBalance(terminal);
 			secondaryComponent?.UpdateStopListProductBalance(terminal);
 		}
-		public override void UpdatePredefinedPrice(Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords.DeliveryOrderEditRecord editRecord)
+		public override void UpdatePredefinedPrice(Brarovo.Plugin.Delivery.DeliveryOrderEditRecord editRecord)
 		{
 			if (editRecord == null)
 			{

@@ -5,7 +5,6 @@ using Brarovo.Data;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Products;
 using Product = Brarovo.Data.Product;
 using Brarovo.Plugin.Delivery.Properties;
-using Brarovo.Data.Evaluableness;
 
 namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords
 {

@@ -7,7 +7,6 @@ using DevExpress.XtraEditors.DXErrorProvider;
 using Brarovo.Data;
 using Brarovo.Framework;
 using Brarovo.Framework.Common;
-using Brarovo.Localization;
 using Brarovo.UI.Validation;
 
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Products;
@@ -250,10 +249,10 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords
 			// terminal, size and delivery time, and are not deleted make the modifier editor
 			// available.
 			bool hasSimpleModifiers = Product.GetMergedSimpleModifiersFromSchemaAndAdditions().Any(s => s.MaximumAmount > 0
-				&& priceListsRepository.IncludedInMenu(s.Product, deliveryRecord.DeliveryTerminal, Size, deliveryRecord.GetDeliveryDateTime())
+				&& priceListsRepository.IncludedInMenu(s.Product, deliveryRecord.DeliveryTerminal, Size, deliveryRecord.GetDeliveryDateTime(), true)
 				&& !s.Product.Deleted);
 			bool hasGroups = Product.GetMergedGroupModifiersFromSchemaAndAdditions().SelectMany(g => g.ChildBindings) // все простые модификаторы групп
-				.Any(s => s.MaximumAmount > 0 && priceListsRepository.IncludedInMenu(s.Product, deliveryRecord.DeliveryTerminal, Size, deliveryRecord.GetDeliveryDateTime())
+				.Any(s => s.MaximumAmount > 0 && priceListsRepository.IncludedInMenu(s.Product, deliveryRecord.DeliveryTerminal, Size, deliveryRecord.GetDeliveryDateTime(), true)
 				&& !s.Product.Deleted);
 			return hasScaleModifier || hasGroups || hasSimpleModifiers;
 		}
@@ -326,12 +325,12 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords
 			// terminal, size and date, or its product is deleted.
 			bool hasRequiredSimpleModifiersExcluded = NotNullProduct.GetMergedSimpleModifiersFromSchemaAndAdditions()
 				.Any(simpleChoiceBinding => simpleChoiceBinding.MinimumAmount != 0 
-					&& (!PriceListsRepository.Instance.IncludedInMenu(simpleChoiceBinding.Product, deliveryTerminal, Size, deliveryDate) 
+					&& (!PriceListsRepository.Instance.IncludedInMenu(simpleChoiceBinding.Product, deliveryTerminal, Size, deliveryDate, true) 
 						|| simpleChoiceBinding.Product.Deleted));
 			bool hasRequiredModifierGroupsExcluded = NotNullProduct.GetMergedGroupModifiersFromSchemaAndAdditions()
 				.SelectMany(g => g.ChildBindings) // все простые модификаторы групп
 				.Any(simpleChoiceBinding => simpleChoiceBinding.MinimumAmount != 0 
-					&& (!PriceListsRepository.Instance.IncludedInMenu(simpleChoiceBinding.Product, deliveryTerminal, Size, deliveryDate) 
+					&& (!PriceListsRepository.Instance.IncludedInMenu(simpleChoiceBinding.Product, deliveryTerminal, Size, deliveryDate, true) 
 						|| simpleChoiceBinding.Product.Deleted));
 			// A required group counts as excluded when every one of its options is off the menu or
 			// deleted, even if no single option is itself required. A group with no options also
@@ -339,7 +338,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords
 			bool hasRequiredModifierGroupsWithEmptyOptionsExcluded = NotNullProduct.GetMergedGroupModifiersFromSchemaAndAdditions()
 				.Any(g => g.MinimumAmount != 0 // все группы с минимумом выбираемых у родительской группы больше 0
 					&& g.ChildBindings.All(simpleChoiceBinding => // и все простые модификаторы из такой группы
-						!PriceListsRepository.Instance.IncludedInMenu(simpleChoiceBinding.Product, deliveryTerminal, Size, deliveryDate) 
+						!PriceListsRepository.Instance.IncludedInMenu(simpleChoiceBinding.Product, deliveryTerminal, Size, deliveryDate, true) 
 						|| simpleChoiceBinding.Product.Deleted));
 			// The flag is read by GetPropertyError to show a critical error on the Product column.
 			HasRequiredModifiersExcluded =

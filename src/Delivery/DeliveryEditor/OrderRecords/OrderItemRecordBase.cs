@@ -364,7 +364,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords
                 // Marked as predefined before Price is assigned, so the "PricePredefined" notice
                 // comes ahead of the price and sum updates.
                 PricePredefined = true;
-                Price = PriceListsRepository.Instance.GetPrice(Product, editRecord, Size);
+                Price = PriceListsRepository.Instance.GetPrice(Product, editRecord, Size, false);
             }
         }
 

@@ -29,7 +29,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Products
 			filters.Add(
 				p =>
 				p.ProductSizes.Any(
-					ps => PriceListsRepository.Instance.IncludedInMenu(p, editRecord.DeliveryTerminal, ps, editRecord.GetDeliveryDateTime())) &&
+					ps => PriceListsRepository.Instance.IncludedInMenu(p, editRecord.DeliveryTerminal, ps, editRecord.GetDeliveryDateTime(), false)) &&
 				p.PlaceType != null && CheckProductType(p.Type) && !p.IsTimePayProduct);
 			// Auto-added products are excluded, so they never appear as manual choices.
 			filters.Add(p => !IsAutoAdditionalProduct(p));
@@ -55,7 +55,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Products
 			filters.Add(p => !p.CanBuyFromCashdesk);
 			filters.Add(
 				p =>
-				p.ProductSizes.Any(ps => PriceListsRepository.Instance.IncludedInMenu(p, deliveryTerminal, ps, deliveryDateTime)) &&
+				p.ProductSizes.Any(ps => PriceListsRepository.Instance.IncludedInMenu(p, deliveryTerminal, ps, deliveryDateTime, false)) &&
 				p.PlaceType != null && CheckProductType(p.Type) && !p.IsTimePayProduct);
 			filters.Add(p => !IsAutoAdditionalProduct(p));
 			if (schema != null && schema.SplittableProduct)

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Brarovo.Data;
-using Brarovo.Framework.Common.Data;
-using Brarovo.Framework.Common.Linq.Extensions;
 using Brarovo.Plugin.Delivery.Properties;
 
 namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Products
@@ -79,7 +77,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Products
                                    childModifier.HideIfDefaultAmount, childModifier.IsNotContainOwnRestrictions
                                );
                 }).ToList ();
-                return new GroupChoiceBinding (
+                return (IGroupChoiceBinding)new GroupChoiceBinding (
                     groupModifier.ProductGroup, groupModifier.MinimumAmount, groupModifier.MaximumAmount,
                     groupFreeOfChargeAmount, groupModifier.Rank, children, groupModifier.IsSplittable, groupModifier.ChildModifiersHaveMinMaxRestrictions
                 );

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Brarovo.Data;
+using Brarovo.Framework.Data;
 
 namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Products
 {

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using DevExpress.Data.Filtering;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
@@ -12,14 +11,12 @@ using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Columns;
 using Brarovo.Data;
 using Brarovo.Framework.Common.Currency;
-using Brarovo.Framework.Controls;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Modifiers;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Products;
 using Brarovo.Plugin.Delivery.Discounts;
 using Brarovo.Plugin.Delivery.Services;
 using Brarovo.UI.Common;
-using Brarovo.UI.Common.Controls.Tree;
 using Brarovo.Framework.Common;
 
 namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.BraratroCard5
@@ -141,6 +138,20 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.BraratroC
             }
         }
         
+        /// <summary>
+        /// Обработчик выбора продукта в строке группы: строка заменяется записью нового продукта.
+        /// </summary>
+        private void itemProductCompletion_EditValueChanged(object sender, EventArgs e)
+        {
+            var newProduct = ((BaseEdit)sender).EditValue as Product;
+            var focusedRecord = treeListItems.GetFocusedRecord<OrderItemParentProductRecord>();
+            // A cleared cell or a row that is not a product leaves the group as it is.
+            if (newProduct == null || focusedRecord == null)
+                return;
+
+            OnProductChanged(focusedRecord, newProduct);
+        }
+
         /// <summary>
         /// Обновить интерфейс при изменении списка.
         /// </summary>

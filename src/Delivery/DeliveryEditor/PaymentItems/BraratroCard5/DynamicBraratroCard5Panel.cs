@@ -263,7 +263,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.BraratroC
             if (!Supported)
             {
                 dynamicPanelEmptyLabel.BringToFront();
-                dynamicPanelEmptyLabel.Text = string.Format(Resources.BraratroCard5UnavailableForTerminal, "braratroCard");
+                dynamicPanelEmptyLabel.Text = string.Format(Resources.IikoCard5UnavailableForTerminal, "braratroCard");
             }
             else if (rootNodes.Values.All(i => !i.Visible))
             {

@@ -7,7 +7,8 @@ using System.Windows.Forms;
 using Quarimex.Pos.Contracts.Data;
 using Brarovo.Framework.Common;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Modifiers;
-using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5.Data;
+using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.BraratroCard5;
+using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.BraratroCard5.Data;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords;
 using Brarovo.Plugin.Delivery.Properties;
 using Brarovo.Plugin.Delivery.Services;
@@ -237,8 +238,8 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5
             // Order discounts are recalculated before every price request and passed with it.
             var appliedBonuses = ServiceFactory.Instance.DiscountsService.CalculateOrderDiscounts(deliveryRecord,
                                                                                                   deliveryRecord.DiscountItems,
-                                                                                                  force: true);
-            return controller.IikoCard5Controller.GetComboPrice(Specification.SourceId, comboApplication, appliedBonuses);
+                                                                                                  withoutRoundDiscount: true);
+            return controller.BraratroCard5Controller.GetComboPrice(Specification.SourceId, comboApplication, appliedBonuses);
         }
 
         /// <summary>

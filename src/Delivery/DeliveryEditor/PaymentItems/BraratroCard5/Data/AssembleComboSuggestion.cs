@@ -1,5 +1,6 @@
 using Brarovo.Common;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords;
+using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5;
 
 namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.BraratroCard5.Data
 {
@@ -31,7 +32,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.BraratroC
                     f);
                 controller.AddDeliveryOrderItem(order, comboRecord, comboRecord.Person);
                 // Replacing the record with itself puts it back in place after it was added.
-                order.ItemRecords.ReplaceItems(comboRecord, comboRecord);
+                order.ItemRecords.ReplaceItems(comboRecord, comboRecord, order.SplitBetweenPersons);
                 controller.UpdateRecordPriceWithChildren(order, comboRecord);
             }
         }

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using Brarovo.Common;
 using Brarovo.Framework.Common;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords;
+using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5;
 
 namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.BraratroCard5.Data
 {
@@ -42,7 +43,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.BraratroC
                 {
                     var newComboRecord = ProcessComboBuilderResults(ComboId, Specification.ProgramId, order, comboBuilder, comboRecord);
 
-                    order.ItemRecords.ReplaceItems(comboRecord, newComboRecord);
+                    order.ItemRecords.ReplaceItems(comboRecord, newComboRecord, order.SplitBetweenPersons);
                     // The predefined price is refreshed before repricing children.
                     newComboRecord.UpdatePredefinedPrice(order);
                     controller.UpdateRecordPriceWithChildren(order, newComboRecord);

@@ -1,5 +1,6 @@
 using System.Windows.Forms;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords;
+using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5;
 
 namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.BraratroCard5.Data
 {
@@ -29,7 +30,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.BraratroC
                         f);
                     // Same add, replace and reprice order as the auto-assembled combo.
                     controller.AddDeliveryOrderItem(order, comboRecord, comboRecord.Person);
-                    order.ItemRecords.ReplaceItems(comboRecord, comboRecord);
+                    order.ItemRecords.ReplaceItems(comboRecord, comboRecord, order.SplitBetweenPersons);
                     controller.UpdateRecordPriceWithChildren(order, comboRecord);
                 }
             }

@@ -14,19 +14,18 @@ using Brarovo.Data;
 using Brarovo.Framework.Common;
 using Brarovo.Framework.Data;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords;
-using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5.Data;
+using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.BraratroCard5.Data;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Products;
 using Brarovo.Plugin.Delivery.Discounts;
-using Brarovo.Plugin.Delivery.IikoCard5;
-using Brarovo.Plugin.Delivery.IikoCard5.Data;
-using Brarovo.Plugin.Delivery.IikoCard5.Data.Converters;
-using Brarovo.Plugin.Delivery.IikoCard5.Helpers;
+using Brarovo.Plugin.Delivery.BraratroCard5;
+using Brarovo.Plugin.Delivery.BraratroCard5.Data;
+using Brarovo.Plugin.Delivery.BraratroCard5.Data.Converters;
+using Brarovo.Plugin.Delivery.BraratroCard5.Helpers;
 using Brarovo.Plugin.Delivery.Services;
 using Brarovo.UI.Common.Helpers;
 using System.Windows.Forms;
 using Brarovo.UI.Common;
-using Brarovo.UI.Common.Controls.BrarovoLookUpEdit.Model;
-using Brarovo.UI.IikoCard5;
+using Brarovo.UI.BraratroCard5;
 
 namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5.MVC.Controllers
 {
@@ -38,10 +37,10 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5
         /// true only after a loyalty result has been fully applied, in ProcessCheckinResult.
         /// </summary>
         private static bool posAvailable = true;
-        private readonly IikoCard5LogThrottleFilter log;
-        private readonly IikoCard51Settings iikoCard51Settings;
+        private readonly BraratroCard5LogThrottleFilter log;
+        private readonly BraratroCard51Settings iikoCard51Settings;
         private readonly PriceListsRepository priceListsRepository;
-        private readonly IikoCard5ServiceFacade serviceFacade;
+        private readonly BraratroCard5ServiceFacade serviceFacade;
         private readonly object lockOnDispose = new object();
 
         /// <summary>
@@ -55,12 +54,12 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5
 
         private readonly CompositeDisposable subscriptions = new CompositeDisposable();
 
-        public DynamicIikoCard5Controller(IikoCard5ServiceFacade serviceFacade, PriceListsRepository priceListsRepository)
+        public DynamicIikoCard5Controller(BraratroCard5ServiceFacade serviceFacade, PriceListsRepository priceListsRepository)
         {
             this.serviceFacade = serviceFacade;
             this.priceListsRepository = priceListsRepository;
-            this.iikoCard51Settings = IikoCard51SettingsRepository.Instance.Singleton;
-            this.log = IikoCard5LogThrottleFilter.Instance;
+            this.iikoCard51Settings = BraratroCard51SettingsRepository.Instance.Singleton;
+            this.log = BraratroCard5LogThrottleFilter.Instance;
             // The first ping fires immediately, then every 60 seconds.
             this.subscriptions.Add(Observable.Timer(TimeSpan.Zero, TimeSpan.FromSeconds(60)).Subscribe(_ => OnPingTimerElapsed()));
         }
@@ -137,7 +136,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5
             }
 
             // The guest is authorized by the same phone used for registration.
-            var authData = new IikoCard51AuthorizationData {Credential = phone, SearchScope = IikoCard51SearchScope.Phone};
+            var authData = new BraratroCard51AuthorizationData {Credential = phone, SearchScope = BraratroCard51SearchScope.Phone};
 
             TryCallPos(() =>
             {
@@ -147,7 +146,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5
                 {
                     // Only a response with user data counts as authorized. Otherwise the next
                     // update tries again.
-                    editRecord.IsCustomerAuthorizedInIikoCard5 = true;
+                    editRecord.IsCustomerAuthorizedInBraratroCard5 = true;
                 }
             });
         }
@@ -159,13 +158,13 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5
                 return null;
             }
 
-            var request = IikoCard5RequestGenerator.CreateUpdateOrderRequest(editRecord, null);
+            var request = BraratroCard5RequestGenerator.CreateUpdateOrderRequest(editRecord, null);
 
             // The guest must be authorized before discounts can be calculated for them. The first
             // UpdateOrder, which shows no dialog, makes the order known to the server. Then
             // Authorize registers and authorizes the guest, and the second call fetches discounts
             // for the authorized guest. The same request object is sent both times.
-            if (!editRecord.IsCustomerAuthorizedInIikoCard5 || authDataChanged)
+            if (!editRecord.IsCustomerAuthorizedInBraratroCard5 || authDataChanged)
             {
                 // Failures here can still mark the server unavailable, because errorIsExpected is
                 // false.
@@ -367,7 +366,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5
                     // Sums are recalculated only when discounts actually changed, and only then is
                     // the order flagged as having loyalty discounts applied.
                     editRecord.RecalculateSums(true);
-                    editRecord.IsIikoCard5Applied = true;
+                    editRecord.IsBraratroCard5Applied = true;
                 }
             }
         }
@@ -450,7 +449,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5
                 return 0m;
             }
 
-            var request = IikoCard5RequestGenerator.CreateGetComboProductPriceRequest(comboSourceActionId, comboGroup,
+            var request = BraratroCard5RequestGenerator.CreateGetComboProductPriceRequest(comboSourceActionId, comboGroup,
                 record.GetItemWithAllChildren().Where(i => i.Product != null),
                 appliedDiscounts);
             // When the server is unavailable or the call fails, the price is 0. No error dialog is
@@ -476,10 +475,10 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5
                 return false;
             }
 
-            var authData = new IikoCard51AuthorizationData
+            var authData = new BraratroCard51AuthorizationData
             {
                 Credential = editRecord.CustomerPhone.PhoneNumber,
-                SearchScope = IikoCard51SearchScope.Phone
+                SearchScope = BraratroCard51SearchScope.Phone
             };
 
             return TryCallPos(() => this.serviceFacade.GetReferrerInfo(authData.ToApi(), this.iikoCard51Settings).FromApi(), out result,
@@ -494,12 +493,12 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5
                 return null;
             }
 
-            var authData = new IikoCard51AuthorizationData
+            var authData = new BraratroCard51AuthorizationData
             {
                 Credential = editRecord.CustomerPhone?.PhoneNumber,
-                SearchScope = IikoCard51SearchScope.Phone
+                SearchScope = BraratroCard51SearchScope.Phone
             };
-            IList<IikoCard51AuthorizationData> referrerAuthData;
+            IList<BraratroCard51AuthorizationData> referrerAuthData;
             string errorText;
             if (deleteReferrer)
             {
@@ -509,26 +508,26 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5
             }
             else
             {
-                referrerAuthData = new List<IikoCard51AuthorizationData>();
+                referrerAuthData = new List<BraratroCard51AuthorizationData>();
                 // The error text starts empty, so each failure line added below begins with a
                 // newline, for example a newline followed by the phone message.
                 errorText = string.Empty;
                 if (!referrerPhone.IsNullOrWhiteSpace())
                 {
-                    referrerAuthData.Add(new IikoCard51AuthorizationData
+                    referrerAuthData.Add(new BraratroCard51AuthorizationData
                     {
                         Credential = referrerPhone,
-                        SearchScope = IikoCard51SearchScope.Phone
+                        SearchScope = BraratroCard51SearchScope.Phone
                     });
                     errorText = $"{errorText}{Environment.NewLine}{string.Format(Properties.Resources.SetReferrerByPhoneFailed, referrerPhone)}";
                 }
 
                 if (!referrerEmail.IsNullOrWhiteSpace())
                 {
-                    referrerAuthData.Add(new IikoCard51AuthorizationData
+                    referrerAuthData.Add(new BraratroCard51AuthorizationData
                     {
                         Credential = referrerEmail,
-                        SearchScope = IikoCard51SearchScope.Email
+                        SearchScope = BraratroCard51SearchScope.Email
                     });
                     errorText = $"{errorText}{Environment.NewLine}{string.Format(Properties.Resources.SetReferrerByEmailFailed, referrerEmail)}";
                 }
@@ -551,7 +550,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5
 
             return Task.Factory.StartNew(() =>
             {
-                var request = IikoCard5RequestGenerator.CreateGetComboPriceRequest(comboSourceActionId,
+                var request = BraratroCard5RequestGenerator.CreateGetComboPriceRequest(comboSourceActionId,
                     comboContent.ToDictionary(cg => cg.Key,
                         cg => cg.Value.GetItemWithAllChildren().Where(i => i.Product != null)),
                     appliedDiscounts);
@@ -572,13 +571,13 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5
                 return;
             }
 
-            var oldValue = editDelivery.IikoCard5Coupon;
+            var oldValue = editDelivery.BraratroCard5Coupon;
             // The coupon has to be on the record before the request is built, because the request
             // is generated from the record.
-            editDelivery.IikoCard5Coupon = couponNumber;
-            var request = IikoCard5RequestGenerator.CreateUpdateOrderRequest(editDelivery, null);
+            editDelivery.BraratroCard5Coupon = couponNumber;
+            var request = BraratroCard5RequestGenerator.CreateUpdateOrderRequest(editDelivery, null);
 
-            var errorTextForCheckinResult = string.Format(Properties.Resources.CouponInvalidFormat, editDelivery.IikoCard5Coupon);
+            var errorTextForCheckinResult = string.Format(Properties.Resources.CouponInvalidFormat, editDelivery.BraratroCard5Coupon);
 
             var couponWasUpdated = TryCallPos(
                     () => this.serviceFacade.UpdateOrder(request, this.iikoCard51Settings), out _,
@@ -587,7 +586,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5
             if (!couponWasUpdated)
             {
                 // Restores the previous coupon, so the record never keeps one the server refused.
-                editDelivery.IikoCard5Coupon = oldValue;
+                editDelivery.BraratroCard5Coupon = oldValue;
             }
         }
 
@@ -631,7 +630,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5
                 result = func();
                 return true;
             }
-            catch (IikoCard5Exception ex)
+            catch (BraratroCard5Exception ex)
             {
                 // For loyalty-server errors, the caller's text is combined with the server
                 // message. Without caller text the generic message is shown.

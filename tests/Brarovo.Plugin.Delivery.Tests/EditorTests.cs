@@ -1,0 +1,397 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using System.Windows.Forms;
+using Brarovo.Data;
+using Brarovo.Framework.Common;
+using Brarovo.Framework.Data;
+using Brarovo.Framework.UI.Common;
+using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords;
+using Brarovo.Plugin.Delivery.DeliveryTerminals;
+using Brarovo.Plugin.Delivery.Discounts;
+using Brarovo.Server;
+using Xunit;
+
+namespace Brarovo.Plugin.Delivery.Tests
+{
+    /// <summary>
+    /// The order editor as the program joins it: a tab opened through DeliveryOrderTabManager.Instance, the
+    /// record edited on it, its buttons clicked and the order read back from the server through
+    /// DeliveryOrderRepository. Each dialog an action shows is answered by the test.
+    /// </summary>
+    public class EditorTests
+    {
+        private static readonly Guid AnnaId = new Guid("00000000-0000-4000-8000-000000000130");
+        private static readonly Guid CentralTerminalId = new Guid("00000000-0000-4000-8000-000000000110");
+        private static readonly Guid NorthTerminalId = new Guid("00000000-0000-4000-8000-000000000111");
+
+        [Fact]
+        public void ANewOrderFilledInTheEditorIsSavedWithTheSumsItShows() => OnSta(() =>
+        {
+            var control = OpenNewOrder();
+            var record = control.EditDelivery;
+            FillOrder(control);
+            var cheese = Product("M1");
+            var pizza = record.ItemRecords.GetAllItems().Single(i => Equals(i.Product, Product("101")));
+            Assert.Equal(cheese, pizza.Children.OfType<OrderItemModifierRecord>().Single().Product);
+            record.DiscountItems.Add(new SimpleDiscountItem(EntityManager.INSTANCE.GetAllNotDeleted<DiscountCardType>().First(t => t.Percent == 10)));
+            record.RecalculateSums(true);
+            PayExactly(control);
+            var shownSum = record.OrderSum;
+            Assert.Equal(shownSum, record.PaymentItemRecords.Sum());
+
+            var messages = Answering(text => DialogResult.OK, () => Click(control, "buttonSaveAndClose"));
+
+            Assert.Empty(messages);
+            Assert.False(TabManager.INSTANCE.ContainsTab(record.DeliveryId.ToString()));
+            var saved = DeliveryOrderRepository.Instance.Load(record.DeliveryId);
+            Assert.Equal(shownSum, saved.OrderSum);
+            Assert.Equal(2, saved.Items.Count(i => !i.Deleted));
+            Assert.Equal(cheese, saved.Items.Single(i => Equals(i.Product, pizza.Product)).Modifiers.Single().Product);
+            Assert.Equal(shownSum, saved.PaymentItems.Single().Sum);
+            Assert.Single(saved.Discounts);
+            Assert.Equal(CentralTerminalId, saved.DeliveryTerminal.Id);
+            Assert.Equal("12", saved.Address.House);
+        });
+
+        [Fact]
+        public void AReopenedOrderShowsItsDataAndAnAmountChangeRaisesItsRevision() => OnSta(() =>
+        {
+            var id = SaveNewOrder();
+            var before = DeliveryOrderRepository.Instance.Load(id);
+
+            DeliveryOrderTabManager.Instance.EditDeliveryOrder(id);
+            var control = (DeliveryOrderEditControl)TabManager.INSTANCE.GetControlById(id.ToString());
+            var record = control.EditDelivery;
+            Assert.Equal(before.OrderSum, record.OrderSum);
+            Assert.Equal("Anna", record.CustomerName);
+            Assert.Equal(CentralTerminalId, record.DeliveryTerminal.Id);
+
+            var cola = record.ItemRecords.GetAllItems().Single(i => Equals(i.Product, Product("201")));
+            cola.Amount = 3;
+            record.RecalculateSums(true);
+            PayExactly(control);
+            Answering(text => DialogResult.OK, () => Click(control, "buttonSaveAndClose"));
+
+            var after = DeliveryOrderRepository.Instance.Load(id);
+            Assert.True(after.Revision > before.Revision);
+            Assert.Equal(3m, after.Items.Single(i => Equals(i.Product, cola.Product)).Amount);
+            Assert.Equal(before.OrderSum + 4m, after.OrderSum);
+        });
+
+        [Fact]
+        public void AnOrderWithoutAPhoneIsNotSavedAndTheEditorSaysWhy() => OnSta(() =>
+        {
+            var control = OpenNewOrder();
+            FillOrder(control);
+            control.EditDelivery.CustomerPhone = null;
+
+            var messages = Answering(text => DialogResult.OK, () => Click(control, "buttonSaveAndClose"));
+
+            Assert.Contains(Properties.Resources.InputPhone, messages.Single());
+            Assert.True(TabManager.INSTANCE.ContainsTab(control.EditDelivery.DeliveryId.ToString()));
+            Assert.Null(DeliveryOrderRepository.Instance.Load(control.EditDelivery.DeliveryId));
+            Close(control);
+        });
+
+        [Fact]
+        public void ADishOnTheTerminalsStopListIsNotSaved() => OnSta(() =>
+        {
+            var control = OpenNewOrder();
+            FillOrder(control);
+            // The North terminal has no cola left.
+            control.EditDelivery.DeliveryTerminal = DeliveryTerminalRepository.Instance.Data[NorthTerminalId];
+
+            var messages = Answering(text => DialogResult.OK, () => Click(control, "buttonSaveAndClose"));
+
+            Assert.Contains(messages, text => text.Contains("Cola 0.5"));
+            Assert.Null(DeliveryOrderRepository.Instance.Load(control.EditDelivery.DeliveryId));
+            Close(control);
+        });
+
+        [Fact]
+        public void MovingAnOrderToTheOtherTerminalSavesItThroughMove() => OnSta(() =>
+        {
+            var id = SaveNewOrder();
+            DeliveryOrderTabManager.Instance.EditDeliveryOrder(id);
+            var control = (DeliveryOrderEditControl)TabManager.INSTANCE.GetControlById(id.ToString());
+            var record = control.EditDelivery;
+            record.ItemRecords.GetAllItems().Where(i => Equals(i.Product, Product("201"))).ToList()
+                .ForEach(cola => Controller(control).DeleteItem(record, cola));
+            record.DeliveryTerminal = DeliveryTerminalRepository.Instance.Data[NorthTerminalId];
+            PayExactly(control);
+
+            Answering(text => DialogResult.OK, () => Click(control, "buttonSaveAndClose"));
+
+            var moved = DeliveryOrderRepository.Instance.Load(id);
+            Assert.Equal(NorthTerminalId, moved.DeliveryTerminal.Id);
+            Assert.NotEqual(DeliveryStatus.CANCELLED, moved.DeliveryStatus);
+            Assert.DoesNotContain(moved.Items, i => !i.Deleted && Equals(i.Product, Product("201")));
+        });
+
+        [Fact]
+        public void CancellingAnOrderAsksTheCauseAndStoresTheOrderCancelled() => OnSta(() =>
+        {
+            var id = SaveNewOrder();
+            DeliveryOrderTabManager.Instance.EditDeliveryOrder(id);
+            var control = (DeliveryOrderEditControl)TabManager.INSTANCE.GetControlById(id.ToString());
+            var cause = EntityManager.INSTANCE.GetAllNotDeleted<DeliveryCancelCause>().First();
+
+            Answering(form =>
+            {
+                var cancelForm = form as DeliveryCancelCauseForm;
+                if (cancelForm == null)
+                    return DialogResult.OK;
+                cancelForm.Model.DeliveryCancelCause = cause;
+                cancelForm.Model.DeliveryCancelComment = "Changed his mind";
+                Click(cancelForm, "buttonOk");
+                return null;
+            }, () => Click(control, "buttonCancelDelivery"));
+
+            var cancelled = DeliveryOrderRepository.Instance.Load(id);
+            Assert.Equal(DeliveryStatus.CANCELLED, cancelled.DeliveryStatus);
+            Assert.Equal(cause, cancelled.DeliveryCancelCause);
+            Assert.Equal("Changed his mind", cancelled.DeliveryCancelComment);
+            Assert.Empty(cancelled.PaymentItems);
+        });
+
+        [Fact]
+        public void TheProblemDialogPutsTheProblemOnTheSavedOrder() => OnSta(() =>
+        {
+            var control = OpenNewOrder();
+            FillOrder(control);
+
+            Answering(form =>
+            {
+                var problemForm = form as DeliveryProblemForm;
+                if (problemForm == null)
+                    return DialogResult.Yes;
+                var model = Field<DeliveryProblemModel>(problemForm, "model");
+                model.HasProblem = true;
+                model.Problem = "Call before delivery";
+                return DialogResult.OK;
+            }, () => Click(control, "buttonDeliveryProblem"));
+            Assert.True(control.EditDelivery.Problem.HasProblem);
+            Answering(text => DialogResult.OK, () => Click(control, "buttonSaveAndClose"));
+
+            var saved = DeliveryOrderRepository.Instance.Load(control.EditDelivery.DeliveryId);
+            Assert.True(saved.Problem.HasProblem);
+            Assert.Equal("Call before delivery", saved.Problem.Problem);
+        });
+
+        [Fact]
+        public void ClosingAChangedOrderAsksAndAnAnsweredNoKeepsTheTab() => OnSta(() =>
+        {
+            var control = OpenNewOrder();
+            FillOrder(control);
+            var tabId = control.EditDelivery.DeliveryId.ToString();
+
+            var asked = Answering(text => DialogResult.No, () => Click(control, "buttonClose"));
+            Assert.Single(asked);
+            Assert.True(TabManager.INSTANCE.ContainsTab(tabId));
+
+            Answering(text => DialogResult.Yes, () => Click(control, "buttonClose"));
+            Assert.False(TabManager.INSTANCE.ContainsTab(tabId));
+        });
+
+        [Fact]
+        public void TheBlackListDialogMarksTheCustomerAndTheMarkIsSaved() => OnSta(() =>
+        {
+            var control = OpenNewOrder();
+            FillOrder(control);
+
+            Answering(form =>
+            {
+                var model = form.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+                    .Select(f => f.GetValue(form)).OfType<Brarovo.UI.BRDCustomers.Customers.BlackList.CustomerBlackListInfoEditModel>().SingleOrDefault();
+                if (model != null)
+                {
+                    model.InBlackList = true;
+                    model.Reason = "Never pays";
+                }
+                return DialogResult.OK;
+            }, () => Click(control, "buttonBlackList"));
+            Assert.True(control.EditDelivery.CustomerInBlackList);
+
+            Answering(text => DialogResult.OK, () => Click(control, "buttonSaveAndClose"));
+            var customer = DeliveryOrderRepository.Instance.Load(control.EditDelivery.DeliveryId).Customer;
+            Assert.True(customer.BlackListInfo.InBlackList);
+            Assert.Equal("Never pays", customer.BlackListInfo.BlackListReason);
+        });
+
+        [Fact]
+        public void CallingTheCustomerDialsTheNormalizedPhone() => OnSta(() =>
+        {
+            var control = OpenNewOrder();
+            FillOrder(control);
+            // The first editor tab logs in to the PBX in the background.
+            var pbx = Brarovo.UI.Pbx.PbxManager.Instance;
+            for (var waited = 0; !pbx.Model.ReadyForCall && waited < 100; waited++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+
+            Answering(text => DialogResult.OK, () => Click(control, "buttonCallToCustomer"));
+
+            Assert.EndsWith("5551234567", pbx.Model.DialledNumber);
+            Assert.Equal("Anna", pbx.Model.DialledName);
+            Close(control);
+        });
+
+        [Fact]
+        public void AReturnedControlIsReusedForTheNextOrderWithoutItsOldHandlers() => OnSta(() =>
+        {
+            var first = OpenNewOrder();
+            Close(first);
+            var second = OpenNewOrder();
+
+            Assert.Same(first, second);
+            Assert.NotEqual(Guid.Empty, second.EditDelivery.DeliveryId);
+            Assert.True(Field<bool>(second, "eventsSubscribed"));
+            Close(second);
+        });
+
+        /// <summary>A new order for Anna, opened in an editor tab as the customer screen's action opens it.</summary>
+        private static DeliveryOrderEditControl OpenNewOrder()
+        {
+            var anna = BrdCustomers().Single(c => c.Id == AnnaId);
+            DeliveryOrderTabManager.Instance.AddNewDeliveryOrder(anna);
+            return (DeliveryOrderEditControl)TabManager.INSTANCE.GetControlById(TabManager.INSTANCE.TabIds.Last());
+        }
+
+        private static IEnumerable<Customer> BrdCustomers() => Brarovo.UI.BrdCustomers.BrdCommonEntitiesManager.Instance.GetAllCustomers();
+
+        /// <summary>
+        /// Fills the order as an operator does: Anna's street and house 12, the Central terminal,
+        /// tomorrow at noon, a pizza with extra cheese and a cola.
+        /// </summary>
+        private static void FillOrder(DeliveryOrderEditControl control)
+        {
+            var record = control.EditDelivery;
+            var controller = Controller(control);
+            record.DeliveryStreet = BackOfficeServer.Instance.Reference.Streets.First(s => s.Name == "Main Street");
+            record.DeliveryHouse = "12";
+            record.DeliveryTerminal = DeliveryTerminalRepository.Instance.Data[CentralTerminalId];
+            record.DeliveryDate = DateTime.Today.AddDays(1);
+            record.DeliveryTime = DateTime.Today.AddHours(12);
+            record.IsDeliveryDateSetByUser = true;
+
+            var guest = record.ItemRecords.GetAllGuests().Last(p => !p.IsRoot);
+            var pizza = controller.CreateDeliveryOrderItem(record, Product("101"), 1m, null, guest);
+            var cheese = new OrderItemModifierRecord(Product("M1"), null, 1m, pizza);
+            pizza.Children.Add(cheese);
+            record.ItemRecords.Add(cheese);
+            controller.UpdateRecordPriceWithChildren(record, pizza);
+            controller.CreateDeliveryOrderItem(record, Product("201"), 1m, null, guest);
+            record.RecalculateSums(true);
+            control.TreeListItemsAdjustRecordsVisibility();
+        }
+
+        /// <summary>Anna's order as the first test saves it; its id.</summary>
+        private static Guid SaveNewOrder()
+        {
+            var control = OpenNewOrder();
+            FillOrder(control);
+            PayExactly(control);
+            Answering(text => DialogResult.OK, () => Click(control, "buttonSaveAndClose"));
+            var id = control.EditDelivery.DeliveryId;
+            Assert.NotNull(DeliveryOrderRepository.Instance.Load(id));
+            return id;
+        }
+
+        /// <summary>Pays the whole order with the payment row (the cash one a new order starts with), as the "no change" button does.</summary>
+        private static void PayExactly(DeliveryOrderEditControl control)
+        {
+            Field<DevExpress.XtraGrid.Views.Grid.GridView>(control, "gridViewPaymentItems").FocusedRowHandle = 0;
+            Click(control, "buttonNoChange");
+        }
+
+        private static void Close(DeliveryOrderEditControl control) =>
+            Answering(text => DialogResult.Yes, () => Click(control, "buttonClose"));
+
+        private static Product Product(string number) => EntityManager.INSTANCE.GetAllNotDeleted<Product>().Single(p => p.Num == number);
+
+        private static DeliveryEditController Controller(DeliveryOrderEditControl control) => Field<DeliveryEditController>(control, "controller");
+
+        private static T Field<T>(object owner, string name) =>
+            (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
+
+        /// <summary>Clicks a button of a form or control as the user does (its Click handlers run).</summary>
+        private static void Click(object owner, string buttonName)
+        {
+            var button = Field<Control>(owner, buttonName);
+            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button, new object[] { EventArgs.Empty });
+        }
+
+        /// <summary>Runs the action answering each message it shows with the given reply; the texts shown.</summary>
+        private static List<string> Answering(Func<string, DialogResult> reply, Action action) =>
+            Answering(form => reply(DialogText(form)), action);
+
+        /// <summary>
+        /// Runs the action handing each dialog it shows to answer: a result closes the dialog with it, null
+        /// leaves the dialog to close itself. Message boxes reach answer as they are; the texts shown are returned.
+        /// </summary>
+        private static List<string> Answering(Func<Form, DialogResult?> answer, Action action)
+        {
+            var texts = new List<string>();
+            var handled = new HashSet<Form>();
+            using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
+            {
+                timer.Tick += (sender, e) =>
+                {
+                    foreach (var dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal && !handled.Contains(f)).ToList())
+                    {
+                        handled.Add(dialog);
+                        texts.Add(DialogText(dialog));
+                        var result = answer(dialog);
+                        if (result.HasValue)
+                            dialog.DialogResult = result.Value;
+                    }
+                };
+                timer.Start();
+                action();
+            }
+            return texts;
+        }
+
+        /// <summary>The text a dialog shows: a message box's message, or the labels of a form.</summary>
+        private static string DialogText(Form dialog)
+        {
+            var message = dialog.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+            if (message != null)
+                return (string)message.GetValue(dialog);
+            return string.Join(Environment.NewLine, Descendants(dialog).OfType<Label>().Select(l => l.Text));
+        }
+
+        private static IEnumerable<Control> Descendants(Control control) =>
+            control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+
+        private static void OnSta(Action action)
+        {
+            Exception failure = null;
+            var thread = new Thread(() =>
+            {
+                try
+                {
+                    BackOfficeServer.Start();
+                    action();
+                }
+                catch (Exception e)
+                {
+                    failure = e;
+                }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            thread.Join();
+            if (failure != null)
+            {
+                ExceptionDispatchInfo.Capture(failure).Throw();
+            }
+        }
+    }
+}
