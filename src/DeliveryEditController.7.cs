@@ -98,10 +98,11 @@ namespace Brarovo.Plugin.Delivery
         private static DeliveryOrderItem CreateOrUpdateDeliveryItem(OrderItemRecord itemRecord, DeliveryOrder deliveryOrder, Guid? aggregationId = null)
         {
             DeliveryOrderItem deliveryItem = itemRecord.SourceItem;
+            // A new item has not gone to the kitchen yet, so it is stored as not printed.
             if (deliveryItem == null)
                 deliveryItem = new DeliveryOrderItem(itemRecord.Id, itemRecord.Rank, deliveryOrder, itemRecord.Amount,
                     itemRecord.Price, itemRecord.ComboId, itemRecord.ComboGroupId, itemRecord.Product, itemRecord.Sum,
-                    false, itemRecord.Comment.TrimSafe(), DeliveryOrderItemStatus.COOKING);
+                    false, itemRecord.Comment.TrimSafe(), SessionOrderItemPreparationStatus.NotPrinted);
             else
             {
                 deliveryItem.Amount = itemRecord.Amount;

@@ -55,6 +55,8 @@ namespace Brarovo.Plugin.Delivery
             // Enabled states of the lookup and Assign button follow the model from the first show.
             controller.Init(this);
             bindingSource.DataSource = deliveryRegionsMapModel;
+            // Mono's BindingSource drops a DataMember given while it initializes.
+            bindingSourceFilteredByConceptionTerminals.DataMember = "FilteredByCurrentConceptionTerminals";
             if (RmsConfig.GetGoogleMapsApiKey().IsNullOrEmpty() && DeliveryRestrictions.Instance.MapType == MapProvider.GoogleMaps)
             {
                 lblGoogleMapsApiKeyNotSet.Text = Resources.GoogleMapsApiKeyNotSet;

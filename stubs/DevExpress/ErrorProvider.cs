@@ -267,7 +267,9 @@ namespace DevExpress.XtraEditors.DXErrorProvider
             {
             }
             var bindingSource = binding.DataSource as BindingSource;
-            return bindingSource != null ? bindingSource.Current : binding.DataSource;
+            if (bindingSource == null)
+                return binding.DataSource;
+            return bindingSource.Count > 0 && bindingSource.Position >= 0 ? bindingSource.Current : null;
         }
 
         protected override void Dispose(bool disposing)

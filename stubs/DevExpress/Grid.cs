@@ -1028,8 +1028,9 @@ namespace DevExpress.XtraGrid.Views.Base
             if (e.ListChangedType == ListChangedType.ItemChanged && rows.Count == list.Count && CustomRowFilter == null && SortInfo.Count == 0 && string.IsNullOrEmpty(findFilterText))
             {
                 var handle = GetRowHandle(e.NewIndex);
-                if (IsValidRowHandle(handle))
-                    Grid?.InvalidateRow(handle);
+                var grid = Grid;
+                if (IsValidRowHandle(handle) && grid != null && handle < grid.RowCount)
+                    grid.InvalidateRow(handle);
                 return;
             }
             if (e.ListChangedType == ListChangedType.PropertyDescriptorAdded || e.ListChangedType == ListChangedType.PropertyDescriptorChanged || e.ListChangedType == ListChangedType.PropertyDescriptorDeleted)
@@ -1078,7 +1079,7 @@ namespace DevExpress.XtraGrid.Views.Base
             }
             if (shownColumns.Count > 0)
                 grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
-            grid.RowCount = rows.Count;
+            grid.RowCount = grid.Columns.Count > 0 ? rows.Count : 0;
         }
 
         /// <summary>Applies filter and sort again and shows the rows.</summary>
@@ -1284,7 +1285,7 @@ namespace DevExpress.XtraGrid.Views.Base
             var column = shownColumns[e.ColumnIndex];
             var appearance = new AppearanceObject();
             var cell = column.AppearanceCell;
-            if (cell.Font != null) appearance.Font = cell.Font;
+            appearance.Font = cell.Font ?? Grid?.Font ?? Control.DefaultFont;
             if (cell.HasForeColor) appearance.ForeColor = cell.ForeColor;
             if (cell.HasBackColor) appearance.BackColor = cell.BackColor;
             appearance.TextOptions.HAlignment = cell.TextOptions.HAlignment;

@@ -7,15 +7,19 @@ using System.Linq;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
+using Brarovo.CefGlue;
+using Brarovo.Common.Services.DeliveryServices.Restrictions;
 using Brarovo.Data;
 using Brarovo.Framework.Common;
 using Brarovo.Framework.Data;
 using Brarovo.Plugin.Delivery.BraratroCard5;
+using Brarovo.Plugin.Delivery.Delivery;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Discounts;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Modifiers;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords;
 using Brarovo.Plugin.Delivery.DeliveryEditor.PrintedOrderItemDeletion;
 using Brarovo.Plugin.Delivery.DeliveryTerminals;
+using Brarovo.Plugin.Delivery.ExternalMapper.UI;
 using Brarovo.Plugin.Delivery.Services;
 using Brarovo.Server;
 using Brarovo.UI.BRDCustomers.Cities;
@@ -264,7 +268,7 @@ namespace Brarovo.Plugin.Delivery.Tests
             });
             Assert.True(refused);
             Assert.True(applied);
-            var result = record.ItemRecords.OfType<OrderItemParentProductRecord>().Single(i => i.Product.Name == "Margherita");
+            var result = record.ItemRecords.OfType<OrderItemParentProductRecord>().Single(i => i.Product?.Name == "Margherita");
             Assert.Equal(2m, result.GetItemWithAllChildren().OfType<OrderItemModifierRecord>().Single(m => m.Product.Name == "Extra cheese").Amount);
         }
 
@@ -334,6 +338,46 @@ namespace Brarovo.Plugin.Delivery.Tests
             Assert.True(refused);
             Assert.Equal(EntityManager.INSTANCE.GetAllNotDeleted<RemovalType>().Last(), model.SelectedRemovalType);
             Assert.Equal("Dropped", model.Comment);
+        }
+            [Fact]
+        public void RegionsMapFormShowsEachProvidersPageAndAssignsTheTerminalClickedOnTheMap()
+        {
+            BackOfficeServer.Start();
+            var terminal = BackOfficeServer.Instance.Reference.Terminals[0];
+            var zone = new DeliveryZone { Name = "Centre" };
+            zone.Coordinates.Add(new DeliveryZonePoint { X = 55.761, Y = 37.601 });
+            zone.Coordinates.Add(new DeliveryZonePoint { X = 55.742, Y = 37.633 });
+            var address = new DeliveryZonePoint { X = 55.755, Y = 37.625 };
+            var google = new GoogleDeliveryRegionsMapModel(true, new[] { zone }, new GoogleAllowedDeliveryTerminal[0], "Main Street, 12",
+                new[] { terminal }, new[] { terminal }, null, address);
+            var yandex = new YandexDeliveryRegionsMapModel(true, "http://maps.local/regions",
+                new[] { new YandexAllowedDeliveryTerminal(terminal, new AllowedDeliveryRestrictionItem { Zone = "Centre", Priority = 1 }) },
+                "Main Street, 12", new[] { terminal }, new[] { terminal }, null, address);
+
+            foreach (var model in new IDeliveryRegionsMapModel[] { google, yandex })
+            {
+                string page = null;
+                Ui.Run(() =>
+                {
+                    using (var form = new DeliveryRegionsMapForm(model, new DeliveryRegionsMapController(model)))
+                    {
+                        Ui.WhenShown<DeliveryRegionsMapForm>(f =>
+                        {
+                            var browser = Ui.Find<PanelControl>(f, "pnlBody").Controls.OfType<BrarovoCefWebBrowser>().Single();
+                            page = browser.DocumentText;
+                            browser.RaiseJavaScriptFunction("assigningTerminal", terminal.Id.ToString());
+                        });
+                        Assert.Equal(DialogResult.OK, form.ShowDialog());
+                    }
+                });
+                Assert.Equal(model.MapHtml, page);
+                Assert.Contains("55.755", page);
+                Assert.Contains("37.625", page);
+                Assert.Equal(terminal, model.SelectedTerminal);
+            }
+            Assert.Contains("55.761", google.MapHtml);
+            Assert.Contains("37.633", google.MapHtml);
+            Assert.Contains("Centre", yandex.MapHtml);
         }
     }
 }

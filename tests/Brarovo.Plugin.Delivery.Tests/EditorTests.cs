@@ -146,7 +146,7 @@ namespace Brarovo.Plugin.Delivery.Tests
                 if (cancelForm == null)
                     return DialogResult.OK;
                 cancelForm.Model.DeliveryCancelCause = cause;
-                cancelForm.Model.DeliveryCancelComment = "Changed his mind";
+                Field<DevExpress.XtraEditors.MemoEdit>(cancelForm, "memoDeliveryCancelComment").EditValue = "Changed his mind";
                 Click(cancelForm, "buttonOk");
                 return null;
             }, () => Click(control, "buttonCancelDelivery"));
@@ -205,14 +205,13 @@ namespace Brarovo.Plugin.Delivery.Tests
 
             Answering(form =>
             {
-                var model = form.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
-                    .Select(f => f.GetValue(form)).OfType<Brarovo.UI.BRDCustomers.Customers.BlackList.CustomerBlackListInfoEditModel>().SingleOrDefault();
-                if (model != null)
-                {
-                    model.InBlackList = true;
-                    model.Reason = "Never pays";
-                }
-                return DialogResult.OK;
+                var inBlackList = Descendants(form).OfType<CheckBox>().SingleOrDefault();
+                if (inBlackList == null)
+                    return DialogResult.OK;
+                inBlackList.Checked = true;
+                Descendants(form).OfType<TextBox>().Single().Text = "Never pays";
+                ClickControl(Descendants(form).OfType<Button>().First(b => b.Text == "OK"));
+                return null;
             }, () => Click(control, "buttonBlackList"));
             Assert.True(control.EditDelivery.CustomerInBlackList);
 
@@ -321,11 +320,10 @@ namespace Brarovo.Plugin.Delivery.Tests
             (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
 
         /// <summary>Clicks a button of a form or control as the user does (its Click handlers run).</summary>
-        private static void Click(object owner, string buttonName)
-        {
-            var button = Field<Control>(owner, buttonName);
+        private static void Click(object owner, string buttonName) => ClickControl(Field<Control>(owner, buttonName));
+
+        private static void ClickControl(Control button) =>
             typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button, new object[] { EventArgs.Empty });
-        }
 
         /// <summary>Runs the action answering each message it shows with the given reply; the texts shown.</summary>
         private static List<string> Answering(Func<string, DialogResult> reply, Action action) =>

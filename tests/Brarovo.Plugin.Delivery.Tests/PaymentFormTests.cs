@@ -69,20 +69,29 @@ namespace Brarovo.Plugin.Delivery.Tests
         }
 
         [Fact]
-        public void PlastekFormKeepsItselfOpenForAnUnknownCard()
+        public void PlastekFormStaysOpenForAnUnknownCardAndForASumAboveTheBalance()
         {
             var payment = NewPayment(PlastekType);
-            var stayedOpen = false;
+            var openAfterUnknownCard = false;
+            var openAfterSumAboveBalance = false;
             Assert.False(SetType<PlastekPaymentTypeForm>(payment, PlastekType, f =>
             {
                 Ui.Find<TextEdit>(f, "textCardNumber").EditValue = UnknownCard;
                 Ui.Find<SpinEdit>(f, "spinEditSumToPay").EditValue = 25m;
                 Ui.CloseMessageBox();
                 Ui.Click(f, "buttonSave");
-                stayedOpen = f.Visible;
+                openAfterUnknownCard = f.Visible;
+
+                // The editor offers to top the card up; the answer is no.
+                Ui.Find<TextEdit>(f, "textCardNumber").EditValue = CardWith35_50;
+                Ui.Find<SpinEdit>(f, "spinEditSumToPay").EditValue = 40m;
+                Ui.CloseMessageBox();
+                Ui.Click(f, "buttonSave");
+                openAfterSumAboveBalance = f.Visible;
                 Ui.Click(f, "buttonCancel");
             }));
-            Assert.True(stayedOpen);
+            Assert.True(openAfterUnknownCard);
+            Assert.True(openAfterSumAboveBalance);
             Assert.Null(payment.Properties);
         }
 

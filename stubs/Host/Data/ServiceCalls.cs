@@ -17,7 +17,7 @@ namespace Brarovo.Data
         /// <summary>Runs the call as a background task; the answer, or no value where the server failed.</summary>
         BackgroundCallResult<T> BackgroundCall(IBackgroundTaskContext context, bool showError);
 
-        /// <summary>Runs the call; onResult gets the answer, onFinished (error, exception) is called last.</summary>
+        /// <summary>Runs the call in the background; onResult gets the answer, onFinished (error, exception) is called last.</summary>
         void CallAsync(Action<T> onResult, Action<bool, Exception> onFinished);
     }
 
@@ -44,7 +44,13 @@ namespace Brarovo.Data
             }
         }
 
+        /// <summary>Runs the call in the background, as the host's client does.</summary>
         public void CallAsync(Action<T> onResult, Action<bool, Exception> onFinished)
+        {
+            System.Threading.ThreadPool.QueueUserWorkItem(state => Run(onResult, onFinished));
+        }
+
+        private void Run(Action<T> onResult, Action<bool, Exception> onFinished)
         {
             T result;
             try

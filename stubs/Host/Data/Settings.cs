@@ -40,9 +40,6 @@ namespace Brarovo.Data
     /// <summary>The delivery part of the setup.</summary>
     public class DeliverySettings : Entity
     {
-        /// <summary>When the delivery menus are shown.</summary>
-        public static DeliveryMenuItemVisibleConditions DeliveryMenuItemVisibleConditions { get; } = new DeliveryMenuItemVisibleConditions();
-
         public long DefaultSelfServiceDeliveryDurationInMinutes { get; set; }
 
         public Guid DefaultPaymentTypeId { get; set; }
@@ -63,22 +60,6 @@ namespace Brarovo.Data
 
         /// <summary>The colours the order list shows each status in.</summary>
         public DeliveryAppearanceSettings AppearanceSettings { get; set; } = new DeliveryAppearanceSettings();
-    }
-
-    /// <summary>The conditions the delivery menus are shown under.</summary>
-    public class DeliveryMenuItemVisibleConditions
-    {
-        /// <summary>The call-centre menus (orders, stop list): shown where the setup takes deliveries.</summary>
-        public MenuItemVisibleCondition CallCenterItemsVisibleCondition { get; } = new MenuItemVisibleCondition();
-
-        /// <summary>The delivery menus (terminals): shown where the setup takes deliveries.</summary>
-        public MenuItemVisibleCondition DeliveryItemsVisibleCondition { get; } = new MenuItemVisibleCondition();
-    }
-
-    /// <summary>A menu condition that holds its answer.</summary>
-    public class MenuItemVisibleCondition : IMenuItemVisibleCondition
-    {
-        public bool IsVisible { get; set; } = true;
     }
 
     public enum DeliveryNumberGenerationOption

@@ -66,6 +66,9 @@ namespace Brarovo.Server
                 server.started = true;
                 var reference = server.Reference;
                 EntityManager.INSTANCE.Register(reference.AllEntities());
+                // The card-processing device of the card service's cards (the virtual Plastek device).
+                DeviceHierarchy.DeviceTypes.OfType<CardProcessingDeviceType>().Single().Devices.Add(
+                    new Device { Driver = Brarovo.Common.Plastek.PlastekService.CreateDriver() });
                 CafeSetup.INSTANCE = reference.CafeSetup;
                 DeliveryRestrictions.Instance = reference.DeliveryRestrictions;
                 ServerSession.CurrentSession.CurrentUser = reference.CurrentUser;
@@ -499,7 +502,7 @@ namespace Brarovo.Server
         /// <summary>Every entity the host's cache holds.</summary>
         internal IEnumerable<object> AllEntities() =>
             new object[] { CallCenter, CafeSetup, CafeSetup.DeliverySettings, DeliveryRestrictions }.Where(e => e != null)
-                .Concat(Departments).Concat(Entities).Concat(Products).Concat(Cities).Concat(Streets)
-                .Concat(Terminals).Concat(Users);
+                .Concat(Departments).Concat(Entities).Concat(Entities.OfType<ProductScale>().SelectMany(scale => scale.Sizes))
+                .Concat(Products).Concat(Cities).Concat(Streets).Concat(Terminals).Concat(Users);
     }
 }

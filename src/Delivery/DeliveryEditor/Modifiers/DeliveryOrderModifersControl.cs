@@ -40,6 +40,13 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Modifiers
             // until Init is called.
             bindingSource.DataSource = data;
             errorProvider.DataSource = bindingSource;
+            // Mono's BindingSource drops a DataMember given while it initializes, so the lists over
+            // bindingSource are pointed at their members again.
+            availableSizesBindingSource.DataMember = "AvailableSizes";
+            commonItemsBindingSource.DataMember = "CommonModifiers";
+            topProductSpecificModifiersBindingSource.DataMember = "TopProductSpecificModifiers";
+            bottomProductSpecificModifiersBindingSource.DataMember = "BottomProductSpecificModifiers";
+            availableProductsForPieceBindingSource.DataMember = "AvailableProductsForPiece";
 
             // Groups are re-expanded whenever the modifier lists change, because rebinding the
             // trees resets their expansion state.

@@ -29,8 +29,6 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5
             {
                 labelCurrentReferrerValue.Text = string.Join(", ",
                     new[] { referrerInfo.FullName, referrerInfo.Phone, referrerInfo.Email }.Where(s => !string.IsNullOrWhiteSpace(s)));
-                textPhone.EditValue = referrerInfo.Phone;
-                textEmail.EditValue = referrerInfo.Email;
             }
         }
 
