@@ -235,15 +235,12 @@ namespace Brarovo.Plugin.Delivery
                     // отображение комментариев
                     colCommentReadOnly.Visible = historyOrdersModel.Orders.Any(order => !order.Comment.IsNullOrEmpty());
                 }
-                // история: данные, компоненты
-                bindingSourceHistoryOrdes.DataSource = historyOrdersModel;
-                RestoreChainedDataMembers();
+                // история и предпочитаемые блюда: данные
+                BindHistory();
                 // история: компоненты
                 treeListOrdersHistory.CollapseExpandToLevel(true, 1);
                 treeListOrdersHistory.BestFitColumns(true);
 
-                // предпочитаемые блюда: данные, компоненты
-                bindingSourcePreferredDishes.DataSource = preferredDishesModel;
                 // предпочитаемые блюда: компоненты
                 treeListPreferredDishes.CollapseExpandToLevel(true, 1);
                 treeListPreferredDishes.BestFitColumns(true);

@@ -540,15 +540,20 @@ namespace Brarovo.Plugin.Delivery
             }
 
             InitializeLookUps();
-            bindingSource.DataSource = record;
-            RestoreChainedDataMembers();
+            SetDataSource(bindingSource, record,
+                (itemRecordsBindingSource, "ItemRecords"),
+                (paymentItemRecordsBindingSource, "PaymentItemRecords"),
+                (customerPhonesBindingSource, "CustomerPhones"),
+                (customerEmailsBindingSource, "CustomerEmails"),
+                (deliveryStreetAddressesBindingSource, "DeliveryStreetAddresses"),
+                (availableDeliveryTerminalsBindingSource, "AvailableDeliveryTerminals"),
+                (deliveryTerminalsBindingSource, "DeliveryTerminals"));
 
             // The history and opinion panels start hidden; the history is loaded on first display.
             isHistoryLoaded = false;
             historyOrdersModel = null;
             preferredDishesModel = null;
-            bindingSourceHistoryOrdes.DataSource = typeof(HistoryOrdersModel);
-            bindingSourcePreferredDishes.DataSource = typeof(PreferredDishesModel);
+            BindHistory();
             historyOpinionState = HistoryOpinionState.None;
             buttonHistoryVisibility.Checked = false;
             buttonCustomerOpinion.Checked = false;
@@ -577,21 +582,28 @@ namespace Brarovo.Plugin.Delivery
         }
 
         /// <summary>
-        /// The binding sources of the record's lists (items, payments, phones, e-mails, addresses,
-        /// terminals) and of the history's orders are chained to another binding source by the
-        /// designer. Mono's BindingSource forgets such a DataMember when the parent's data source is
-        /// set, so the members are set again after that.
+        /// Sets a binding source's data source together with the DataMembers that hang on it: its
+        /// own, or those of the binding sources the designer chained to it (the record's lists).
+        /// Mono's BindingSource drops a member set before the data source, and resolves it against
+        /// the old list while the data source changes, so the members are cleared first and set
+        /// after the data source, when there is data.
         /// </summary>
-        private void RestoreChainedDataMembers()
+        private static void SetDataSource(BindingSource source, object dataSource, params (BindingSource Source, string Member)[] members)
         {
-            itemRecordsBindingSource.DataMember = "ItemRecords";
-            paymentItemRecordsBindingSource.DataMember = "PaymentItemRecords";
-            customerPhonesBindingSource.DataMember = "CustomerPhones";
-            customerEmailsBindingSource.DataMember = "CustomerEmails";
-            deliveryStreetAddressesBindingSource.DataMember = "DeliveryStreetAddresses";
-            availableDeliveryTerminalsBindingSource.DataMember = "AvailableDeliveryTerminals";
-            deliveryTerminalsBindingSource.DataMember = "DeliveryTerminals";
-            ordersBindingSource.DataMember = "Orders";
+            foreach (var member in members)
+                member.Source.DataMember = string.Empty;
+            source.DataSource = dataSource;
+            if (dataSource == null)
+                return;
+            foreach (var member in members)
+                member.Source.DataMember = member.Member;
+        }
+
+        /// <summary>Shows the loaded history and preferred dishes of the customer (nothing before they are loaded).</summary>
+        private void BindHistory()
+        {
+            SetDataSource(bindingSourceHistoryOrdes, historyOrdersModel, (ordersBindingSource, "Orders"));
+            SetDataSource(bindingSourcePreferredDishes, preferredDishesModel, (bindingSourcePreferredDishes, "PreferredDishes"));
         }
 
         /// <summary>Gives each completion editor the model of what it offers for the current record.</summary>
@@ -664,7 +676,8 @@ namespace Brarovo.Plugin.Delivery
         {
             var canEdit = editDelivery.CanEdit;
 
-            buttonSaveAndClose.Enabled = canEdit || editDelivery.CanSave;
+            // A closed order is still saved for the customer's opinion of it.
+            buttonSaveAndClose.Enabled = !editDelivery.IsDraft && (canEdit || editDelivery.CanAddCustomerOpinion);
             buttonCancelDelivery.Enabled = editDelivery.CanCancelDeliveryOrder;
             buttonDeliveryProblem.Enabled = !editDelivery.IsDraft;
             buttonSwitchBetweenDraftAndOrder.Enabled = editDelivery.IsDraft || editDelivery.HasConflict;

@@ -51,11 +51,9 @@ namespace Brarovo.Plugin.Delivery
         #endregion
 
         private readonly bool canChangeTerminal;
-        [Browsable(false)]
         public bool CanChangeTerminal { get { return canChangeTerminal; } }
 
         private readonly IEnumerable<DeliveryTerminal> allActiveRegisteredTerminals;
-        [Browsable(false)]
         public IEnumerable<DeliveryTerminal> AllActiveRegisteredTerminals { get { return allActiveRegisteredTerminals; } }
 
         /// <summary>
@@ -63,7 +61,6 @@ namespace Brarovo.Plugin.Delivery
         /// terminal twice does not mark the record changed.
         /// </summary>
         private DeliveryTerminal selectedTerminal;
-        [Browsable(false)]
         public DeliveryTerminal SelectedTerminal
         {
             get { return selectedTerminal; }
@@ -78,11 +75,9 @@ namespace Brarovo.Plugin.Delivery
         }
 
         private readonly string mapHtml;
-        [Browsable(false)]
         public string MapHtml { get { return mapHtml; } }
 
         private readonly IEnumerable<DeliveryTerminal> filteredByCurrentConceptionTerminals;
-        [Browsable(false)]
         public IEnumerable<DeliveryTerminal> FilteredByCurrentConceptionTerminals { get { return filteredByCurrentConceptionTerminals; } }
 
         public YandexDeliveryRegionsMapModel(bool canChangeTerminal, string deliveryRegionsMapUrl, IEnumerable<YandexAllowedDeliveryTerminal> allowedTerminals, string address, IEnumerable<DeliveryTerminal> filteredByCurrentConceptionTerminals, IEnumerable<DeliveryTerminal> allActiveRegisteredTerminals, DeliveryTerminal selectedTerminal, DeliveryZonePoint coordinates)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 using Brarovo.Data;
@@ -22,9 +21,8 @@ namespace Brarovo.Plugin.Delivery.Tests
     /// record edited on it, its buttons clicked and the order read back from the server through
     /// DeliveryOrderRepository. Each dialog an action shows is answered by the test.
     /// </summary>
-    public class EditorTests
+    public class EditorTests : HostTest
     {
-        private static readonly Guid AnnaId = new Guid("00000000-0000-4000-8000-000000000130");
         private static readonly Guid CentralTerminalId = new Guid("00000000-0000-4000-8000-000000000110");
         private static readonly Guid NorthTerminalId = new Guid("00000000-0000-4000-8000-000000000111");
 
@@ -41,6 +39,8 @@ namespace Brarovo.Plugin.Delivery.Tests
             record.RecalculateSums(true);
             PayExactly(control);
             var shownSum = record.OrderSum;
+            // A small pizza 10, extra cheese 1.5 and a cola 2, less 10%.
+            Assert.Equal(12.15m, shownSum);
             Assert.Equal(shownSum, record.PaymentItemRecords.Sum());
 
             var messages = Answering(text => DialogResult.OK, () => Click(control, "buttonSaveAndClose"));
@@ -110,6 +110,34 @@ namespace Brarovo.Plugin.Delivery.Tests
             Assert.Contains(messages, text => text.Contains("Cola 0.5"));
             Assert.Null(DeliveryOrderRepository.Instance.Load(control.EditDelivery.DeliveryId));
             Close(control);
+        });
+
+        [Fact]
+        public void AnAddressOutsideItsTerminalsZoneIsNotSavedWhenTheOperatorDoesNotOverride() => OnSta(() =>
+        {
+            // The Central terminal delivers to Oak Avenue only; the order goes to Main Street.
+            var restrictions = DeliveryRestrictions.Instance;
+            var zone = new DeliveryZone { Name = "Oak Avenue only" };
+            zone.Addresses.Add(new DeliveryZoneAddress { StreetId = BackOfficeServer.Instance.Reference.Streets.First(s => s.Name == "Oak Avenue").Id });
+            var rule = new DeliveryRestrictionItem { Zone = zone.Name, DeliveryTerminalId = CentralTerminalId };
+            restrictions.DeliveryZones.Add(zone);
+            restrictions.Restrictions.Add(rule);
+            try
+            {
+                var control = OpenNewOrder();
+                FillOrder(control);
+
+                var messages = Answering(text => DialogResult.No, () => Click(control, "buttonSaveAndClose"));
+
+                Assert.Contains("does not deliver to this address", messages.Single());
+                Assert.Null(DeliveryOrderRepository.Instance.Load(control.EditDelivery.DeliveryId));
+                Close(control);
+            }
+            finally
+            {
+                restrictions.DeliveryZones.Remove(zone);
+                restrictions.Restrictions.Remove(rule);
+            }
         });
 
         [Fact]
@@ -183,6 +211,107 @@ namespace Brarovo.Plugin.Delivery.Tests
         });
 
         [Fact]
+        public void ASaveThatConflictsKeepsADraftWhichTheEditorOpensAndDeletes() => OnSta(() =>
+        {
+            var id = SaveNewOrder();
+            DeliveryOrderTabManager.Instance.EditDeliveryOrder(id);
+            var control = (DeliveryOrderEditControl)TabManager.INSTANCE.GetControlById(id.ToString());
+            var record = control.EditDelivery;
+            // Meanwhile another operator saves the order.
+            var elsewhere = DeliveryOrderRepository.Instance.Load(id);
+            elsewhere.Comment = "Changed elsewhere";
+            Assert.True(DeliveryOrderRepository.Instance.Save(elsewhere, null).Succeed);
+            record.DeliveryComment = "Ring twice";
+
+            var shown = Answering(text => DialogResult.OK, () => Click(control, "buttonSaveAndClose"));
+
+            Assert.Contains(BackOfficeServer.Instance.Setup.ConflictMessage, shown);
+            Assert.NotSame(record, control.EditDelivery);
+            Assert.True(control.EditDelivery.HasConflict);
+            Assert.Equal("Changed elsewhere", control.EditDelivery.DeliveryComment);
+
+            Click(control, "buttonSwitchBetweenDraftAndOrder");
+            var draft = EditorTabs().Single(c => c.EditDelivery.IsDraft);
+            Assert.Equal("Ring twice", draft.EditDelivery.DeliveryComment);
+
+            Answering(text => DialogResult.Yes, () => Click(control, "buttonDeleteDraft"));
+            Assert.False(control.EditDelivery.HasConflict);
+            Assert.DoesNotContain(EditorTabs(), c => c.EditDelivery.IsDraft);
+            Close(control);
+        });
+
+        [Fact]
+        public void AnOldOrderAndAPreferredDishFromTheCustomersHistoryAreCopiedIntoANewOne() => OnSta(() =>
+        {
+            var oldId = SaveNewOrder();
+            var control = OpenNewOrder();
+            var record = control.EditDelivery;
+            record.DeliveryTerminal = DeliveryTerminalRepository.Instance.Data[CentralTerminalId];
+
+            Click(control, "buttonHistoryVisibility");
+            var history = Field<DevExpress.XtraTreeList.TreeList>(control, "treeListOrdersHistory");
+            history.SetFocusedNode(history.Nodes.Single(n =>
+                history.GetRecord<Delivery.DeliveryEditor.History.HistoryOrder>(n)?.Id == oldId));
+            Click(control, "buttonCopyOrder");
+
+            var copied = record.ItemRecords.GetAllItems().Where(i => !i.IsEmpty).Select(i => i.Product.Num).OrderBy(n => n);
+            Assert.Equal(new[] { "101", "201" }, copied);
+            Assert.Equal(12m + 1.5m, record.OrderSum);
+
+            // A preferred dish joins the same open line.
+            var preferred = Field<DevExpress.XtraTreeList.TreeList>(control, "treeListPreferredDishes");
+            var colaNode = preferred.Nodes.First(n =>
+                preferred.GetRecord<Delivery.DeliveryEditor.History.PreferredDishesItemBase>(n)?.Product?.Num == "201");
+            var preferredCola = preferred.GetRecord<Delivery.DeliveryEditor.History.PreferredDishesItemBase>(colaNode);
+            preferred.SetFocusedNode(colaNode);
+            Click(control, "buttonCopyPreferredDishes");
+            Assert.Equal(1m + preferredCola.Amount, record.ItemRecords.GetAllItems().Single(i => i.Product?.Num == "201").Amount);
+            Close(control);
+        });
+
+        [Fact]
+        public void TheConfirmationButtonSaysWhenConfirmationIsOffAndTheLoyaltyAreaStaysOff() => OnSta(() =>
+        {
+            var id = SaveNewOrder();
+            DeliveryOrderTabManager.Instance.EditDeliveryOrder(id);
+            var control = (DeliveryOrderEditControl)TabManager.INSTANCE.GetControlById(id.ToString());
+            var status = control.EditDelivery.DeliveryStatus;
+
+            var shown = Answering(text => DialogResult.OK, () => Click(control, "buttonDeliveryConfirmation"));
+
+            Assert.Equal(Properties.Resources.DeliveryConfirmationIsNotEnabled, shown.Single());
+            Assert.Equal(status, control.EditDelivery.DeliveryStatus);
+            // The licence stand-in refuses the loyalty slot, so the card controller never runs.
+            Assert.Null(Controller(control).BraratroCard5Controller);
+            Assert.False(Field<Control>(control, "couponButton").Enabled);
+            Assert.False(Field<Control>(control, "referrerButton").Enabled);
+            Close(control);
+        });
+
+        [Fact]
+        public void TheDialogButtonsOpenTheirDialogsAndCancellingThemChangesNothing() => OnSta(() =>
+        {
+            var control = OpenNewOrder();
+            FillOrder(control);
+            var record = control.EditDelivery;
+            var sum = record.OrderSum;
+            var pizza = record.ItemRecords.GetAllItems().Single(i => Equals(i.Product, Product("101")));
+            var items = Field<DevExpress.XtraTreeList.TreeList>(control, "treeListItems");
+            items.SetFocusedNode(items.FindNodeByID(record.ItemRecords.IndexOf(pizza)));
+
+            var opened = new List<string>();
+            foreach (var button in new[] { "buttonAdditionalInfo", "buttonModifers", "simpleButtonDiscounts" })
+                Answering((Form form) => { opened.Add(form.GetType().Name); return DialogResult.Cancel; }, () => Click(control, button));
+
+            Assert.Equal(new[] { "CustomerAdditionalInfoEditForm", "DeliveryOrderModifersForm", "DiscountsControl" }, opened);
+            Assert.Equal(sum, record.OrderSum);
+            Assert.Single(pizza.Children);
+            // The server's restrictions do not offer the regions map.
+            Assert.False(Field<Control>(control, "buttonDeliveryRegionsMap").Enabled);
+            Close(control);
+        });
+
+        [Fact]
         public void ClosingAChangedOrderAsksAndAnAnsweredNoKeepsTheTab() => OnSta(() =>
         {
             var control = OpenNewOrder();
@@ -200,7 +329,8 @@ namespace Brarovo.Plugin.Delivery.Tests
         [Fact]
         public void TheBlackListDialogMarksTheCustomerAndTheMarkIsSaved() => OnSta(() =>
         {
-            var control = OpenNewOrder();
+            // Boris: the other tests open Anna's orders, which a black-listed Anna would stop.
+            var control = OpenNewOrder("Boris");
             FillOrder(control);
 
             Answering(form =>
@@ -254,13 +384,17 @@ namespace Brarovo.Plugin.Delivery.Tests
             Close(second);
         });
 
-        /// <summary>A new order for Anna, opened in an editor tab as the customer screen's action opens it.</summary>
-        private static DeliveryOrderEditControl OpenNewOrder()
+        /// <summary>A new order for the customer (Anna unless named), opened in an editor tab as the customer screen's action opens it.</summary>
+        private static DeliveryOrderEditControl OpenNewOrder(string customerName = "Anna")
         {
-            var anna = BrdCustomers().Single(c => c.Id == AnnaId);
-            DeliveryOrderTabManager.Instance.AddNewDeliveryOrder(anna);
+            var customer = BrdCustomers().Single(c => c.Name == customerName);
+            DeliveryOrderTabManager.Instance.AddNewDeliveryOrder(customer);
             return (DeliveryOrderEditControl)TabManager.INSTANCE.GetControlById(TabManager.INSTANCE.TabIds.Last());
         }
+
+        /// <summary>The editors open in tabs.</summary>
+        private static List<DeliveryOrderEditControl> EditorTabs() =>
+            TabManager.INSTANCE.TabIds.Select(TabManager.INSTANCE.GetControlById).OfType<DeliveryOrderEditControl>().ToList();
 
         private static IEnumerable<Customer> BrdCustomers() => Brarovo.UI.BrdCustomers.BrdCommonEntitiesManager.Instance.GetAllCustomers();
 
@@ -322,8 +456,11 @@ namespace Brarovo.Plugin.Delivery.Tests
         /// <summary>Clicks a button of a form or control as the user does (its Click handlers run).</summary>
         private static void Click(object owner, string buttonName) => ClickControl(Field<Control>(owner, buttonName));
 
-        private static void ClickControl(Control button) =>
+        private static void ClickControl(Control button)
+        {
+            Assert.True(button.Enabled, button.Name + " is not enabled");
             typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button, new object[] { EventArgs.Empty });
+        }
 
         /// <summary>Runs the action answering each message it shows with the given reply; the texts shown.</summary>
         private static List<string> Answering(Func<string, DialogResult> reply, Action action) =>
@@ -368,28 +505,7 @@ namespace Brarovo.Plugin.Delivery.Tests
         private static IEnumerable<Control> Descendants(Control control) =>
             control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
 
-        private static void OnSta(Action action)
-        {
-            Exception failure = null;
-            var thread = new Thread(() =>
-            {
-                try
-                {
-                    BackOfficeServer.Start();
-                    action();
-                }
-                catch (Exception e)
-                {
-                    failure = e;
-                }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
-            if (failure != null)
-            {
-                ExceptionDispatchInfo.Capture(failure).Throw();
-            }
-        }
+        /// <summary>Runs the test on the one STA thread of the WinForms tests.</summary>
+        private static void OnSta(Action action) => ListTests.Ui.Run(action);
     }
 }

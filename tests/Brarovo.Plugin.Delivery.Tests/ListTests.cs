@@ -377,61 +377,8 @@ namespace Brarovo.Plugin.Delivery.Tests
         /// <summary>The one STA thread the WinForms tests run on, and what they need to drive windows.</summary>
         internal static class Ui
         {
-            private static readonly BlockingCollection<Action> Work = new BlockingCollection<Action>();
-
-            static Ui()
-            {
-                var thread = new Thread(() =>
-                {
-                    foreach (var work in Work.GetConsumingEnumerable())
-                        work();
-                }) { IsBackground = true };
-                thread.SetApartmentState(ApartmentState.STA);
-                thread.Start();
-            }
-
-            /// <summary>Runs the test on the STA thread and throws what it threw.</summary>
-            public static void Run(Action test)
-            {
-                ExceptionDispatchInfo error = null;
-                using (var done = new ManualResetEventSlim())
-                {
-                    Work.Add(() =>
-                    {
-                        // A dialog no test answers is cancelled once seen twice, and fails the test.
-                        var unanswered = new List<string>();
-                        Form seen = null;
-                        var watchdog = new System.Windows.Forms.Timer { Interval = 2000 };
-                        watchdog.Tick += (s, e) =>
-                        {
-                            var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
-                            if (dialog != null && dialog == seen)
-                            {
-                                unanswered.Add(dialog.Text);
-                                dialog.DialogResult = DialogResult.Cancel;
-                            }
-                            seen = dialog;
-                        };
-                        try
-                        {
-                            watchdog.Start();
-                            test();
-                            Assert.Empty(unanswered);
-                        }
-                        catch (Exception e)
-                        {
-                            error = ExceptionDispatchInfo.Capture(e);
-                        }
-                        finally
-                        {
-                            watchdog.Dispose();
-                            done.Set();
-                        }
-                    });
-                    done.Wait();
-                }
-                error?.Throw();
-            }
+            /// <summary>Runs the test on the one STA thread the WinForms tests share, and throws what it threw.</summary>
+            public static void Run(Action test) => global::Brarovo.Plugin.Delivery.Tests.Ui.Run(test);
 
             /// <summary>Runs the action, answering the modal dialogs it opens in turn; the buttons of each dialog answered.</summary>
             public static List<string> Answer(Action action, params DialogResult[] answers)
