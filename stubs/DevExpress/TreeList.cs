@@ -1104,7 +1104,7 @@ namespace DevExpress.XtraTreeList
             var column = shownColumns[e.ColumnIndex];
             var appearance = new AppearanceObject();
             var cell = column.AppearanceCell;
-            if (cell.Font != null) appearance.Font = cell.Font;
+            appearance.Font = cell.Font ?? Font;
             if (cell.HasForeColor) appearance.ForeColor = cell.ForeColor;
             if (cell.HasBackColor) appearance.BackColor = cell.BackColor;
             appearance.TextOptions.HAlignment = cell.TextOptions.HAlignment;

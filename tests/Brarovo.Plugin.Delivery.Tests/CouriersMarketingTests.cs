@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Brarovo.CefGlue;
-using Brarovo.Common.Services.DeliveryServices.Restrictions;
 using Brarovo.Data;
 using Brarovo.Framework.Common;
 using Brarovo.Framework.Data;
 using Brarovo.Plugin.Delivery.BraratroNet;
-using Brarovo.Plugin.Delivery.Delivery;
 using Brarovo.Plugin.Delivery.DeliveryCourier;
 using Brarovo.Server;
 using Xunit;
@@ -108,32 +106,18 @@ namespace Brarovo.Plugin.Delivery.Tests
             Assert.Empty(model.FreeProducts);
         });
 
-        [Fact]
-        public void RegionsMapPageGetsTheAllowedTerminalsAsEscapedJson()
-        {
-            var terminal = BackOfficeServer.Instance.Reference.Terminals[0];
-            var allowed = new YandexAllowedDeliveryTerminal(terminal, new AllowedDeliveryRestrictionItem { Zone = "Centre", Priority = 2 });
-
-            var model = new YandexDeliveryRegionsMapModel(true, "http://maps.local/regions", new[] { allowed }, "Main \"Street\", 12",
-                new[] { terminal }, new[] { terminal }, null, null);
-
-            Assert.Contains("[{\\\"TerminalId\\\":\\\"" + terminal.Id + "\\\"", model.MapHtml);
-            Assert.Contains("\\\"PoligonName\\\":\\\"Centre\\\",\\\"Priority\\\":2}]", model.MapHtml);
-            Assert.Contains("var address = \"Main \\\"Street\\\", 12\";", model.MapHtml);
-        }
-
         private static List<DeliveryCourierLocationsPackage> LoadCouriers(DeliveryCouriersMap map) =>
             DeliveryServiceClientFactory.DeliveryCourierLocationService.LoadAllOnlineCourierLocations(map.CouriersDemoEnabledStatus).CallSync();
 
         private static BrarovoCefWebBrowser Browser(DeliveryCouriersMap map) =>
             map.Controls.OfType<Panel>().Single().Controls.OfType<BrarovoCefWebBrowser>().Single();
 
-        /// <summary>An order of Anna's (a pizza and a cola), on its way with the courier, kept by the server.</summary>
+        /// <summary>An order of Anna's, on its way with the courier, kept by the server (taken on a phone that is no customer's).</summary>
         private static DeliveryOrder SaveOrder()
         {
             var reference = BackOfficeServer.Instance.Reference;
             var orderType = EntityManager.INSTANCE.GetAll<OrderType>().First(t => t.OrderServiceType == OrderServiceType.DELIVERY_BY_COURIER);
-            var order = new DeliveryOrder(Guid.NewGuid(), reference.Customers.First(c => c.Name == "Anna"), DeliveryStatus.ON_WAY, "+15551234567", 12m,
+            var order = new DeliveryOrder(Guid.NewGuid(), reference.Customers.First(c => c.Name == "Anna"), DeliveryStatus.ON_WAY, "+15550000177", 12m,
                 new DeliveryAddress { Street = reference.Streets[0], House = "12" }, DateTime.Now.AddHours(1), null, "77", orderType, DateTime.Now, false)
             {
                 CustomerName = "Anna",

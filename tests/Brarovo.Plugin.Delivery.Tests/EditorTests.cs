@@ -93,7 +93,7 @@ namespace Brarovo.Plugin.Delivery.Tests
 
             Assert.Contains(Properties.Resources.InputPhone, messages.Single());
             Assert.True(TabManager.INSTANCE.ContainsTab(control.EditDelivery.DeliveryId.ToString()));
-            Assert.Null(DeliveryOrderRepository.Instance.Load(control.EditDelivery.DeliveryId));
+            Assert.False(IsOnServer(control.EditDelivery.DeliveryId));
             Close(control);
         });
 
@@ -108,7 +108,7 @@ namespace Brarovo.Plugin.Delivery.Tests
             var messages = Answering(text => DialogResult.OK, () => Click(control, "buttonSaveAndClose"));
 
             Assert.Contains(messages, text => text.Contains("Cola 0.5"));
-            Assert.Null(DeliveryOrderRepository.Instance.Load(control.EditDelivery.DeliveryId));
+            Assert.False(IsOnServer(control.EditDelivery.DeliveryId));
             Close(control);
         });
 
@@ -130,7 +130,7 @@ namespace Brarovo.Plugin.Delivery.Tests
                 var messages = Answering(text => DialogResult.No, () => Click(control, "buttonSaveAndClose"));
 
                 Assert.Contains("does not deliver to this address", messages.Single());
-                Assert.Null(DeliveryOrderRepository.Instance.Load(control.EditDelivery.DeliveryId));
+                Assert.False(IsOnServer(control.EditDelivery.DeliveryId));
                 Close(control);
             }
             finally
@@ -446,6 +446,10 @@ namespace Brarovo.Plugin.Delivery.Tests
         private static void Close(DeliveryOrderEditControl control) =>
             Answering(text => DialogResult.Yes, () => Click(control, "buttonClose"));
 
+        /// <summary>Whether the back-office server holds an order with this id (asked directly, not through the repository).</summary>
+        private static bool IsOnServer(Guid id) =>
+            BackOfficeServer.Instance.LoadDeliveryOrder(new DeliveryOrdersBrdDataLoadingRequest(), id).DeliveryOrdersLoadingResponse.DeliveryOrders.Any();
+
         private static Product Product(string number) => EntityManager.INSTANCE.GetAllNotDeleted<Product>().Single(p => p.Num == number);
 
         private static DeliveryEditController Controller(DeliveryOrderEditControl control) => Field<DeliveryEditController>(control, "controller");
@@ -505,7 +509,20 @@ namespace Brarovo.Plugin.Delivery.Tests
         private static IEnumerable<Control> Descendants(Control control) =>
             control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
 
-        /// <summary>Runs the test on the one STA thread of the WinForms tests.</summary>
-        private static void OnSta(Action action) => ListTests.Ui.Run(action);
+        /// <summary>
+        /// Runs the test on the one STA thread of the WinForms tests; the editor tabs it leaves open
+        /// (a failed test) are closed, so the next test starts without them.
+        /// </summary>
+        private static void OnSta(Action action) => Ui.Run(() =>
+        {
+            try
+            {
+                action();
+            }
+            finally
+            {
+                EditorTabs().ForEach(Close);
+            }
+        });
     }
 }

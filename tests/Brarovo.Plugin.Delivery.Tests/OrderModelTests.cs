@@ -65,8 +65,8 @@ namespace Brarovo.Plugin.Delivery.Tests
             Assert.Equal(33.3m, record.PaymentItemRecords.Sum());
 
             var repository = DeliveryOrderRepository.Instance;
-            var from = DateTime.Today.AddDays(-1);
-            var to = DateTime.Today.AddDays(2);
+            var from = DateTime.Today.AddDays(-31);
+            var to = DateTime.Today.AddDays(-29);
             var first = NewOrder(record.Customer, 33.3m);
             var second = NewOrder(record.Customer, 10m);
             Assert.True(repository.Save(first, null).Succeed);
@@ -90,8 +90,9 @@ namespace Brarovo.Plugin.Delivery.Tests
 
         private static DeliveryOrder NewOrder(Customer customer, decimal sum)
         {
+            var pickup = EntityManager.INSTANCE.GetAll<OrderType>().First(t => t.OrderServiceType == OrderServiceType.DELIVERY_PICKUP);
             var order = new DeliveryOrder(Guid.NewGuid(), customer, DeliveryStatus.NEW, "+15551234567", sum, null,
-                DateTime.Today.AddHours(12), null, "1", null, DateTime.Now, false);
+                DateTime.Today.AddDays(-30), null, "1", pickup, DateTime.Now, false);
             order.DeliveryTerminal = DeliveryTerminalRepository.Instance.GetActiveTerminals().First();
             return order;
         }

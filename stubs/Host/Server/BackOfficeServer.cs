@@ -222,13 +222,15 @@ namespace Brarovo.Server
             }
         }
 
+        /// <summary>The order with its related data; an unknown order is a server fault.</summary>
         public DeliveryOrdersBrdDataLoadingResponse LoadDeliveryOrder(DeliveryOrdersBrdDataLoadingRequest request, Guid orderId)
         {
             lock (sync)
             {
+                if (!orders.TryGetValue(orderId, out var stored))
+                    throw new InvalidOperationException("The server has no order " + orderId);
                 var response = new DeliveryOrdersBrdDataLoadingResponse();
-                if (orders.TryGetValue(orderId, out var stored))
-                    response.DeliveryOrdersLoadingResponse.DeliveryOrders.Add(Copy<DeliveryOrder>(stored));
+                response.DeliveryOrdersLoadingResponse.DeliveryOrders.Add(Copy<DeliveryOrder>(stored));
                 Fill(response, request);
                 return response;
             }
