@@ -93,7 +93,7 @@ namespace Brarovo.Plugin.Delivery.Tests
 
             Assert.Contains(Properties.Resources.InputPhone, messages.Single());
             Assert.True(TabManager.INSTANCE.ContainsTab(control.EditDelivery.DeliveryId.ToString()));
-            Assert.False(IsOnServer(control.EditDelivery.DeliveryId));
+            Assert.Null(DeliveryOrderRepository.Instance.Load(control.EditDelivery.DeliveryId));
             Close(control);
         });
 
@@ -108,7 +108,7 @@ namespace Brarovo.Plugin.Delivery.Tests
             var messages = Answering(text => DialogResult.OK, () => Click(control, "buttonSaveAndClose"));
 
             Assert.Contains(messages, text => text.Contains("Cola 0.5"));
-            Assert.False(IsOnServer(control.EditDelivery.DeliveryId));
+            Assert.Null(DeliveryOrderRepository.Instance.Load(control.EditDelivery.DeliveryId));
             Close(control);
         });
 
@@ -130,7 +130,7 @@ namespace Brarovo.Plugin.Delivery.Tests
                 var messages = Answering(text => DialogResult.No, () => Click(control, "buttonSaveAndClose"));
 
                 Assert.Contains("does not deliver to this address", messages.Single());
-                Assert.False(IsOnServer(control.EditDelivery.DeliveryId));
+                Assert.Null(DeliveryOrderRepository.Instance.Load(control.EditDelivery.DeliveryId));
                 Close(control);
             }
             finally
@@ -445,10 +445,6 @@ namespace Brarovo.Plugin.Delivery.Tests
 
         private static void Close(DeliveryOrderEditControl control) =>
             Answering(text => DialogResult.Yes, () => Click(control, "buttonClose"));
-
-        /// <summary>Whether the back-office server holds an order with this id (asked directly, not through the repository).</summary>
-        private static bool IsOnServer(Guid id) =>
-            BackOfficeServer.Instance.LoadDeliveryOrder(new DeliveryOrdersBrdDataLoadingRequest(), id).DeliveryOrdersLoadingResponse.DeliveryOrders.Any();
 
         private static Product Product(string number) => EntityManager.INSTANCE.GetAllNotDeleted<Product>().Single(p => p.Num == number);
 
