@@ -58,6 +58,30 @@ namespace Brarovo.Plugin.Delivery.Tests
         });
 
         [Fact]
+        public void TheCustomersMarksOnAClosedOrderAreSavedWithTheirAverages() => OnSta(() =>
+        {
+            var id = SaveNewOrder();
+            BackOfficeServer.Instance.ForceCloseDeliveries(new[] { DeliveryOrderRepository.Instance.Load(id) });
+
+            DeliveryOrderTabManager.Instance.EditDeliveryOrder(id);
+            var control = (DeliveryOrderEditControl)TabManager.INSTANCE.GetControlById(id.ToString());
+            var record = control.EditDelivery;
+            Assert.True(record.CanAddCustomerOpinion);
+            var marks = record.OpinionMarks.ToList();
+            Assert.Equal(3, marks.Count);
+            record.SetCustomerMark(marks.Single(m => m.SurveyItem.Type == SurveyType.DELIVERY_FOOD), true);
+            record.SetCustomerMark(marks.Single(m => m.SurveyItem.Type == SurveyType.COURIER), false);
+            Answering(text => DialogResult.OK, () => Click(control, "buttonSaveAndClose"));
+
+            var saved = DeliveryOrderRepository.Instance.Load(id);
+            Assert.Equal(2, saved.OpinionMarks.Count);
+            Assert.Equal(1d, saved.AvgFoodMark);
+            Assert.Equal(0d, saved.AvgCourierMark);
+            Assert.Null(saved.AvgOperatorMark);
+            Assert.Equal(0.5d, saved.AvgMark);
+        });
+
+        [Fact]
         public void AReopenedOrderShowsItsDataAndAnAmountChangeRaisesItsRevision() => OnSta(() =>
         {
             var id = SaveNewOrder();
