@@ -688,7 +688,8 @@ namespace Brarovo.Plugin.Delivery
 		/// <summary>
 		/// Takes the delivery duration and, when the time must move, moves the delivery time to
 		/// now plus that duration on the terminal's clock: always when <paramref name="force"/>,
-		/// otherwise when the operator did not choose the time or chose one earlier than that.
+		/// otherwise when the duration changed and the operator did not choose the time or chose
+		/// one earlier than that (a time already counted from this duration stays).
 		/// Returns true when the delivery time moved.
 		/// </summary>
 		public bool UpdateDeliveryDateTime(DeliveryOrderEditRecord record, long deliveryDurationInMinutes, bool force, bool showMessage = true)
@@ -696,6 +697,7 @@ namespace Brarovo.Plugin.Delivery
 			if (record == null)
 				throw new ArgumentNullException(nameof(record));
 
+			var durationChanged = record.DeliveryDurationInMinutes != deliveryDurationInMinutes;
 			record.DeliveryDurationInMinutes = deliveryDurationInMinutes;
 			// Without a terminal there is no clock to count from.
 			if (record.DateTimeProvider == null)
@@ -705,7 +707,8 @@ namespace Brarovo.Plugin.Delivery
 			// Whole minutes, so a save a few seconds later does not move the time again.
 			earliest = earliest.AddTicks(-(earliest.Ticks % TimeSpan.TicksPerMinute));
 			var current = record.DeliveryDateTime;
-			var mustMove = force || !record.IsDeliveryDateSetByUser ? current != earliest : current < earliest;
+			var mustMove = force ? current != earliest
+				: durationChanged && (record.IsDeliveryDateSetByUser ? current < earliest : current != earliest);
 			if (!mustMove)
 				return false;
 

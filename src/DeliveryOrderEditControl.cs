@@ -774,6 +774,12 @@ namespace Brarovo.Plugin.Delivery
                 treeListItems.SetFocusedNode(treeListItems.FindNodeByID(position.Value));
         }
 
+        /// <summary>Dishes go on item rows: the dish cell of a guest row does not open.</summary>
+        private void treeListItems_ShowingEditor(object sender, CancelEventArgs e)
+        {
+            e.Cancel = treeListItems.FocusedColumn == colItemProduct && treeListItems.GetFocusedRecord<PersonRecord>() != null;
+        }
+
         /// <summary>A dish was picked on an items row: the controller completes the row (modifiers, prices, the next empty row).</summary>
         private void itemProductCompletion_EditValueChanged(object sender, EventArgs e)
         {
@@ -982,6 +988,7 @@ namespace Brarovo.Plugin.Delivery
             checkEditSplitBetweenPersons.CheckedChanged += checkEditSplitBetweenPersons_CheckedChanged;
 
             treeListItems.MouseDown += treeListItems_MouseDown;
+            treeListItems.ShowingEditor += treeListItems_ShowingEditor;
             buttonModifers.Click += buttonModifers_Click;
             buttonIncrease.Click += buttonIncrease_Click;
             buttonDecrease.Click += buttonDecrease_Click;
@@ -1053,6 +1060,7 @@ namespace Brarovo.Plugin.Delivery
             checkEditSplitBetweenPersons.CheckedChanged -= checkEditSplitBetweenPersons_CheckedChanged;
 
             treeListItems.MouseDown -= treeListItems_MouseDown;
+            treeListItems.ShowingEditor -= treeListItems_ShowingEditor;
             buttonModifers.Click -= buttonModifers_Click;
             buttonIncrease.Click -= buttonIncrease_Click;
             buttonDecrease.Click -= buttonDecrease_Click;

@@ -19,6 +19,9 @@ namespace BackOffice
         [STAThread]
         private static void Main()
         {
+            // Mono's X input method can end the process when a key handler sends keys (the order editor's
+            // item cells send Escape on Return and Tab), so the back office starts without it.
+            Environment.SetEnvironmentVariable("MONO_WINFORMS_XIM_STYLE", "disabled");
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);

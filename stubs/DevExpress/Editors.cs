@@ -1468,7 +1468,8 @@ namespace DevExpress.XtraEditors
             checkBox.FlatStyle = pictures ? FlatStyle.Flat : FlatStyle.Standard;
             checkBox.FlatAppearance.BorderSize = pictures ? 0 : 1;
             checkBox.FlatAppearance.CheckedBackColor = pictures ? Color.Transparent : Color.Empty;
-            checkBox.ImageAlign = ContentAlignment.MiddleCenter;
+            // The picture sits at the near side, as the check glyph does.
+            checkBox.ImageAlign = ContentAlignment.MiddleLeft;
             if (!pictures)
                 checkBox.Image = null;
             Properties.Appearance.ApplyTo(checkBox);

@@ -277,13 +277,11 @@ namespace DevExpress.XtraGrid
             if (e.KeyCode == Keys.Enter)
             {
                 CloseEditor(true);
-                Focus();
                 e.Handled = true;
             }
             else if (e.KeyCode == Keys.Escape)
             {
                 CloseEditor(false);
-                Focus();
                 e.Handled = true;
             }
         }
@@ -310,10 +308,14 @@ namespace DevExpress.XtraGrid
                 if (post)
                     PostEditor();
                 var editor = activeEditor;
+                var hadFocus = editor.ContainsFocus;
                 activeEditor = null;
                 editRow = editColumn = -1;
                 Controls.Remove(editor);
                 editor.Dispose();
+                // A closed editor hands the keyboard back to its grid.
+                if (hadFocus)
+                    Focus();
             }
             finally
             {

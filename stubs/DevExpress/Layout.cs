@@ -90,6 +90,7 @@ namespace DevExpress.XtraLayout
         private LayoutControlGroup root;
         private int initCount;
         private readonly List<KeyValuePair<BaseLayoutItem, Rectangle>> placed = new List<KeyValuePair<BaseLayoutItem, Rectangle>>();
+        private readonly List<Tuple<LayoutControlItem, Rectangle, Rectangle>> labels = new List<Tuple<LayoutControlItem, Rectangle, Rectangle>>();
 
         public LayoutControl()
         {
@@ -177,6 +178,7 @@ namespace DevExpress.XtraLayout
         private void ArrangeItems()
         {
             placed.Clear();
+            labels.Clear();
             if (root == null)
                 return;
             root.SetOwner(this);
@@ -185,10 +187,18 @@ namespace DevExpress.XtraLayout
             var scaleX = design.Width > 0 && client.Width > 0 ? (double)client.Width / design.Width : 1.0;
             // Across, the layout stretches to the panel's width; down, it keeps the designed heights unless the panel is smaller.
             var scaleY = design.Height > 0 && client.Height > 0 ? Math.Min(1.0, (double)client.Height / design.Height) : 1.0;
+            var designRect = new Rectangle(Point.Empty, design.IsEmpty ? client : design);
             SuspendLayout();
             try
             {
-                Place(root, new Rectangle(Point.Empty, design.IsEmpty ? client : design), true, true, scaleX, scaleY);
+                Place(root, designRect, true, true, x => (int)Math.Round(x * scaleX), scaleY);
+                var widened = WidenedForLabels(designRect.Width, client.Width, scaleX);
+                if (widened != null)
+                {
+                    placed.Clear();
+                    labels.Clear();
+                    Place(root, designRect, true, true, widened, scaleY);
+                }
             }
             finally
             {
@@ -196,7 +206,42 @@ namespace DevExpress.XtraLayout
             }
         }
 
-        private void Place(LayoutGroup group, Rectangle designRect, bool visible, bool isRoot, double sx, double sy)
+        /// <summary>
+        /// A label keeps at least its text's width: the design columns a cut label spans widen to fit it and
+        /// the other columns share what is left. Null when no label is cut.
+        /// </summary>
+        private Func<int, int> WidenedForLabels(int designWidth, int clientWidth, double scaleX)
+        {
+            var edges = new SortedSet<int> { 0, designWidth };
+            var needs = new List<Tuple<int, int, double>>();
+            foreach (var label in labels)
+            {
+                var need = label.Item3.Width - label.Item1.ControlArea(label.Item3, Font).Width + label.Item1.Control.PreferredSize.Width;
+                if (need <= label.Item3.Width || label.Item2.Width <= 0)
+                    continue;
+                needs.Add(Tuple.Create(label.Item2.Left, label.Item2.Right, (double)need / label.Item2.Width));
+                edges.Add(label.Item2.Left);
+                edges.Add(label.Item2.Right);
+            }
+            if (needs.Count == 0)
+                return null;
+            var xs = edges.ToArray();
+            var factors = new double[xs.Length - 1];
+            for (var i = 0; i < factors.Length; i++)
+                factors[i] = needs.Where(n => n.Item1 <= xs[i] && xs[i + 1] <= n.Item2).Select(n => n.Item3).DefaultIfEmpty(0).Max();
+            var fixedWidth = factors.Select((f, i) => f * (xs[i + 1] - xs[i])).Sum();
+            var freeDesign = factors.Select((f, i) => f > 0 ? 0 : xs[i + 1] - xs[i]).Sum();
+            var freeFactor = freeDesign > 0 ? Math.Max(0, (clientWidth - fixedWidth) / freeDesign) : scaleX;
+            return x =>
+            {
+                double at = 0;
+                for (var i = 0; i < factors.Length && xs[i] < x; i++)
+                    at += (Math.Min(x, xs[i + 1]) - xs[i]) * (factors[i] > 0 ? factors[i] : freeFactor);
+                return (int)Math.Round(at + Math.Max(0, x - designWidth) * freeFactor);
+            };
+        }
+
+        private void Place(LayoutGroup group, Rectangle designRect, bool visible, bool isRoot, Func<int, int> mapX, double sy)
         {
             var children = group.Items.ToList();
             if (children.Count == 0)
@@ -213,18 +258,20 @@ namespace DevExpress.XtraLayout
             {
                 var itemVisible = visible && item.Visibility != LayoutVisibility.Never && item.Visibility != LayoutVisibility.OnlyInCustomization;
                 var design = new Rectangle(designRect.X + offX + item.Location.X - minX, designRect.Y + offY + item.Location.Y - minY, item.Size.Width, item.Size.Height);
-                var actual = Rectangle.FromLTRB((int)Math.Round(design.Left * sx), (int)Math.Round(design.Top * sy), (int)Math.Round(design.Right * sx), (int)Math.Round(design.Bottom * sy));
+                var actual = Rectangle.FromLTRB(mapX(design.Left), (int)Math.Round(design.Top * sy), mapX(design.Right), (int)Math.Round(design.Bottom * sy));
                 var subGroup = item as LayoutGroup;
                 if (subGroup != null)
                 {
                     if (itemVisible)
                         placed.Add(new KeyValuePair<BaseLayoutItem, Rectangle>(item, actual));
-                    Place(subGroup, design, itemVisible, false, sx, sy);
+                    Place(subGroup, design, itemVisible, false, mapX, sy);
                     continue;
                 }
                 if (itemVisible)
                     placed.Add(new KeyValuePair<BaseLayoutItem, Rectangle>(item, actual));
                 var controlItem = item as LayoutControlItem;
+                if (itemVisible && controlItem?.Control is LabelControl)
+                    labels.Add(Tuple.Create(controlItem, design, actual));
                 if (controlItem?.Control != null)
                     PlaceControl(controlItem, actual, itemVisible);
             }

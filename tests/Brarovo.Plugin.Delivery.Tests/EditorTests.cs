@@ -38,7 +38,9 @@ namespace Brarovo.Plugin.Delivery.Tests
             form.Controls.Add(control);
             form.Show();
             FillOrder(control);
-            // The terminal of Main Street's zone (Central first) is assigned by the address.
+            // The operator gives no time. The terminal of Main Street's zone (Central first) is
+            // assigned by the address.
+            record.IsDeliveryDateSetByUser = false;
             record.DeliveryTerminal = null;
             Assert.Empty(Answering(text => DialogResult.OK, () => Click(control, "buttonAssignDeliveryTerminal")));
             record.Conception = (Conception)Ui.Offered(Field<Brarovo.UI.Common.BrarovoCompletion>(control, "brarovoCompletionConception")).Single();
@@ -55,6 +57,14 @@ namespace Brarovo.Plugin.Delivery.Tests
             Assert.Equal(record.OrderSumText, Field<Control>(control, "labelOrderSum").Text);
             Assert.Equal(shownSum, record.PaymentItemRecords.Sum());
 
+            // The first save moves the time to now plus Central's duration and stops; saved again a
+            // minute later, that time stays.
+            var givenTime = record.DeliveryDateTime;
+            Answering(text => DialogResult.OK, () => Click(control, "buttonSaveAndClose"));
+            Assert.True(TabManager.INSTANCE.ContainsTab(record.DeliveryId.ToString()));
+            Assert.NotEqual(givenTime, record.DeliveryDateTime);
+            var deliveryTime = record.DeliveryDateTime.AddMinutes(-1);
+            record.DeliveryDateTime = deliveryTime;
             var messages = Answering(text => DialogResult.OK, () => Click(control, "buttonSaveAndClose"));
 
             Assert.Empty(messages);
@@ -71,6 +81,7 @@ namespace Brarovo.Plugin.Delivery.Tests
             Assert.Equal("12", saved.Address.House);
             Assert.Equal(record.Conception, saved.Conception);
             Assert.Equal(record.Courier, saved.Courier);
+            Assert.Equal(deliveryTime.DateTime, saved.DeliveryDate);
         });
 
         [Fact]
