@@ -223,6 +223,8 @@ namespace Brarovo.Plugin.Delivery.Tests
                     var panel = (DynamicBraratroCard5Panel)control.GetType().GetField("dynamicBraratroCard5Panel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(control);
                     order.DeliveryTerminal = Terminal("North");
                     Assert.False(panel.Supported);
+                    var emptyLabel = (LabelControl)panel.GetType().GetField("dynamicPanelEmptyLabel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
+                    Assert.Equal(string.Format(Resources.IikoCard5UnavailableForTerminal, "braratroCard"), emptyLabel.Text);
                     order.DeliveryTerminal = Terminal("Central");
                     Assert.True(panel.Supported);
 

@@ -97,8 +97,8 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.BraratroC
             {
                 return supported;
             }
-            // Turning support off only hides the roots; nodes and mappings stay, and a later true
-            // rebuilds from them.
+            // Turning support off hides the roots and shows the unavailable text; nodes and
+            // mappings stay, and a later true rebuilds from them.
             set
             {
                 supported = value;
@@ -110,6 +110,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.BraratroC
                 else
                 {
                     rootNodes.ForEach(n => n.Value.Visible = false);
+                    UpdateDynamicPanelAvailability();
                 }
             }
         }
