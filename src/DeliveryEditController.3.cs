@@ -230,11 +230,6 @@ namespace Brarovo.Plugin.Delivery
 								compoundOrderItemRecord.SecondaryComponent.PricePredefined = true;
 							}
 						}
-						else if (orderItemRecord is OrderItemRecord)
-						{
-							orderItemRecord.Price = autoPrice.Value;
-							orderItemRecord.PricePredefined = true;
-						}
 					}
 				}
 
@@ -289,6 +284,11 @@ namespace Brarovo.Plugin.Delivery
 			// если блюдо составное, добавляем модификаторы в автоматический режим
 			if (orderItemParentProductRecord is OrderItemRecord)
 			{
+				if (fixedPrice != null)
+				{
+					orderItemParentProductRecord.Price = fixedPrice.Value;
+					orderItemParentProductRecord.PricePredefined = true;
+				}
 				return orderItemParentProductRecord;
 			}
 

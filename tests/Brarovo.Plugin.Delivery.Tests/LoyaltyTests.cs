@@ -228,12 +228,15 @@ namespace Brarovo.Plugin.Delivery.Tests
                     order.DeliveryTerminal = Terminal("Central");
                     Assert.True(panel.Supported);
 
-                    // Two pizzas bring the server's 10% on them and its gift, a cola without sizes.
+                    // Two pizzas bring the server's 10% on them and its gift, a free cola without sizes.
                     Editor.Add(controller, order, "Margherita", 2);
                     Until(() => order.Suggestions.OfType<GiftSuggestion>().Any());
                     Assert.Equal(18m, order.OrderSum);
                     order.Suggestions.OfType<GiftSuggestion>().Single().Select(controller, order);
-                    Assert.Null(order.ItemRecords.OfType<OrderItemParentProductRecord>().Single(i => i.Product?.Num == "201").Size);
+                    var gift = order.ItemRecords.OfType<OrderItemParentProductRecord>().Single(i => i.Product?.Num == "201");
+                    Assert.Null(gift.Size);
+                    Assert.Equal(0m, gift.Price);
+                    Assert.Equal(18m, order.OrderSum);
                     control.UnsubscribeFromEvents();
                 }
             });
