@@ -1,13 +1,12 @@
-// Stand-in for the back-office program's main window: a navigation list (the host's own Customers
-// page and each nav-bar plug-in's menu group, under the host's permission and visibility rules), the
-// tabs the pages open in (through TabManager) and the host's Customers page, which offers the
+// Stand-in for the back-office program's main window: a navigation list (the host's customers tab,
+// BrdCustomersTabPage, and each nav-bar plug-in's menu group, under the host's permission and
+// visibility rules) and the tabs the pages open in (through TabManager); the customers tab offers the
 // delivery extender's action.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Brarovo.Data;
 using Brarovo.Framework.Common;
 using Brarovo.Framework.Plugin;
 using Brarovo.Framework.UI.Common;
@@ -23,7 +22,7 @@ namespace BackOffice
         private readonly TabControl tabs = new TabControl { Dock = DockStyle.Fill };
         private readonly ToolStripStatusLabel status = new ToolStripStatusLabel { Spring = true, TextAlign = ContentAlignment.MiddleLeft };
         private LoadedPlugins plugins;
-        private CustomersTabPage customersPage;
+        private BrdCustomersTabPage customersPage;
 
         public MainWindow()
         {
@@ -68,7 +67,8 @@ namespace BackOffice
             plugins = LoadedPlugins.Load();
 
             var delivery = plugins.DeliveryExtenders.FirstOrDefault();
-            customersPage = new CustomersTabPage(delivery == null ? null : GetAction(delivery));
+            BrdCustomersTabPage.DeliveryAction = delivery == null ? null : GetAction(delivery);
+            customersPage = BrdCustomersTabPage.CreateDeliveryUsersTabPage();
             BuildNavigation();
             ShowStatus();
             Open(customersPage);
@@ -173,6 +173,9 @@ namespace BackOffice
 
         private void OpenNode(TreeNode node)
         {
+            // The Customers entry lists all customers, in place of a call's list of those with its phone.
+            if (node?.Tag == customersPage)
+                TryRun(() => TabManager.INSTANCE.DeleteTabIfExists(customersPage.GetTabPageId()));
             if (node?.Tag is BaseTabPage page)
                 Open(page);
         }
@@ -221,113 +224,5 @@ namespace BackOffice
         });
 
         private void ShowError(string text) => MessageBox.Show(this, text, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
-    }
-
-    /// <summary>The host's own Customers page.</summary>
-    internal sealed class CustomersTabPage : BaseTabPage
-    {
-        private readonly PluginAction deliveryAction;
-
-        public CustomersTabPage(PluginAction deliveryAction) : base("Customers", 0)
-        {
-            this.deliveryAction = deliveryAction;
-        }
-
-        public override string GetTabPageId() => "customers";
-
-        public override UserControl CreateControl() => new CustomersControl(deliveryAction);
-
-        public override bool LoadData(UserControl control)
-        {
-            ((CustomersControl)control).Reload();
-            return true;
-        }
-
-        public override void Focused(UserControl control, bool closing) => ((CustomersControl)control).Reload();
-    }
-
-    /// <summary>
-    /// The customers list with a phone box and the delivery extender's action, which gets the
-    /// selected customer (if any) and the typed phone.
-    /// </summary>
-    internal sealed class CustomersControl : UserControl
-    {
-        private readonly ListView list = new ListView
-        {
-            Dock = DockStyle.Fill,
-            View = View.Details,
-            FullRowSelect = true,
-            MultiSelect = false,
-            HideSelection = false,
-        };
-
-        private readonly TextBox phone = new TextBox { Width = 200 };
-        private readonly PluginAction deliveryAction;
-
-        public CustomersControl(PluginAction deliveryAction)
-        {
-            this.deliveryAction = deliveryAction;
-            list.Columns.Add("Name", 200);
-            list.Columns.Add("Surname", 200);
-            list.Columns.Add("Card", 150);
-            list.Columns.Add("Comment", 300);
-
-            var actionButton = new Button { AutoSize = true, Text = deliveryAction?.ActionName ?? "Create delivery", Enabled = deliveryAction != null };
-            actionButton.Click += (s, e) => RunDeliveryAction();
-            var deselectButton = new Button { AutoSize = true, Text = "No customer" };
-            deselectButton.Click += (s, e) => list.SelectedItems.Cast<ListViewItem>().ToList().ForEach(item => item.Selected = false);
-            var refreshButton = new Button { AutoSize = true, Text = "Refresh" };
-            refreshButton.Click += (s, e) => Reload();
-
-            var bar = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true, WrapContents = false, Padding = new Padding(4) };
-            bar.Controls.Add(new Label { Text = "Phone:", AutoSize = true, Anchor = AnchorStyles.Left, Margin = new Padding(3, 8, 3, 3) });
-            bar.Controls.Add(phone);
-            bar.Controls.Add(actionButton);
-            bar.Controls.Add(deselectButton);
-            bar.Controls.Add(refreshButton);
-            if (deliveryAction == null)
-                new ToolTip().SetToolTip(actionButton, "No delivery plug-in action is loaded.");
-
-            Controls.Add(list);
-            Controls.Add(bar);
-        }
-
-        /// <summary>Lists the host's customers again, keeping the selection.</summary>
-        public void Reload()
-        {
-            var selectedId = SelectedCustomer()?.Id;
-            list.BeginUpdate();
-            list.Items.Clear();
-            foreach (var customer in BrdCommonEntitiesManager.Instance.GetAllCustomers()
-                         .OrderBy(c => c.Surname, StringComparer.CurrentCultureIgnoreCase)
-                         .ThenBy(c => c.Name, StringComparer.CurrentCultureIgnoreCase))
-            {
-                var item = new ListViewItem(new[] { customer.Name ?? "", customer.Surname ?? "", customer.CardNumber ?? "", customer.Comment ?? "" }) { Tag = customer };
-                list.Items.Add(item);
-                if (customer.Id == selectedId)
-                    item.Selected = true;
-            }
-
-            list.EndUpdate();
-        }
-
-        private Customer SelectedCustomer() => list.SelectedItems.Cast<ListViewItem>().Select(item => item.Tag).OfType<Customer>().FirstOrDefault();
-
-        private void RunDeliveryAction()
-        {
-            var typedPhone = phone.Text.Trim();
-            try
-            {
-                deliveryAction.ExecuteAction(new CreateDeliveryData
-                {
-                    CustomerId = SelectedCustomer()?.Id,
-                    SearchString = typedPhone.Length == 0 ? null : typedPhone,
-                });
-            }
-            catch (Exception e)
-            {
-                MessageBox.Show(FindForm(), e.ToString(), deliveryAction.ActionName, MessageBoxButtons.OK, MessageBoxIcon.Error);
-            }
-        }
     }
 }

@@ -51,47 +51,103 @@ namespace Brarovo.UI.BrdCustomers
 
         public override string GetTabPageId() => "customers";
 
-        public override UserControl CreateControl() => new CustomersControl();
+        public override UserControl CreateControl() => new CustomersControl(DeliveryAction, phoneNumber);
 
         public override bool LoadData(UserControl control)
         {
-            ((CustomersControl)control).Reload(phoneNumber);
+            ((CustomersControl)control).Reload();
             return true;
         }
 
+        public override void Focused(UserControl control, bool closing) => ((CustomersControl)control).Reload();
+
+        /// <summary>
+        /// The customers list (all, or those with the phone) with a phone box and the delivery action,
+        /// which gets the selected customer (if any) and the typed phone.
+        /// </summary>
         private sealed class CustomersControl : UserControl
         {
-            private readonly ListView list = new ListView { Dock = DockStyle.Fill, View = View.Details, FullRowSelect = true, MultiSelect = false, HideSelection = false };
-            private readonly TextBox phone = new TextBox { Width = 200 };
-
-            public CustomersControl()
+            private readonly ListView list = new ListView
             {
+                Dock = DockStyle.Fill,
+                View = View.Details,
+                FullRowSelect = true,
+                MultiSelect = false,
+                HideSelection = false,
+            };
+
+            private readonly TextBox phone = new TextBox { Width = 200 };
+            private readonly PluginAction deliveryAction;
+            private readonly string phoneNumber;
+
+            public CustomersControl(PluginAction deliveryAction, string phoneNumber)
+            {
+                this.deliveryAction = deliveryAction;
+                this.phoneNumber = phoneNumber;
+                phone.Text = phoneNumber;
                 list.Columns.Add("Name", 200);
                 list.Columns.Add("Surname", 200);
                 list.Columns.Add("Phones", 250);
-                var action = new Button { AutoSize = true, Text = DeliveryAction?.ActionName ?? "Create delivery", Enabled = DeliveryAction != null };
-                action.Click += (s, e) => DeliveryAction?.ExecuteAction(new CreateDeliveryData
-                {
-                    CustomerId = (list.SelectedItems.Cast<ListViewItem>().FirstOrDefault()?.Tag as Data.Customer)?.Id,
-                    SearchString = phone.Text,
-                });
-                var bar = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true };
-                bar.Controls.Add(new Label { Text = "Phone:", AutoSize = true });
+                list.Columns.Add("Card", 150);
+                list.Columns.Add("Comment", 300);
+
+                var actionButton = new Button { AutoSize = true, Text = deliveryAction?.ActionName ?? "Create delivery", Enabled = deliveryAction != null };
+                actionButton.Click += (s, e) => RunDeliveryAction();
+                var deselectButton = new Button { AutoSize = true, Text = "No customer" };
+                deselectButton.Click += (s, e) => list.SelectedItems.Cast<ListViewItem>().ToList().ForEach(item => item.Selected = false);
+                var refreshButton = new Button { AutoSize = true, Text = "Refresh" };
+                refreshButton.Click += (s, e) => Reload();
+
+                var bar = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true, WrapContents = false, Padding = new Padding(4) };
+                bar.Controls.Add(new Label { Text = "Phone:", AutoSize = true, Anchor = AnchorStyles.Left, Margin = new Padding(3, 8, 3, 3) });
                 bar.Controls.Add(phone);
-                bar.Controls.Add(action);
+                bar.Controls.Add(actionButton);
+                bar.Controls.Add(deselectButton);
+                bar.Controls.Add(refreshButton);
+                if (deliveryAction == null)
+                    new ToolTip().SetToolTip(actionButton, "No delivery plug-in action is loaded.");
+
                 Controls.Add(list);
                 Controls.Add(bar);
             }
 
-            public void Reload(string phoneNumber)
+            /// <summary>Lists the customers (all, or those with the phone) again, keeping the selection.</summary>
+            public void Reload()
             {
-                phone.Text = phoneNumber;
+                var selectedId = SelectedCustomer()?.Id;
+                list.BeginUpdate();
                 list.Items.Clear();
                 var customers = phoneNumber == null ? BrdCommonEntitiesManager.Instance.GetAllCustomers() : BrdCommonEntitiesManager.Instance.GetCustomersByPhone(phoneNumber);
-                foreach (var customer in customers.Where(c => !c.Deleted))
+                foreach (var customer in customers.Where(c => !c.Deleted)
+                             .OrderBy(c => c.Surname, StringComparer.CurrentCultureIgnoreCase)
+                             .ThenBy(c => c.Name, StringComparer.CurrentCultureIgnoreCase))
                 {
                     var phones = string.Join(", ", customer.ValidPhones.Select(p => p.PhoneNumber));
-                    list.Items.Add(new ListViewItem(new[] { customer.Name, customer.Surname, phones }) { Tag = customer });
+                    var item = new ListViewItem(new[] { customer.Name ?? "", customer.Surname ?? "", phones, customer.CardNumber ?? "", customer.Comment ?? "" }) { Tag = customer };
+                    list.Items.Add(item);
+                    if (customer.Id == selectedId)
+                        item.Selected = true;
+                }
+
+                list.EndUpdate();
+            }
+
+            private Data.Customer SelectedCustomer() => list.SelectedItems.Cast<ListViewItem>().Select(item => item.Tag).OfType<Data.Customer>().FirstOrDefault();
+
+            private void RunDeliveryAction()
+            {
+                var typedPhone = phone.Text.Trim();
+                try
+                {
+                    deliveryAction.ExecuteAction(new CreateDeliveryData
+                    {
+                        CustomerId = SelectedCustomer()?.Id,
+                        SearchString = typedPhone.Length == 0 ? null : typedPhone,
+                    });
+                }
+                catch (Exception e)
+                {
+                    MessageBox.Show(FindForm(), e.ToString(), deliveryAction.ActionName, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
         }
