@@ -44,7 +44,7 @@ namespace Brarovo.Plugin.Delivery.Tests
                 Assert.Contains("STATUS_DELIVERY_ONWAY", scripts.Last());
                 // The page geocodes in the server's format, starting from the departments' addresses.
                 Assert.Contains(BackOfficeServer.Instance.Setup.ServerProperties["yandex-geocode-api-format"], Browser(map).DocumentText);
-                Assert.Contains("department.address=\"Springfield, Main Street, 1\";", scripts.Last());
+                Assert.Contains("department.address=\"Main Street, 1\";", scripts.Last());
             }
         });
 
