@@ -195,8 +195,8 @@ namespace Brarovo.Server
         }
 
         /// <summary>
-        /// For each of the combo's lines in the order, what its products cost beyond the combo's price, taken off
-        /// the products in turn (each at most its own sum).
+        /// For each of the combo's lines in the order, what its products cost beyond the combo's price times the
+        /// line's amount, taken off the products in turn (each at most its own sum).
         /// </summary>
         private static IEnumerable<LoyaltyOperation> ComboDiscounts(ComboSpecification combo, List<OrderItem> products)
         {
@@ -206,7 +206,7 @@ namespace Brarovo.Server
                 {
                     ComboGroupId = g.Id, OrderItemWithModifiers = line.Where(p => p.ComboInformation.ComboGroupId == g.Id).ToArray(),
                 })?.PriceModificationAmount ?? 0m);
-                var left = line.Sum(p => p.SumAfterDiscount) - price;
+                var left = line.Sum(p => p.SumAfterDiscount) - price * line.Max(p => p.Amount);
                 foreach (var product in line)
                 {
                     var discount = Math.Min(left, product.SumAfterDiscount);
