@@ -223,15 +223,20 @@ namespace Brarovo.Plugin.Delivery.Tests
                     var panel = (DynamicBraratroCard5Panel)control.GetType().GetField("dynamicBraratroCard5Panel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(control);
                     order.DeliveryTerminal = Terminal("North");
                     Assert.False(panel.Supported);
+                    var emptyLabel = (LabelControl)panel.GetType().GetField("dynamicPanelEmptyLabel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
+                    Assert.Equal(string.Format(Resources.IikoCard5UnavailableForTerminal, "braratroCard"), emptyLabel.Text);
                     order.DeliveryTerminal = Terminal("Central");
                     Assert.True(panel.Supported);
 
-                    // Two pizzas bring the server's 10% on them and its gift, a cola without sizes.
+                    // Two pizzas bring the server's 10% on them and its gift, a free cola without sizes.
                     Editor.Add(controller, order, "Margherita", 2);
                     Until(() => order.Suggestions.OfType<GiftSuggestion>().Any());
                     Assert.Equal(18m, order.OrderSum);
                     order.Suggestions.OfType<GiftSuggestion>().Single().Select(controller, order);
-                    Assert.Null(order.ItemRecords.OfType<OrderItemParentProductRecord>().Single(i => i.Product?.Num == "201").Size);
+                    var gift = order.ItemRecords.OfType<OrderItemParentProductRecord>().Single(i => i.Product?.Num == "201");
+                    Assert.Null(gift.Size);
+                    Assert.Equal(0m, gift.Price);
+                    Assert.Equal(18m, order.OrderSum);
                     control.UnsubscribeFromEvents();
                 }
             });
