@@ -230,6 +230,11 @@ namespace Brarovo.Plugin.Delivery
 								compoundOrderItemRecord.SecondaryComponent.PricePredefined = true;
 							}
 						}
+						else if (orderItemRecord is OrderItemRecord)
+						{
+							orderItemRecord.Price = autoPrice.Value;
+							orderItemRecord.PricePredefined = true;
+						}
 					}
 				}
 
