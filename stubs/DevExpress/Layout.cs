@@ -191,14 +191,12 @@ namespace DevExpress.XtraLayout
             SuspendLayout();
             try
             {
-                Place(root, designRect, true, true, x => (int)Math.Round(x * scaleX), scaleY);
-                var widened = WidenedForLabels(designRect.Width, client.Width, scaleX);
-                if (widened != null)
-                {
-                    placed.Clear();
-                    labels.Clear();
-                    Place(root, designRect, true, true, widened, scaleY);
-                }
+                // A first pass finds the labels; the second places the items, widened where a label is cut.
+                Func<int, int> scaled = x => (int)Math.Round(x * scaleX);
+                Place(root, designRect, true, true, scaled, scaleY, false);
+                var mapX = WidenedForLabels(designRect.Width, client.Width, scaleX) ?? scaled;
+                placed.Clear();
+                Place(root, designRect, true, true, mapX, scaleY, true);
             }
             finally
             {
@@ -241,7 +239,7 @@ namespace DevExpress.XtraLayout
             };
         }
 
-        private void Place(LayoutGroup group, Rectangle designRect, bool visible, bool isRoot, Func<int, int> mapX, double sy)
+        private void Place(LayoutGroup group, Rectangle designRect, bool visible, bool isRoot, Func<int, int> mapX, double sy, bool placeControls)
         {
             var children = group.Items.ToList();
             if (children.Count == 0)
@@ -264,24 +262,26 @@ namespace DevExpress.XtraLayout
                 {
                     if (itemVisible)
                         placed.Add(new KeyValuePair<BaseLayoutItem, Rectangle>(item, actual));
-                    Place(subGroup, design, itemVisible, false, mapX, sy);
+                    Place(subGroup, design, itemVisible, false, mapX, sy, placeControls);
                     continue;
                 }
                 if (itemVisible)
                     placed.Add(new KeyValuePair<BaseLayoutItem, Rectangle>(item, actual));
                 var controlItem = item as LayoutControlItem;
-                if (itemVisible && controlItem?.Control is LabelControl)
-                    labels.Add(Tuple.Create(controlItem, design, actual));
-                if (controlItem?.Control != null)
+                if (controlItem?.Control == null)
+                    continue;
+                if (controlItem.Control.Parent == null)
+                    Controls.Add(controlItem.Control);
+                if (placeControls)
                     PlaceControl(controlItem, actual, itemVisible);
+                else if (itemVisible && controlItem.Control is LabelControl)
+                    labels.Add(Tuple.Create(controlItem, design, actual));
             }
         }
 
         private void PlaceControl(LayoutControlItem item, Rectangle rect, bool visible)
         {
             var control = item.Control;
-            if (control.Parent == null)
-                Controls.Add(control);
             var shown = visible && item.ContentVisible;
             if (item.AppliedVisible != shown)
             {
