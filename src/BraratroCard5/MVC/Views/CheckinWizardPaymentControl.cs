@@ -77,6 +77,7 @@ namespace Brarovo.Plugin.Delivery.BraratroCard5.MVC.Views
             if (!spinPaymentSum.Properties.IsFloatValue)
             {
                 spinPaymentSum.Properties.DisplayFormat.FormatString = "n0";
+                spinPaymentSum.Properties.EditFormat.FormatString = "n0";
                 spinPaymentSum.Properties.EditMask = "n0";
             }
 
