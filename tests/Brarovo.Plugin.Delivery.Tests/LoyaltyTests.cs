@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Brarovo.Data;
 using Brarovo.Framework.Common;
+using Brarovo.Framework.Common.Currency;
 using Brarovo.Plugin.Delivery.BraratroCard5;
 using Brarovo.Plugin.Delivery.BraratroCard5.Data;
 using Brarovo.Plugin.Delivery.BraratroCard5.Data.Converters;
@@ -11,6 +12,7 @@ using Brarovo.Plugin.Delivery.BraratroCard5.MVC.Controllers;
 using Brarovo.Plugin.Delivery.BraratroCard5.MVC.Models;
 using Brarovo.Plugin.Delivery.BraratroCard5.MVC.Views;
 using Brarovo.Plugin.Delivery.DeliveryTerminals;
+using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Discounts;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.BraratroCard5;
 using Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.BraratroCard5.Data;
@@ -237,6 +239,12 @@ namespace Brarovo.Plugin.Delivery.Tests
                     Assert.Null(gift.Size);
                     Assert.Equal(0m, gift.Price);
                     Assert.Equal(18m, order.OrderSum);
+
+                    // Ticking the birthday in the discounts dialog takes its 15% of the pizzas' 20 off there too.
+                    var discounts = new DiscountsEditModel(order, controller.BraratroCard5Controller);
+                    discounts.AvailableItems.OfType<ManualConditionModel>().Single().SelectDiscountCommand.Execute(true);
+                    Assert.Equal(15m.MoneyToString(true), discounts.OrderSumWithDiscounts);
+                    discounts.OnEditExit();
                     control.UnsubscribeFromEvents();
                 }
             });

@@ -68,7 +68,9 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Discounts
             if (e.ListChangedType == System.ComponentModel.ListChangedType.ItemAdded)
             {
                 // ItemAdded carries the new position, so only that one item is copied.
-                baseSelectedDiscounts.Add(order.DiscountItems[e.NewIndex]);
+                var addedItem = order.DiscountItems[e.NewIndex];
+                baseSelectedDiscounts.RemoveAll(bd => Equals(bd.DiscountType, addedItem.DiscountType));
+                baseSelectedDiscounts.Add(addedItem);
             }
             else if (e.ListChangedType == System.ComponentModel.ListChangedType.Reset)
             {
@@ -115,7 +117,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Discounts
 
         /// <summary>
         /// Applies the ticked conditions only for the duration of the card controller's update.
-        /// Disposing the handle puts the order's previous list back, even if UpdateAsync throws.
+        /// Disposing the handle puts the order's previous list back, even if UpdateSync throws.
         /// </summary>
         private void ManualConditionChanged(ManualConditionModel a)
         {
@@ -123,7 +125,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Discounts
             using (Disposable.Create(() => { order.AppliedManualConditions.Set(copy); }))
             {
                 order.AppliedManualConditions.Set(AvailableItems.OfType<ManualConditionModel>().Where(mc => mc.Selected).Select(mc => mc.ConditionId));
-                braratroCard5Controller.UpdateAsync(order, false);
+                braratroCard5Controller.UpdateSync(order, false);
             }
         }
 
