@@ -910,7 +910,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Modifiers
             var simpleModifierRecords = groupChoiceBinding.ChildBindings
                 .Where(m => !m.Product.Deleted)
                 .Where(m => ModifierNotForbidden(forbiddenModifiers, m.Product))
-                .Where(c => PriceListsRepository.Instance.IncludedInMenu(c.Product, deliveryTerminal, parentOrderItem.Size, deliveryDate, true))
+                .Where(c => PriceListsRepository.Instance.IncludedInMenu(c.Product, deliveryTerminal, SelectedSize, deliveryDate, true))
                 .Select(child =>
                 {
                     var modifierPrice = PriceListsRepository.Instance.GetPrice(child.Product, deliveryTerminal, parentOrderItem.Size, deliveryDate, true);
