@@ -58,7 +58,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords
                 });
             }
             // With a null guest the combo keeps no person and its ParentId stays unset; PersonName
-            // will then fail, since it reads personRecord without a check.
+            // then returns an empty string.
             if (personRecord != null)
             {
                 this.personRecord = personRecord;
@@ -72,7 +72,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords
 
         public override string PersonName
         {
-            get { return personRecord.IsRoot ? string.Empty : personRecord.PersonName; }
+            get { return personRecord == null || personRecord.IsRoot ? string.Empty : personRecord.PersonName; }
             set { throw new NotSupportedException(); }
         }
 
