@@ -52,7 +52,8 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.OrderRecords
         public CompoundItemComponentRecord(CompoundItemComponentRecord sourceItem)
             : base(sourceItem.Product, sourceItem.Amount, sourceItem.Comment, sourceItem.Person, false, 0, (ProductSize)null, false)
         {
-
+            CompoundItemSplitted = sourceItem.CompoundItemSplitted;
+            OnPriceChanged();
         }
 
         /// <summary>
