@@ -311,7 +311,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.BraratroC
             SelectedItems.ReplaceItems(itemRecord, productRecord, editRecord.SplitBetweenPersons);
             SelectedItems.RemoveAllButFilledProducts();
 
-            UpdatePriceModificationAmount(itemRecord);
+            UpdatePriceModificationAmount(productRecord);
 
             productRecord.ComboGroupId = ComboGroupId;
         }
