@@ -22,6 +22,7 @@ using Brarovo.Plugin.Delivery.Properties;
 using Brarovo.UI.BraratroCard5;
 using Brarovo.UI.Validation;
 using DevExpress.XtraEditors;
+using DevExpress.XtraTreeList;
 using Quarimex.Pos.Contracts.Data;
 using Quarimex.Pos.Contracts.Data.Guests;
 using Xunit;
@@ -234,7 +235,19 @@ namespace Brarovo.Plugin.Delivery.Tests
                     Editor.Add(controller, order, "Margherita", 2);
                     Until(() => order.Suggestions.OfType<GiftSuggestion>().Any());
                     Assert.Equal(18m, order.OrderSum);
-                    order.Suggestions.OfType<GiftSuggestion>().Single().Select(controller, order);
+                    // A double click on the gift's line in the panel adds it once.
+                    var tree = (TreeList)panel.GetType().GetField("suggestionsTreeList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
+                    using (ListTests.Ui.Show(control))
+                    {
+                        var grid = tree.Controls.OfType<DataGridView>().Single();
+                        var row = grid.Rows.Cast<DataGridViewRow>().Single(r => Equals(r.Cells[0].Value, order.Suggestions.OfType<GiftSuggestion>().Single().Text));
+                        var cell = grid.GetCellDisplayRectangle(0, row.Index, false);
+                        var click = new MouseEventArgs(MouseButtons.Left, 1, cell.X + 5, cell.Y + 5, 0);
+                        foreach (var raise in new[] { "OnMouseClick", "OnMouseDoubleClick" })
+                        {
+                            typeof(Control).GetMethod(raise, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { click });
+                        }
+                    }
                     var gift = order.ItemRecords.OfType<OrderItemParentProductRecord>().Single(i => i.Product?.Num == "201");
                     Assert.Null(gift.Size);
                     Assert.Equal(0m, gift.Price);

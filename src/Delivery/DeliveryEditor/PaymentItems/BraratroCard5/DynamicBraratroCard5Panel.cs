@@ -322,7 +322,9 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.BraratroC
             var info = suggestionsTreeList.CalcHitInfo(new System.Drawing.Point(e.X, e.Y));
 
             // Clicks on root or group nodes have no mapped suggestion and are ignored. A single
-            // click already applies the suggestion, so a double click goes through both handlers.
+            // click already applies the suggestion, so a double click on the tree itself is ignored.
+            if (sender == suggestionsTreeList)
+                return;
             if (info.Node != null && nodesToSuggestions.ContainsKey(info.Node))
             {
                 nodesToSuggestions[info.Node].Select(deliveryController, editDelivery);
