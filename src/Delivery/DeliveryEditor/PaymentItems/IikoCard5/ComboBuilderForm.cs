@@ -199,6 +199,19 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5
                 {
                     return;
                 }
+                if (task.IsFaulted || task.IsCanceled || task.Result == null)
+                {
+                    // Without a server answer (a failed call gives a null result) the combo cannot
+                    // be validated, so the sum is cleared and every group blocks confirmation until
+                    // a later recalculation succeeds.
+                    sumLabel.Text = String.Empty;
+                    invalidGroups.Set(Specification.Groups.Select(g => g.SourceId));
+                    if (task.Exception != null)
+                    {
+                        GuiUtil.ShowErrorMessage(this, task.Exception.GetBaseException().Message);
+                    }
+                    return;
+                }
                 var priceResult = task.Result;
                 // The sum is shown only when every group has a product and the server reports no
                 // incorrectly filled group; otherwise the label is cleared.
