@@ -42,9 +42,9 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Products
                 throw new ArgumentNullException("disabledSizes");
             }
 
-            // The default size is returned without checking whether it is deleted.
+            // The default size is returned only if it is neither disabled nor deleted.
             var defaultSize = scale.DefaultProductSize;
-            if (defaultSize != null && !disabledSizes.Contains(defaultSize))
+            if (defaultSize != null && !disabledSizes.Contains(defaultSize) && !defaultSize.Deleted)
             {
                 // У шкалы есть размер по-умолчанию и он не запрещен
                 return defaultSize;
