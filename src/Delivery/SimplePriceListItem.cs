@@ -66,8 +66,8 @@ namespace Brarovo.Plugin.Delivery.Delivery
 		}
 
 		/// <summary>
-		/// Equal when either Id or Key matches. The hash uses only Id, so two items equal by Key
-		/// alone can hash differently in sets and dictionaries.
+		/// Equal when either Id or Key matches. The hash is constant, since no narrower value is
+		/// shared by every pair of items that are equal by Id or by Key.
 		/// </summary>
 		public override bool Equals(object obj)
 		{
@@ -82,7 +82,7 @@ namespace Brarovo.Plugin.Delivery.Delivery
 
 		public override int GetHashCode()
 		{
-			return Id.GetHashCode();
+			return 0;
 		}
 	}
 }
