@@ -84,15 +84,14 @@ namespace Brarovo.Plugin.Delivery.DeliveryCourier
         {
             try
             {
-                // Subscribes before loading the page; if the server call throws, the handler stays
-                // attached although the model is not stored, and the error is only shown to the
-                // user.
-                newModel.OnCouriersChanged += OnModelChanged;
+                // Subscribes only after the page is loaded and the model is stored; if the server
+                // call throws, the error is only shown to the user.
                 var geocodeApiFormatProperty = ServiceClientFactory.BrarovoSetupService.GetServerProperty(YandexGeocodeApiFormatSettingsName).CallSync();
                 // The placeholder text in the page resource must match exactly, or the server
                 // value is not inserted.
                 webBrowser.DocumentText = html.Replace("{YandexGeocodeApiFormatSettingsName}", geocodeApiFormatProperty);
                 model = newModel;
+                newModel.OnCouriersChanged += OnModelChanged;
             }
             catch (Exception e)
             {
@@ -145,10 +144,10 @@ namespace Brarovo.Plugin.Delivery.DeliveryCourier
             result.Append($"globParams.res.ProblemText = '{Properties.Resources.CourierLocation_ProblemText}';");
 
             var defaultCityId = CafeSetup.INSTANCE.DeliverySettings.DefaultCity;
-            // Throws NullReferenceException below if no city is found for the id.
+            // If no city is found for the id, an empty city name is passed below.
             var defaultCity = EntityManager.INSTANCE.Get<City>(defaultCityId.GetValueOrFakeDefault());
             // Escaped because the city name is data that may hold quotes or backslashes.
-            result.Append($"globParams.DefaultCity = '{EscapeJsString(defaultCity.Name)}';");
+            result.Append($"globParams.DefaultCity = '{EscapeJsString(defaultCity?.Name)}';");
 
             result.Append("setParameters(globParams);");
 
@@ -261,7 +260,7 @@ namespace Brarovo.Plugin.Delivery.DeliveryCourier
         /// </summary>
         private void OnModelChanged()
         {
-            // Relies on SetModel having succeeded; with no stored model this throws.
+            // Subscribed only once SetModel has stored the model.
             ExecJsCode(model.UpdateCouriersJs());
         }
 
