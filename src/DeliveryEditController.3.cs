@@ -162,7 +162,9 @@ namespace Brarovo.Plugin.Delivery
 					}
 					else
 					{
-						productsToAdd.Add(new Pair<AutoAdditionElement, decimal?>(autoAdditionElement, null));
+						productsToAdd.Add(new Pair<AutoAdditionElement, decimal?>(
+							new AutoAdditionElement(autoAdditionElement.ProductId, difference, person.Id),
+							null));
 					}
 				}
 
@@ -201,10 +203,8 @@ namespace Brarovo.Plugin.Delivery
 					var autoPrice = productWithPrice.Second;
 					var product = EntityManager.INSTANCE.Get<Brarovo.Data.Product>(autoAdditionElement.ProductId);
 					var person = record.ItemRecords.GetAllGuests().Single(p => p.Id == autoAdditionElement.GuestId);
-					var printedItemsSum = record.ItemRecords.GetAllItemsAndModifiersWithProduct()
-						.Where(i => i.IsPrinted && !i.IsDeleted && i.Product.Id == autoAdditionElement.ProductId && i.Person.Equals(person))
-						.Sum(i => i.Amount);
-					var difference = autoAdditionElement.Amount - printedItemsSum;
+					// The amounts collected above already leave the printed items out.
+					var difference = autoAdditionElement.Amount;
 					if (difference <= 0)
 					{
 						continue;
