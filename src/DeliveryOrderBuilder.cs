@@ -649,7 +649,7 @@ namespace Brarovo.Plugin.Delivery
                 var newGuest = result.Guests.Single(guest => guest.Id == itemsByGuestId.Key);
                 result.ItemRecords.Add(newGuest);
                 var itemRecordsByGuest = GetGroupedItems(
-                    itemsByGuestId,
+                    itemsByGuestId.Where(i => !i.ComboId.HasValue),
                     i => i.OrderItemsAggregationId,
                     g => GetSplittedOrderItem(g, newGuest));
 
