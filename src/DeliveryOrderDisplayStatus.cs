@@ -184,6 +184,10 @@ namespace Brarovo.Plugin.Delivery
             // The span the courier took, from send time to actual delivery, compared by time of
             // day only. Example: sent 12:10, delivered 12:40, so the span is 30 minutes.
             var timeParameter = order.ActualTime.GetValueOrFakeDefault().TimeOfDay - order.SendTime.GetValueOrFakeDefault().TimeOfDay;
+            if (timeParameter < TimeSpan.Zero)
+            {
+                timeParameter = timeParameter.Add(TimeSpan.FromDays(1));
+            }
             // A delivered order is overdue once the time since actual delivery reaches the travel
             // span. With the 30 minute span above, at 13:10 or later it counts as overdue.
             return !(now.Subtract(order.ActualTime.GetValueOrFakeDefault()) < timeParameter);
