@@ -644,9 +644,9 @@ namespace Brarovo.Plugin.Delivery
         {
             // Controls from an earlier call are disposed before the table is cleared, because
             // Clear only removes them from the table without releasing them.
-            foreach (var item in tlpMarks.Controls)
+            foreach (var item in tlpMarks.Controls.Cast<Control>().ToList())
             {
-                ((Control)item).Dispose();
+                item.Dispose();
             }
 
             tlpMarks.Controls.Clear();
