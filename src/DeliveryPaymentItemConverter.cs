@@ -180,7 +180,7 @@ namespace Brarovo.Plugin.Delivery {
                     // rechecking the CARD group. Unlike the create path, the card number is not
                     // trimmed here.
                     var cardProperties = (CardPaymentItemProperties)properties;
-                    ((CardDeliveryPaymentItem)paymentItem).CardNumber = cardProperties.CardNumber;
+                    ((CardDeliveryPaymentItem)paymentItem).CardNumber = cardProperties?.CardNumber;
                 }
                 return paymentItem;
             }
