@@ -91,9 +91,9 @@ namespace Brarovo.Plugin.Delivery.Discounts
         return new List<Pair<Guid, decimal>>();
 
       var discountableSum = removableItems.Sum(e => e.Second);
-      // When the discount equals the full remaining sum, every item is discounted by its whole
-      // remaining amount, and the scaling below is skipped.
-      if (discountsSum == discountableSum)
+      // When the discount equals the full remaining sum, or nothing remains, every item is
+      // discounted by its whole remaining amount, and the scaling below is skipped.
+      if (discountsSum == discountableSum || discountableSum == 0)
         return removableItems;
       // Example: a discount of 45 over remaining sums of 60 and 40 gives k = 0.45, so the shares
       // are 27 and 18.
