@@ -102,13 +102,20 @@ namespace Brarovo.Plugin.Delivery
             var businessDay = DateTimeUtils.GetBusinessDay(department.AsSequence(), calendarOfWork);
             // On a cache miss the prices for that business day are fetched synchronously on the
             // caller's thread.
-            if (!prices.ContainsKey(businessDay))
+            List<SimplePriceListItem> priceListItems;
+            PricesForDay pricesForDay;
+            lock (Locker)
             {
-                UpdatePrices(department.AsSequence(), businessDay);
-            }
+                if (!prices.ContainsKey(businessDay))
+                {
+                    UpdatePrices(department.AsSequence(), businessDay);
+                }
 
-            var priceListItems = prices[businessDay].TryGetPriceLists(
-                new SimplePriceListItemKey(productId, terminalDepartmentId, sizeId));
+                priceListItems = prices.TryGetValue(businessDay, out pricesForDay)
+                    ? pricesForDay.TryGetPriceLists(
+                        new SimplePriceListItemKey(productId, terminalDepartmentId, sizeId))?.ToList()
+                    : null;
+            }
 
             if (priceListItems == null)
             {
@@ -302,12 +309,12 @@ namespace Brarovo.Plugin.Delivery
                 size = product.IsProductSizeAvailable(size) ? size : product.GetAvailableDefaultSize();
             }
             var sizeId = size?.Id;
-            if (deliveryTerminal != null)
+            if (deliveryTerminal?.ClientPriceCategory != null)
             {
                 return IncludedForPriceCategory(product, deliveryTerminal.DepartmentEntityId, sizeId, date,
                     deliveryTerminal.ClientPriceCategory, isChoiceBinding);
             }
-            return IncludedInMenu(product, null, sizeId, date, isChoiceBinding);
+            return IncludedInMenu(product, deliveryTerminal?.DepartmentEntityId, sizeId, date, isChoiceBinding);
         }
 
         private bool IncludedInMenu(Product product, Guid? terminalDepartmentId, Guid? sizeId, DateTime date, bool isChoiceBinding)
@@ -433,10 +440,19 @@ namespace Brarovo.Plugin.Delivery
             if (knownDocumentRevisions.IsEmpty())
             {
                 requestDepartments = new HashSet<DepartmentEntity> {callCenterDepartment};
-                var terminalDepartments = ServiceClientFactory.DeliveryTerminalService
-                    .GetAllDeliveryTerminals(-1).CallSync()
-                    .Where(terminal => terminal.Registered && !terminal.Deleted && terminal.DepartmentEntityId != null)
-                    .Select(terminal => EntityManager.INSTANCE.Get<DepartmentEntity>(terminal.DepartmentEntityId.GetValueOrDefault())).ToHashSet();
+                HashSet<DepartmentEntity> terminalDepartments;
+                try
+                {
+                    terminalDepartments = ServiceClientFactory.DeliveryTerminalService
+                        .GetAllDeliveryTerminals(-1).CallSync()
+                        .Where(terminal => terminal.Registered && !terminal.Deleted && terminal.DepartmentEntityId != null)
+                        .Select(terminal => EntityManager.INSTANCE.Get<DepartmentEntity>(terminal.DepartmentEntityId.GetValueOrDefault())).ToHashSet();
+                }
+                catch
+                {
+                    Interlocked.Exchange(ref updateInProgress, IsNotUpdating);
+                    throw;
+                }
                 requestDepartments.AddRange(terminalDepartments);
 
                 ServiceClientFactory.PriceListUpdateService.GetPriceListUpdate(-1, null, DateTime.Now.Date, 
