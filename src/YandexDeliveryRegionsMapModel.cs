@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -130,8 +131,8 @@ namespace Brarovo.Plugin.Delivery
                 .Replace(AddressNotFoundErrorKey, Properties.Resources.DeliveryRegionsMapHtmlAddressNotFoundError)
                 .Replace(LoadingProgressTextKey, Resources.DeliveryRegionsMapHtmlLoadingProgressText)
                 .Replace(AllowedTerminalsKey, allowedTerminalsJson)
-                .Replace(LatitudeKey, coordinates != null ? coordinates.X.ToString() : null)
-                .Replace(LongitudeKey, coordinates != null ? coordinates.Y.ToString() : null)
+                .Replace(LatitudeKey, coordinates != null ? coordinates.X.ToString(CultureInfo.InvariantCulture) : null)
+                .Replace(LongitudeKey, coordinates != null ? coordinates.Y.ToString(CultureInfo.InvariantCulture) : null)
                 .Replace(CanChangeDeliveryTerminalKey, XmlConvert.ToString(canChangeDeliveryTerminal))
                 .ToString();
         }

@@ -390,6 +390,19 @@ namespace Brarovo.Plugin.Delivery.Tests
             Assert.Contains("55.761", google.MapHtml);
             Assert.Contains("37.633", google.MapHtml);
             Assert.Contains("Centre", yandex.MapHtml);
+
+            // A workstation writing decimals with a comma gives the page the same coordinates.
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Contains("55.755", new YandexDeliveryRegionsMapModel(true, "http://maps.local/regions", new YandexAllowedDeliveryTerminal[0],
+                    "Main Street, 12", new[] { terminal }, new[] { terminal }, null, address).MapHtml);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }
