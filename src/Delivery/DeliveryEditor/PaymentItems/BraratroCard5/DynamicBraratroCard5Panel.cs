@@ -287,11 +287,9 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.BraratroC
             createComboRoot.Nodes.Clear();
 
             // применяем фильтр к набору блюд
-            var fakeModifierSchema = (ModifierSchema)null;
-            var fakeProductScale = (ProductScale)null;
             // The filter is built with no modifier schema and no product scale, so only
             // order-level matching applies to the product list.
-            var productFilter = new DeliveryProductFilter(editDelivery, fakeModifierSchema, fakeProductScale);
+            var productFilter = new DeliveryProductFilter(editDelivery, null, null);
             var filteredProducts = allProducts.Where(p => productFilter.IsMatch(p)).ToList();
 
             foreach (var cs in editDelivery.ComboSpecifications.ToList())
