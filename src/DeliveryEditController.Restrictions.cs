@@ -370,7 +370,7 @@ namespace Brarovo.Plugin.Delivery
 
             // The user is warned only when the predicted delivery is more than 5 minutes after the
             // planned time, for example 19:06 against 19:00, and only in message mode.
-            if (record.PredictedDeliveryTime.Value - record.DeliveryDateTime > TimeSpan.FromMinutes(5) && messageShowMode)
+            if (record.PredictedDeliveryTime.Value - record.DeliveryDateTime > TimeSpan.FromMinutes(MaxDiffBetweenPredictionTimeAndDeliveryTimeInMinutes) && messageShowMode)
             {
                 string message = String.Format(CommonResources.DeliveryDelayPredictionMsgFormat,
                     record.PredictedDeliveryTime.Value.ToString(CommonResources.DeliveryPredictionDateFormat),
