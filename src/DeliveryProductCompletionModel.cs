@@ -120,14 +120,14 @@ namespace Brarovo.Plugin.Delivery
 		{
 			private readonly IComparer comparer = new CaseInsensitiveComparer();
 
-			private string Handler(DeliveryProductModel p)
+			private string GetProductName(DeliveryProductModel p)
 			{
 				return p.Product == null ? string.Empty : p.Product.NameLocal;
 			}
 
 			public int Compare(DeliveryProductModel x, DeliveryProductModel y)
 			{
-				return comparer.Compare(Handler(x), Handler(y));
+				return comparer.Compare(GetProductName(x), GetProductName(y));
 			}
 		}
 	}

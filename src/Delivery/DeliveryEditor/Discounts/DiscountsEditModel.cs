@@ -119,7 +119,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.Discounts
         /// Applies the ticked conditions only for the duration of the card controller's update.
         /// Disposing the handle puts the order's previous list back, even if UpdateSync throws.
         /// </summary>
-        private void ManualConditionChanged(ManualConditionModel a)
+        private void ManualConditionChanged(ManualConditionModel condition)
         {
             var copy = order.AppliedManualConditions.ToList();
             using (Disposable.Create(() => { order.AppliedManualConditions.Set(copy); }))

@@ -93,7 +93,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5
 
             deliveryRecord = editRecord;
             Specification = specification;
-            groupsPanel.SizeChanged += flowLayoutPanel1_SizeChanged;
+            groupsPanel.SizeChanged += groupsPanel_SizeChanged;
             decimal comboItemAmount;
 
             // The combo quantity is the total amount of the default items found in the order
@@ -258,15 +258,15 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5
         /// <summary>
         /// Обработчик события, вызываемый когда пользователь делает фокус на одном из товаров в комбо. Этот товар становится текущим.
         /// </summary>
-        private void FocusedGroupChanged(ComboGroupControl s)
+        private void FocusedGroupChanged(ComboGroupControl group)
         {
-            focusedGroup = s;
+            focusedGroup = group;
             // The button follows the focused group, so modifiers can be edited only where the
             // group allows it.
             buttonModifers.Enabled = focusedGroup.ModifiersCanBeEdited;
         }
 
-        private void flowLayoutPanel1_SizeChanged(object sender, EventArgs e)
+        private void groupsPanel_SizeChanged(object sender, EventArgs e)
         {
             groupsPanel.SuspendLayout();
             foreach (Control control in groupsPanel.Controls)
