@@ -381,7 +381,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5
             {
                 foreach (var product in group.Products)
                 {
-                    foreach (var men in productsCache.Where(p => product.Code == p.Num))
+                    foreach (var menuProduct in productsCache.Where(p => product.Code == p.Num))
                     {
                         // If the server names no sizes, every available size of the product is
                         // offered. Otherwise only sizes whose local name matches, ignoring case,
@@ -389,11 +389,11 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5
                         // product that has sizes listed but no scale schema gets no suggestion.
                         if (product.Sizes == null || product.Sizes.IsEmpty())
                         {
-                            suggestions.Add(new GiftSuggestion(men, marketingCampaignName, men.ScaleOfProductOrModifierSchema.GetAvailableSizes(men.DisabledSizes)));
+                            suggestions.Add(new GiftSuggestion(menuProduct, marketingCampaignName, menuProduct.ScaleOfProductOrModifierSchema.GetAvailableSizes(menuProduct.DisabledSizes)));
                         }
-                        else if (men.ScaleOfProductOrModifierSchema != null)
+                        else if (menuProduct.ScaleOfProductOrModifierSchema != null)
                         {
-                            var availableProductSizes = men.ScaleOfProductOrModifierSchema.GetAvailableSizes(men.DisabledSizes).Where(ps => product.Sizes.Any(s => s.Equals(ps.NameLocal, StringComparison.OrdinalIgnoreCase))).ToList();
+                            var availableProductSizes = menuProduct.ScaleOfProductOrModifierSchema.GetAvailableSizes(menuProduct.DisabledSizes).Where(ps => product.Sizes.Any(s => s.Equals(ps.NameLocal, StringComparison.OrdinalIgnoreCase))).ToList();
                             if (availableProductSizes.IsEmpty())
                             {
                                 this.log.Warn(
@@ -402,7 +402,7 @@ namespace Brarovo.Plugin.Delivery.Delivery.DeliveryEditor.PaymentItems.IikoCard5
                             }
                             else
                             {
-                                suggestions.Add(new GiftSuggestion(men, marketingCampaignName, availableProductSizes));
+                                suggestions.Add(new GiftSuggestion(menuProduct, marketingCampaignName, availableProductSizes));
                             }
                         }
                     }
