@@ -118,7 +118,7 @@ namespace Brarovo.Plugin.Delivery.Tests
                     {
                         var page = Ui.Find<CheckinWizardPaymentControl>(f, "CheckinWizardPaymentControl");
                         guestShown = new[] { "simpleLabelItem4", "simpleLabelItem5" }.Select(name =>
-                            ((DevExpress.XtraLayout.BaseLayoutItem)page.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page)).Text).ToArray();
+                            ListTests.Ui.Field<DevExpress.XtraLayout.BaseLayoutItem>(page, name).Text).ToArray();
                         Ui.Find<SpinEdit>(f, "spinPaymentSum").EditValue = 5m;
                         // Mono reports the dialog's own closing as the user's, so the wizard asks to confirm it.
                         Ui.CloseMessageBox(DialogResult.Yes);
@@ -223,10 +223,10 @@ namespace Brarovo.Plugin.Delivery.Tests
                 using (var control = new DeliveryOrderEditControl(controller, DeliveryOrderTabManager.Instance))
                 {
                     control.InitializeView(order, null);
-                    var panel = (DynamicBraratroCard5Panel)control.GetType().GetField("dynamicBraratroCard5Panel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(control);
+                    var panel = ListTests.Ui.Field<DynamicBraratroCard5Panel>(control, "dynamicBraratroCard5Panel");
                     order.DeliveryTerminal = Terminal("North");
                     Assert.False(panel.Supported);
-                    var emptyLabel = (LabelControl)panel.GetType().GetField("dynamicPanelEmptyLabel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
+                    var emptyLabel = ListTests.Ui.Field<LabelControl>(panel, "dynamicPanelEmptyLabel");
                     Assert.Equal(string.Format(Resources.IikoCard5UnavailableForTerminal, "braratroCard"), emptyLabel.Text);
                     order.DeliveryTerminal = Terminal("Central");
                     Assert.True(panel.Supported);
@@ -236,7 +236,7 @@ namespace Brarovo.Plugin.Delivery.Tests
                     Until(() => order.Suggestions.OfType<GiftSuggestion>().Any());
                     Assert.Equal(18m, order.OrderSum);
                     // A double click on the gift's line in the panel adds it once.
-                    var tree = (TreeList)panel.GetType().GetField("suggestionsTreeList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
+                    var tree = ListTests.Ui.Field<TreeList>(panel, "suggestionsTreeList");
                     using (ListTests.Ui.Show(control))
                     {
                         var grid = tree.Controls.OfType<DataGridView>().Single();
