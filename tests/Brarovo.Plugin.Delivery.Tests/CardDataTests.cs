@@ -33,6 +33,7 @@ namespace Brarovo.Plugin.Delivery.Tests
             Assert.Equal(string.Empty, ((string)null).GetMaskedCard());
             Assert.Contains("******7890", new AuthorizationData { Credential = "1234567890", SearchScope = SearchScope.CardNumber }.GetDescription());
             Assert.Equal("token", new AuthorizationData { Credential = "token", SearchScope = SearchScope.PaymentToken }.GetDescription());
+            Assert.Equal("code", new BraratroCard51AuthorizationData { Credential = "code", SearchScope = BraratroCard51SearchScope.Code }.GetDescription());
             Assert.Throws<InvalidOperationException>(() => new AuthorizationData { SearchScope = SearchScope.Reserved }.GetDescription());
         }
 

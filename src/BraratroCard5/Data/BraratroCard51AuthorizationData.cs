@@ -27,7 +27,7 @@ namespace Brarovo.Plugin.Delivery.BraratroCard5.Data
         public string GetDescription()
         {
             // Card numbers and tracks are masked before display, a phone is shown in full, and a
-            // payment token is returned without formatting.
+            // payment token or a code is returned without formatting.
             switch (SearchScope)
             {
                 case BraratroCard51SearchScope.CardNumber:
@@ -37,6 +37,7 @@ namespace Brarovo.Plugin.Delivery.BraratroCard5.Data
                 case BraratroCard51SearchScope.Phone:
                     return string.Format(Resources.SearchScopePhone, Credential);
                 case BraratroCard51SearchScope.PaymentToken:
+                case BraratroCard51SearchScope.Code:
                     return Credential;
                 default:
                     // Any scope value not listed here throws, so each new scope needs its own
