@@ -105,7 +105,8 @@ namespace Brarovo.Plugin.Delivery.Tests
 
             var model = CheckinWizardModel.CreateModelForNewPaymentItem(order, null, paymentType, paymentType);
             var controller = new CheckinWizardController(model, Facade, false);
-            Assert.True(controller.Init());
+            // The authorization step, never shown, is skipped once on the way to the payment page.
+            Assert.Equal(1, AuthorizationsLoggedBy(order, () => Assert.True(controller.Init())));
             // Anna's 25 on the wallet, at most the order's 20 less the server's 10% on pizzas.
             Assert.Equal(18m, model.MaxPaymentSum);
 
@@ -170,9 +171,10 @@ namespace Brarovo.Plugin.Delivery.Tests
         public void CheckinWizardHasNoPageWhenTheServerDoesNotKnowTheOrder()
         {
             var paymentType = UseBonusPayment(out _);
-            var model = CheckinWizardModel.CreateModelForNewPaymentItem(NewOrder(AnnaPhone, 1), null, paymentType, paymentType);
+            var order = NewOrder(AnnaPhone, 1);
+            var model = CheckinWizardModel.CreateModelForNewPaymentItem(order, null, paymentType, paymentType);
 
-            Assert.False(new CheckinWizardController(model, Facade, false).Init());
+            Assert.Equal(1, AuthorizationsLoggedBy(order, () => Assert.False(new CheckinWizardController(model, Facade, false).Init())));
             Assert.Null(model.ApplicableMarketingCampaignInfos);
             Assert.Null(model.InitializedPayment);
         }
@@ -329,6 +331,23 @@ namespace Brarovo.Plugin.Delivery.Tests
                 Editor.Add(controller, order, "Margherita", pizzas);
             order.BraratroCard5Coupon = coupon;
             return order;
+        }
+
+        /// <summary>Runs the action; returns how many authorizations of the order the wizard logged meanwhile.</summary>
+        private static int AuthorizationsLoggedBy(DeliveryOrderEditRecord order, Action action)
+        {
+            var appender = new log4net.Appender.MemoryAppender();
+            var log = (log4net.Repository.Hierarchy.Hierarchy)log4net.LogManager.GetRepository(typeof(CheckinWizardController).Assembly);
+            log4net.Config.BasicConfigurator.Configure(log, appender);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                log.Root.RemoveAppender(appender);
+            }
+            return appender.GetEvents().Count(e => e.RenderedMessage.StartsWith("Checkin succeeded") && e.RenderedMessage.Contains(order.DeliveryId.ToString()));
         }
 
         /// <summary>Runs the action, answering the message box it shows; returns the box's text.</summary>

@@ -101,9 +101,8 @@ namespace Brarovo.Plugin.Delivery.BraratroCard5.MVC.Controllers
                 var firstActiveStep = GetFirstActiveStepOrDefault(steps);
                 if (firstActiveStep != null)
                 {
-                    // Runs Skip on each step before the first active one; the result counts as
-                    // crashed unless at least one of them skips successfully.
-                    crashed = !steps.TakeWhile(step => step != firstActiveStep).Any(inactiveStep => inactiveStep.Skip());
+                    // The search has already skipped each step before the first active one and
+                    // marked the wizard crashed if one of them could not be skipped.
                     if (crashed)
                     {
                         result = false;
@@ -122,9 +121,8 @@ namespace Brarovo.Plugin.Delivery.BraratroCard5.MVC.Controllers
                     }
                     else
                     {
-                        // With no active step, every step is skipped so its Complete logic still
-                        // runs, and Init reports false because there is nothing to show.
-                        steps.Any(step => step.Skip());
+                        // With no active step, the search has skipped every step, so its Complete
+                        // logic has run, and Init reports false because there is nothing to show.
                         result = false;
                     }
                 }
