@@ -425,13 +425,12 @@ namespace Brarovo.Plugin.Delivery
 
             public void PutObject(DeliveryOrderEditControl item)
             {
-                // A full pool drops the control without unsubscribing or detaching it.
-                if (controls.Count >= poolMaxSize)
-                    return;
-                // Events are unsubscribed and the parent cleared so a pooled control keeps no
-                // handlers or links to the closed tab.
+                // Events are unsubscribed and the parent cleared so a pooled control, or one that a
+                // full pool drops, keeps no handlers or links to the closed tab.
                 item.UnsubscribeFromEvents();
                 item.Parent = null;
+                if (controls.Count >= poolMaxSize)
+                    return;
                 controls.Push(item);
             }
         }

@@ -444,6 +444,12 @@ namespace Brarovo.Plugin.Delivery.Tests
             Assert.NotEqual(Guid.Empty, second.EditDelivery.DeliveryId);
             Assert.True(Field<bool>(second, "eventsSubscribed"));
             Close(second);
+
+            // A full pool drops the next control returned, unsubscribed and detached as well.
+            var opened = Enumerable.Range(0, Configuration.DeliveryConfiguration.Instance.DeliveryEditControlCacheMaxSize + 1).Select(_ => OpenNewOrder()).ToList();
+            opened.ForEach(Close);
+            Assert.False(Field<bool>(opened.Last(), "eventsSubscribed"));
+            Assert.Null(opened.Last().Parent);
         });
 
         /// <summary>A new order for the customer (Anna unless named), opened in an editor tab as the customer screen's action opens it.</summary>
