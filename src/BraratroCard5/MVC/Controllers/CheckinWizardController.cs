@@ -115,16 +115,9 @@ namespace Brarovo.Plugin.Delivery.BraratroCard5.MVC.Controllers
                 }
                 else
                 {
-                    if (crashed)
-                    {
-                        result = false;
-                    }
-                    else
-                    {
-                        // With no active step, the search has skipped every step, so its Complete
-                        // logic has run, and Init reports false because there is nothing to show.
-                        result = false;
-                    }
+                    // With no active step, the search has skipped every step (or stopped at one
+                    // that crashed), and Init reports false because there is nothing to show.
+                    result = false;
                 }
             }
             finally
